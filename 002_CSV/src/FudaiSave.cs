@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FudaiSave : MonoBehaviour {
+
+    void Start () {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,12 @@
+namespace GuideSpace
+{
+    /// <summary>
+    /// 条件基类
+    /// </summary>
+    public class Condition : Actions
+    {
+        public Condition(  ) : base(  )
+        {
+        }
+    }
+}
