@@ -35,6 +35,8 @@ public class debug
         normal_1 = 0,
         warning_2 = 1,
         error_3 = 2,
+        warning = warning_2, WARNING = warning_2,
+        Error = error_3, ERROR = error_3, ERR = error_3, Fatal = error_3,
     }
 
     public static void ShowTime()

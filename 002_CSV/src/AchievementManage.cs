@@ -1,7 +1,5 @@
 using UnityEngine;
-using Boomlagoon.JSON;
 using CSV;
-using DarkTonic.MasterAudio;
 using Util;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using BayatGames.SaveGamePro;
-using ObscuredTypes;
 using System.Collections.Generic;
 using UnityEngine;
 using Util;

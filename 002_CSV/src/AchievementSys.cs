@@ -332,7 +332,7 @@ public class AchievementSys :Singleton<AchievementSys>
     /// <summary>
     /// monsterType and _weaponType default to None and are only read by EnemyType and WeaponHarm.
     /// </summary>
-    public void HarmAchieve(HarmTyp _type,MonsterType monsterType = MonsterType.None, WeaponType _weaponType = WeaponType.None)
+    public void HarmAchieve(HarmTyp _type,MonsterType monsterType = 0, WeaponType _weaponType = WeaponType.None)
     {
         if (HarmInfo == null) return;
 
@@ -382,10 +382,10 @@ public class AchievementSys :Singleton<AchievementSys>
                         case HarmTyp.EnemyNum:
                             // EnemyNum adds up kills across the Normal, Elite, Boss and Break
                             // types; the result goes into the float damage variable.
-                            damage = Singleton<SaveManager>.Instance.GetMonsterTypeKill((int)MonsterType.Normal) 
-                                + Singleton<SaveManager>.Instance.GetMonsterTypeKill((int)MonsterType.Elite) 
-                                + Singleton<SaveManager>.Instance.GetMonsterTypeKill((int)MonsterType.Boss)
-                                + Singleton<SaveManager>.Instance.GetMonsterTypeKill((int)MonsterType.Break);
+                            damage = Singleton<SaveManager>.Instance.GetMonsterTypeKill((int)MonsterType.Ordinary_1) 
+                                + Singleton<SaveManager>.Instance.GetMonsterTypeKill((int)MonsterType.Elite_2) 
+                                + Singleton<SaveManager>.Instance.GetMonsterTypeKill((int)MonsterType.Princes_3)
+                                + Singleton<SaveManager>.Instance.GetMonsterTypeKill((int)MonsterType.Minion_4);
                             if (damage >= (int)line.Num)
                             {
                                 //开启刚刚完成的标签

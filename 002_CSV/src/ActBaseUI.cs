@@ -15,7 +15,7 @@ public class ActBaseUI : UIBase
     int m_showIndex;
     Activitys m_showType;
     List<UIBase> m_subPanels;
-    protected List<Tuple<Activitys, UIBase>> m_list;
+    protected List<UniRx.Tuple<Activitys, UIBase>> m_list;
     /// <summary>
     /// Static so that other screens can toggle the markers. They are reassigned every time
     /// OnGetComp runs.
@@ -43,7 +43,7 @@ public class ActBaseUI : UIBase
         m_labelList = mainComp.GetChild("labelList").asList;
 
         m_subPanels = new List<UIBase>();
-        m_list = new List<Tuple<Activitys, UIBase>>();
+        m_list = new List<UniRx.Tuple<Activitys, UIBase>>();
         m_signinflag = mainComp.GetChild("signinflag").asImage;
         m_gradeflag = mainComp.GetChild("gradeflag").asImage;
         m_dragonBoatflag = mainComp.GetChild("dragonBoatflag").asImage;
@@ -195,7 +195,7 @@ public class ActBaseUI : UIBase
         m_showType = _actType;
         // Only the tab list is reset. Loaded panels in m_subPanels survive for reuse.
         m_list.Clear();
-        List<Tuple<Activitys, UIBase>> _panels = new List<Tuple<Activitys, UIBase>>();
+        List<UniRx.Tuple<Activitys, UIBase>> _panels = new List<UniRx.Tuple<Activitys, UIBase>>();
         switch (_actType)
         {
             case Activitys.FirstCharge:
@@ -203,7 +203,7 @@ public class ActBaseUI : UIBase
                 // the sign-in group.
                 m_gradeflag.alpha = 0;
                 m_signinflag.alpha = 0;
-                _panels.Add(new Tuple<Activitys, UIBase>(Activitys.FirstCharge, new OnepayUI()));
+                _panels.Add(new UniRx.Tuple<Activitys, UIBase>(Activitys.FirstCharge, new OnepayUI()));
                 break;
             case Activitys.Fudai:
             case Activitys.GrowthAward:
@@ -211,19 +211,19 @@ public class ActBaseUI : UIBase
             case Activitys.DragonBoat:
                 m_gradeflag.alpha = 0;
                 m_signinflag.alpha = 0;
-                _panels.Add(new Tuple<Activitys, UIBase>(Activitys.GrowthAward, new GrowUI()));
-                _panels.Add(new Tuple<Activitys, UIBase>(Activitys.Fudai, new FudaiUI()));
-                _panels.Add(new Tuple<Activitys, UIBase>(Activitys.TotalCharge, new TotalChargeUI()));
-                _panels.Add(new Tuple<Activitys, UIBase>(Activitys.DragonBoat, new DragonBoatUI()));                
+                _panels.Add(new UniRx.Tuple<Activitys, UIBase>(Activitys.GrowthAward, new GrowUI()));
+                _panels.Add(new UniRx.Tuple<Activitys, UIBase>(Activitys.Fudai, new FudaiUI()));
+                _panels.Add(new UniRx.Tuple<Activitys, UIBase>(Activitys.TotalCharge, new TotalChargeUI()));
+                _panels.Add(new UniRx.Tuple<Activitys, UIBase>(Activitys.DragonBoat, new DragonBoatUI()));                
                 break;
             case Activitys.SignIn:
             case Activitys.LevelAward:
             case Activitys.MorrowAward:
                 m_gradeflag.alpha = 1;
                 m_signinflag.alpha = 1;
-                _panels.Add(new Tuple<Activitys, UIBase>(Activitys.SignIn, new SignInUI()));
-                _panels.Add(new Tuple<Activitys, UIBase>(Activitys.LevelAward, new GradebagUI()));
-                _panels.Add(new Tuple<Activitys, UIBase>(Activitys.MorrowAward, new MorrowAwardUI()));
+                _panels.Add(new UniRx.Tuple<Activitys, UIBase>(Activitys.SignIn, new SignInUI()));
+                _panels.Add(new UniRx.Tuple<Activitys, UIBase>(Activitys.LevelAward, new GradebagUI()));
+                _panels.Add(new UniRx.Tuple<Activitys, UIBase>(Activitys.MorrowAward, new MorrowAwardUI()));
                 break;
         }
         if (_panels.Count > 0)
@@ -315,7 +315,7 @@ public class ActBaseUI : UIBase
         }
     }
 
-    void AddSubPanels(List<Tuple<Activitys, UIBase>> _panels)
+    void AddSubPanels(List<UniRx.Tuple<Activitys, UIBase>> _panels)
     {
         for (int i = 0; i < _panels.Count; i++)
         {
@@ -335,7 +335,7 @@ public class ActBaseUI : UIBase
 
                     ui.Init();
                 }
-                m_list.Add(new Tuple<Activitys, UIBase>(_panels[i].Item1, ui));
+                m_list.Add(new UniRx.Tuple<Activitys, UIBase>(_panels[i].Item1, ui));
                 if (m_showType == _panels[i].Item1)
                     m_showIndex = m_list.Count - 1;
             }

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using CSV;
-using CustomLitJson;
 using UnityEngine;
-using ObscuredTool = CodeStage.AntiCheat.ObscuredTypes.ObscuredTypeExtensions;
 
 /// <summary>
 /// 活动掉落相关

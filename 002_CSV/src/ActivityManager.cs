@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ActivitySpace;
-using debug;
 
 /// <summary>
 /// Builds the visible activity list: permanent ones on startup, timed ones once network time

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using FairyGUI;
-using SaveState;
 using BayatGames.SaveGamePro;
 using UniRx;
 using System;

@@ -3,7 +3,6 @@ using UnityEngine;
 using FairyGUI;
 using DG.Tweening;
 using FairyGUI.Utils;
-using Research;
 using System;
 
 /// <summary>
@@ -484,7 +483,7 @@ public class AdventurePanel : UISubPanel
         }
 
         missionIDList.Add(missionID);
-        Research.Singleton<SaveManager>.Instance.SetMissionId(index, missionID);
+        Singleton<SaveManager>.Instance.SetMissionId(index, missionID);
     }
 
     /// <summary>
@@ -533,7 +532,7 @@ public class AdventurePanel : UISubPanel
     {
         for (int i = 0; i < 3; i++)
         {
-            int id = Research.Singleton<SaveManager>.Instance.GetMissionId(i);
+            int id = Singleton<SaveManager>.Instance.GetMissionId(i);
             if (id == missionID)
             {
                 return true;

@@ -330,7 +330,7 @@ public class ArmorComp : UISubPanel {
                     {
                         if(success)
                         {
-                            GameUtils.UiMgr.LoadSubPanel(UiType.ShopUI, (int)ShowType.ENERGY);
+                            GameUtils.UiMgr.LoadSubPanel(UiType.ShopUI, (int)ShopPreSelected.ArmorEnergy);
                             GameUtils.UiMgr.CloseUI<EquipGambleUI>();
                             if(m_closeCb != null) m_closeCb();
                         }

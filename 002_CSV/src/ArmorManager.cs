@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Kernel;
 
 /// <summary>
 /// An effect with its arguments.

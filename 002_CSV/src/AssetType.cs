@@ -12,4 +12,5 @@ public enum AssetType
     AD,             //广告
     RMB,
     VITALITY,       //活力
+    ICON_GOLD = COIN, ICON_GEM = DIAMOND, ICON_MEETSTONE = ENEGY, ICON_ASD = AD, ICON_RMB = RMB,
 }

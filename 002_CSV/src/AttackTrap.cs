@@ -3,8 +3,6 @@ using UnityEngine;
 using UniRx;
 using UniRx.Triggers;
 using DG.Tweening;
-using PlayerPrefsHelperClass;
-using MiniJSON;
 
 /// <summary>
 /// 陷阱

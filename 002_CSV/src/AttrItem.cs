@@ -2,7 +2,6 @@ using UnityEngine;
 using FairyGUI;
 using DG.Tweening;
 using FairyGUI.Utils;
-using Research;
 
 /// <summary>
 /// Shows either skill text or one or two attributes, picked by count.

@@ -141,7 +141,7 @@ public class AvatarAttacher : MonoBehaviour
             // Reset after every spawn or reuse so the effect sits on the bone origin.
             go.transform.localPosition = Vector3.zero;
             // Mirrors the effect around Y when facing right.
-            if (avatar.faceDirection == CharacterDirection.Right)
+            if (avatar.faceDirection == FaceDirection.RIGHT)
                 go.transform.setRotateY(180);
             else
                 go.transform.setRotateY(0);

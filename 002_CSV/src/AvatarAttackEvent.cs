@@ -4,6 +4,7 @@ using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using DG.Tweening;
 using UniRx;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 
 [ActionCategory("MyAction/Avatar")]

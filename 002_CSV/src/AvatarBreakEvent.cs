@@ -2,6 +2,7 @@ using UnityEngine;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using Spine;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Waits for "break" keyframes in the current attack. At each one it either plays the matching

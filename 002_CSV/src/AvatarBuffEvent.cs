@@ -2,6 +2,7 @@ using UnityEngine;
 using HutongGames.PlayMaker.Actions;
 using HutongGames.PlayMaker;
 using DG.Tweening;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Adds buff id to the owner's BattleObject on every "buff" animation event. The owner needs both

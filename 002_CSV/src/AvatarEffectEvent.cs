@@ -2,6 +2,7 @@ using UnityEngine;
 using HutongGames.PlayMaker.Actions;
 using HutongGames.PlayMaker;
 using DG.Tweening;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Plays the skill's audio clips in order, one per "audio" event.

@@ -3,6 +3,7 @@ using HutongGames.PlayMaker.Actions;
 using HutongGames.PlayMaker;
 using DG.Tweening;
 using UnityStandardAssets.CrossPlatformInput;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// On a "face_detect" event, turns the character to face the horizontal input. Zero input keeps the

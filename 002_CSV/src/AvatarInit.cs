@@ -1,6 +1,5 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
-using GameSupport;
 
 /// <summary>
 /// Initialises the owner's Avatar, sets its starting facing, and publishes its attack and body

@@ -1,6 +1,5 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
-using GameSupport;
 
 [ActionCategory("MyAction/Avatar")]
 public class AvatarInitData : FsmStateAction

@@ -2,6 +2,7 @@ using UnityEngine;
 using HutongGames.PlayMaker.Actions;
 using HutongGames.PlayMaker;
 using DG.Tweening;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Fires skillEvent on an "interrupt" animation event, but only while skillId is non-zero.

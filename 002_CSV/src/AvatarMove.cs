@@ -1,6 +1,7 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Applies the avatar's per-callback root-motion delta to the owner's transform.

@@ -2,6 +2,7 @@ using UnityEngine;
 using HutongGames.PlayMaker.Actions;
 using HutongGames.PlayMaker;
 using DG.Tweening;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// On the release event, spawns one object per SingleRelease entry. Each entry's FSM receives its

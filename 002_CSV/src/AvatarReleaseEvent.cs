@@ -2,6 +2,7 @@ using UnityEngine;
 using HutongGames.PlayMaker.Actions;
 using HutongGames.PlayMaker;
 using DG.Tweening;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Spawns a single releaseObjName object through GameUtils.DoRelease on each matching animation
@@ -55,7 +56,7 @@ public class AvatarReleaseEvent : ComponentAction<Avatar>
     {
         if(evt.name == eventName.Value)
         {
-            GameUtils.DoRelease(avatar, releaseObjName.Value, offectPos.Value , "releaseobjs", 0.0f, 0.2f);
+            GameUtils.DoRelease(avatar, releaseObjName.Value, offectPos.Value , "releaseobjs", 0, 0.2f);
         }
     }
 }

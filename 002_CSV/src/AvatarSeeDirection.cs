@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Sets Spine FlipX from setDirectionValue, either once or every frame when isUpdate is set.

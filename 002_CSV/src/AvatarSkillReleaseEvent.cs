@@ -3,6 +3,7 @@ using HutongGames.PlayMaker.Actions;
 using Spine;
 using Spine.Unity;
 using UnityEngine;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 [ActionCategory("MyAction/Avatar")]
 public class AvatarSkillReleaseEvent : ComponentAction<Avatar>

@@ -1,4 +1,3 @@
-using PlayerPersistent;
 
 /// <summary>
 /// 属性

@@ -369,17 +369,6 @@ public enum MotionType
 
 
 /// <summary>
-/// 怪物未找到目标移动方式
-/// </summary>
-public enum MovetheWay
-{
-    Rest,    //休息
-    FindPath,//检测路径
-    MoveAroundForTarget,//环绕目标
-    MoveAroundForTargetAnotherSide,//环绕目标另外一边
-}
-
-/// <summary>
 /// Null is 0, the state before any request result is known.
 /// </summary>
 public enum NetState
@@ -771,6 +760,7 @@ public enum TrapStatus
 public enum TrapTriggerType
 {
     Trigger, //触发
+    StartTrap = Trigger,
     Destroy, //销毁
     DestroySceneUnLock, //销毁解决场景
 }

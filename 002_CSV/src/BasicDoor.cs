@@ -1,4 +1,3 @@
-using Assets.Scripts.Game.Core;
 using System;
 using UniRx;
 using UniRx.Triggers;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using DG.Tweening;
-using PlayerPersistent;
 using UniRx;
 using UnityEngine;
 

@@ -6,8 +6,6 @@ using FairyGUI.Utils;
 using CSV;
 using UniRx;
 using UnityEngine;
-using FairyGUIExt;
-using CSVPerk;
 using Object = UnityEngine.Object;
 
 public class BattleUI : UIBase
@@ -79,11 +77,11 @@ public class BattleUI : UIBase
     private bool m_BtnMenShowType = true;
     //Item Menu UI
 
-    private List<Tuple<GButton, GLoader>> ItemUilist;
+    private List<UniRx.Tuple<GButton, GLoader>> ItemUilist;
 
-    private Tuple<GObject, GObject, GObject, GObject> Currency;
+    private UniRx.Tuple<GObject, GObject, GObject, GObject> Currency;
 
-    private Tuple<GObject, GObject, GObject, GObject> CurrencyAddBtn;
+    private UniRx.Tuple<GObject, GObject, GObject, GObject> CurrencyAddBtn;
 
     private GObject m_VitDetail;
 
@@ -280,7 +278,7 @@ public class BattleUI : UIBase
             OnClickDebugBtn();
         
         
-        NotifyMgr.Instance.Register(NotifyMgr.Nodes(NotifyMgr.NodeId.CanUpgradeWeapon, false, false, SetExclamation));
+        NotifyMgr.Instance.Register(NotifyMgr.Nodes((int)NotifyMgr.NodeId.Strengthen, false, false, SetExclamation));
         RefreName();
     }
 
@@ -448,12 +446,12 @@ public class BattleUI : UIBase
     private void ItemUiInit()
     {      
         ///////////Currency Menu UI//////////////////////////////////////////////////////////
-        CurrencyAddBtn = new Tuple<GObject, GObject, GObject, GObject>(mainComp.GetChild("AddBtn1"),
+        CurrencyAddBtn = new UniRx.Tuple<GObject, GObject, GObject, GObject>(mainComp.GetChild("AddBtn1"),
                 mainComp.GetChild("AddBtn2"),
                 mainComp.GetChild("AddBtn3"),
                 mainComp.GetChild("AddBtn4"));
 
-        Currency = new Tuple<GObject, GObject, GObject, GObject>(
+        Currency = new UniRx.Tuple<GObject, GObject, GObject, GObject>(
                 mainComp.GetChild("coin"),
                 mainComp.GetChild("diamond"),
                 mainComp.GetChild("energy"),

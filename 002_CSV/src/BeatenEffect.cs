@@ -6,6 +6,7 @@ using System;
 using UniRx;
 using UnityEngine;
 using Spine;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 /// <summary>
 /// 受击效果:震动,闪烁,特效
 /// </summary>

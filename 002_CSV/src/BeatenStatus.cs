@@ -1,5 +1,5 @@
 /// <summary>
-/// Implicit values run from BeatenFly 0 to Miss 6.
+/// Implicit values run from BeatenFly 0 to None 7.
 /// </summary>
 public enum BeatenStatus
 {
@@ -10,4 +10,5 @@ public enum BeatenStatus
     Block,  //被格挡，攻击对格挡无效果
     NoBeaten ,//被免疫
     Miss,   //被miss
+    None,
 }

@@ -7,5 +7,6 @@ public enum BonusStatus
     Success,
     Fail,
     ChestSpawned,
-    ChestLooted
+    ChestLooted,
+    active = Success
 }

@@ -5,6 +5,7 @@ using System;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// 边界反弹球

@@ -1,5 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// 跳到盒子边缘位置

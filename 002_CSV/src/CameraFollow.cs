@@ -210,7 +210,7 @@ public class CameraFollow : MonoBehaviour
 
         if (isSee)
         {
-            if (MathTool.toPosLTDic(MathTool.toVector2(this.transform.position), m_target.position, 0.1f))
+            if (MathTool.toPosLTDic(MathTool.toVector2(this.transform.position), (Vector2)m_target.position, 0.1f))
             {
                 isSee = false;
                 if (_onFocusComplete != null)
@@ -234,7 +234,7 @@ public class CameraFollow : MonoBehaviour
             playerPos = AdjustPos(playerPos);
             if (isSee)
             {
-                if (MathTool.toPosLTDic(MathTool.toVector2(cameraPos), playerPos, 0.1f))
+                if (MathTool.toPosLTDic(MathTool.toVector2(cameraPos), (Vector2)playerPos, 0.1f))
                 {
                     isSee = false;
                     if (_onFocusComplete != null)

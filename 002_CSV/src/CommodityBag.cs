@@ -117,7 +117,7 @@ public class CommodityBag
             itemBag.Num = itemNum;
             itemBag.randIcon = itemIcon;
             itemBag.iconName = itemname;
-            if (itemType == (int)AssetType.ICON_EQUIP)
+            if (itemType == (int)ItemType.Armor)
             {
                 // Only equipment uses bag slots, one for each rolled ID.
                 this.bagNum += idBagList.Count;
@@ -186,7 +186,7 @@ public class CommodityBag
         }
         var itemDat = commodityItems[0];
 
-        if (commodityItems[0].type == (int)AssetType.ICON_EQUIP)
+        if (commodityItems[0].type == (int)ItemType.Armor)
         {
             var armor = GameUtils.GetModule<ArmorManager>().CalcArmor(itemDat.Id);
             var data = CSV.EquipInfo.getline(itemDat.Id);
@@ -211,7 +211,7 @@ public class CommodityBag
         }
         var itemDat = commodityItems[0];
 
-        if (commodityItems[0].type == (int)AssetType.ICON_EQUIP)
+        if (commodityItems[0].type == (int)ItemType.Armor)
         {
             var armor = GameUtils.GetModule<ArmorManager>().CalcArmor(itemDat.Id);
             var data = CSV.EquipInfo.getline(itemDat.Id);

@@ -398,7 +398,7 @@ public class CommodityRandoms
             if (equipData.id >= 0)
             {
                 //装备：
-                ID = (int)AssetType.ICON_EQUIP;
+                ID = (int)ItemType.Armor;
             }
         }
 

@@ -158,7 +158,7 @@ public class CompoundPanel : UISubPanel
 	public override void Init<T>(T _parent)
 	{
 		// A null parent is passed to the base whatever _parent is.
-		base.Init<object> (null);
+		base.Init<UIBase> (null);
 		Refresh ();
 
 		// A compound locks both lists until it resolves. Opening the panel again always restores
@@ -179,7 +179,7 @@ public class CompoundPanel : UISubPanel
 		List<ItemEntity> items = new List<ItemEntity> ();
 		Dictionary<int, List<ItemEntity>> itemsea = GameUtils.ItemMgr.CategoryBag;
 
-		if(itemsea.TryGetValue((int)Items.Type.Matarial, out items))
+		if(itemsea.TryGetValue(1, out items))
 		{
 			for (int i = 0; i < items.Count; i++)
 			{

@@ -82,7 +82,7 @@ public class Crossbow : Villager
     public override void Show()
     {
         // Interaction is offered only before the mini-game has been opened.
-        if (m_map != null && m_map.Status == STATUS.UNOPEN)
+        if (m_map != null && m_map.Status == BonusStatus.None)
         {
             base.Show();
         }

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using FairyGUI;
 using System;
-using MyLibrary;
 using GuideSpace;
 using UniRx;
 

@@ -23,7 +23,7 @@ public class DefendUI : UIBase
 	private int m_totalWave;
 	private float m_curOffset;
 	private Action <int> m_spawnCb;
-	private List<Tuple<int,float,string>> m_spawnList = new List<Tuple<int, float, string>>();
+	private List<UniRx.Tuple<int,float,string>> m_spawnList = new List<UniRx.Tuple<int, float, string>>();
 	private float m_countDown;
 	private CompositeDisposable m_dispose;
 
@@ -68,7 +68,7 @@ public class DefendUI : UIBase
 	public override void OnRemoved()
 	{
 		base.OnRemoved ();
-		if(m_loadEff2 != null)
+		if(m_loadEff2.Wrapper != null)
 			m_loadEff2.Dispose();
 	}
 
@@ -76,7 +76,7 @@ public class DefendUI : UIBase
 	/// Each tuple is (wave number, countdown seconds, icon name). Waves advance when the countdown
 	/// runs out or when a WaveClear event matches the current wave.
 	/// </summary>
-	public void Show(List<Tuple<int,float,string>> _spawnList, int _totalEnemy, int _totalWave, Action<int> _spawnCb){
+	public void Show(List<UniRx.Tuple<int,float,string>> _spawnList, int _totalEnemy, int _totalWave, Action<int> _spawnCb){
 		m_spawnList = _spawnList;
 		m_totalWave = _totalWave;
 		m_spawnCb = _spawnCb;

@@ -1,5 +1,4 @@
 using System;
-using GameDataConfig;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

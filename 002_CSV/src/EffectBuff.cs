@@ -1,5 +1,4 @@
 using System;
-using PlayerPersistent;
 using UniRx;
 using UnityEngine;
 

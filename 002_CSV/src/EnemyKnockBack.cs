@@ -1,4 +1,5 @@
 using HutongGames.PlayMaker;
+using HutongGames.PlayMaker.Actions;
 
     /// <summary>
     /// Has fields but empty callbacks, so entering this state changes nothing.

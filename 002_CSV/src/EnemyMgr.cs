@@ -186,7 +186,7 @@ public class EnemyMgr : Singleton<EnemyMgr>
             {
                 for (var i = 0; i < typeEnum.Current.Value; i++)
                 {
-                    DoSpawnList.Add(new Tuple<int, Vector3>(typeEnum.Current.Key, randomList[index++]));
+                    DoSpawnList.Add(new UniRx.Tuple<int, Vector3>(typeEnum.Current.Key, randomList[index++]));
                 }
             }
 
@@ -196,7 +196,7 @@ public class EnemyMgr : Singleton<EnemyMgr>
                 {
                     randomDataId = UnityEngine.Random.Range(0, _curChapterData.eliteMonType.Count);
                     enemyType = _curChapterData.eliteMonType[randomDataId];
-                    DoSpawnList.Add(new Tuple<int, Vector3>(enemyType, randomList[i]));
+                    DoSpawnList.Add(new UniRx.Tuple<int, Vector3>(enemyType, randomList[i]));
                 }
             }
         }
@@ -215,7 +215,7 @@ public class EnemyMgr : Singleton<EnemyMgr>
                     randomDataId = UnityEngine.Random.Range(0, spawnType.Count);
                     enemyType = spawnType[randomDataId];
                 }
-                DoSpawnList.Add(new Tuple<int, Vector3>(enemyType, randomList[i]));
+                DoSpawnList.Add(new UniRx.Tuple<int, Vector3>(enemyType, randomList[i]));
             }
         }
 
@@ -339,7 +339,7 @@ public class EnemyMgr : Singleton<EnemyMgr>
             {
                 for (var i = 0; i < typeEnum.Current.Value; i++)
                 {
-                    DoSpawnList.Add(new Tuple<int, Vector3>(typeEnum.Current.Key, randomList[index++]));
+                    DoSpawnList.Add(new UniRx.Tuple<int, Vector3>(typeEnum.Current.Key, randomList[index++]));
                 }
             }
 
@@ -349,7 +349,7 @@ public class EnemyMgr : Singleton<EnemyMgr>
                 {
                     randomDataId = UnityEngine.Random.Range(0, _curChapterData.ElitemonsterType.Count);
                     enemyType = _curChapterData.ElitemonsterType[randomDataId];
-                    DoSpawnList.Add(new Tuple<int, Vector3>(enemyType, randomList[i]));
+                    DoSpawnList.Add(new UniRx.Tuple<int, Vector3>(enemyType, randomList[i]));
                 }
             }
         }
@@ -368,7 +368,7 @@ public class EnemyMgr : Singleton<EnemyMgr>
                     randomDataId = UnityEngine.Random.Range(0, spawnType.Count);
                     enemyType = spawnType[randomDataId];
                 }
-                DoSpawnList.Add(new Tuple<int, Vector3>(enemyType, randomList[i]));
+                DoSpawnList.Add(new UniRx.Tuple<int, Vector3>(enemyType, randomList[i]));
             }
         }
 
@@ -385,7 +385,7 @@ public class EnemyMgr : Singleton<EnemyMgr>
     /// <summary>
     /// 每次刷怪的条件。
     /// </summary>
-    private List<Tuple<int, Vector3>> DoSpawnList = new List<Tuple<int, Vector3>>(); //怪物队列保存
+    private List<UniRx.Tuple<int, Vector3>> DoSpawnList = new List<UniRx.Tuple<int, Vector3>>(); //怪物队列保存
 
     /// <summary>
     /// 分不同帧刷怪，防止卡顿。

@@ -1,5 +1,6 @@
 using UnityEngine;
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Walks the owner a short way into the room, away from the door it came in by, then reactivates

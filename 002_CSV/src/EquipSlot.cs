@@ -27,7 +27,7 @@ public class EquipSlot
     // The slot saves only the armor's SoleKey; the constructor reads the armor back through it.
     Singleton<SaveManager>.Instance.SaveEquipData<int, string>(SaveManager.EquipSaveKey.Slot, Slot, Data.SoleKey);
     GameUtils.GetModule<ArmorManager>().LoseArmor(Data);
-    if (Data.ArmorType == (int)ArmorType.Weapon)
+    if (Data.ArmorType == (int)ArmorType.Shoe)
     {
       GameUtils.Hero.DoWalkEffect();
     }
@@ -40,8 +40,8 @@ public class EquipSlot
     {
       GameUtils.GetModule<ArmorManager>().ObtainArmor(Data);
       Singleton<SaveManager>.Instance.DeleteEquipData<int>(SaveManager.EquipSaveKey.Slot, Slot);
-      // The walk effect is refreshed only when a weapon is removed.
-      _change = Data.ArmorType == (int)ArmorType.Weapon;
+      // The walk effect is refreshed only when shoes are removed.
+      _change = Data.ArmorType == (int)ArmorType.Shoe;
       Data  = null;
     }
 

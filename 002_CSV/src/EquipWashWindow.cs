@@ -68,7 +68,7 @@ public class RebuildPanel : UISubPanel
 
     public override void Init<T>(T _parent)
     {
-        base.Init<object>(null);
+        base.Init<UIBase>(null);
         Refresh();
     }
 

@@ -126,7 +126,7 @@ public class FieldCommodity : Villager
         // Type 6 goods show an item picked by a fresh roll rather than their own id.
         if (m_ShowCom.type == 6)
         {
-            CommodityRandom _cr = CommodityRandoms.MakeData(3, new string[] { "6", "-2", "-2", "-2" });
+            CommodityRandom.line _cr = CommodityRandoms.MakeData(3, new string[] { "6", "-2", "-2", "-2" });
             pre_id = CommodityRandoms.ItemTypes(_cr);
         }
         m_ShowItem = CSV.Items.getline(pre_id);
@@ -250,14 +250,14 @@ public class FieldCommodity : Villager
             ArmorInteract _ai = m_child.GetOrAddComponent<ArmorInteract>();
             // The shop drives this interaction rather than the player's touch.
             _ai.isPlayerInteract = false;
-            _ai.Init(m_ShowItem, m_armorData, uip);
+            _ai.Init(m_ShowItem, m_armorData, uip, null);
             itemInteract = _ai;
         }
         else
         {
             itemInteract = m_child.GetOrAddComponent<ItemInteract>();
             itemInteract.isPlayerInteract = false;
-            itemInteract.Init(m_ShowItem, uip);
+            itemInteract.Init(m_ShowItem, uip, null);
         }
     }
 

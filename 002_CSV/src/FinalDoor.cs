@@ -1,4 +1,3 @@
-using TelrivanLib;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using FairyGUI;
 using System;
-using Excel = Cfg.Excel;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

@@ -1,11 +1,8 @@
-using ConditionalExpression;
 using CSV;
 using FairyGUI;
 using GuideSpace;
 using System.Collections;
 using System.Collections.Generic;
-using UI;
-using UI.GuideUI;
 using UnityEngine;
 using UnityEngine.Video;
 using UniRx;

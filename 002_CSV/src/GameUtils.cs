@@ -777,7 +777,7 @@ public static class GameUtils {
         }
     }
 
-    public static void ClearTrailRenderPoint(UnityEngine.GameObject gameObject) {
+    public static void ClearTrailRenderPoint(this UnityEngine.GameObject gameObject) {
         if (gameObject != null) {
             var trailRenders = gameObject.GetComponentsInChildren<UnityEngine.TrailRenderer>();
             var trailCount = trailRenders.Length;
@@ -1209,7 +1209,7 @@ public static class GameUtils {
     /// <param name="bounds"></param>
     /// <param name="go"></param>
     /// <returns></returns>
-    public static UnityEngine.Vector3 BoundsPos(UnityEngine.Bounds bounds, UnityEngine.Transform go) {
+    public static UnityEngine.Vector3 BoundsPos(this UnityEngine.Bounds bounds, UnityEngine.Transform go) {
         UnityEngine.Vector3 pos = bounds.ClosestPoint(go.position);
         pos.y = UnityEngine.Mathf.Max(bounds.min.y, bounds.max.y);
         return pos;
@@ -2342,7 +2342,7 @@ public static class GameUtils {
     /// <param name="_list"></param>
     /// <param name="_count"></param>
     /// <returns></returns>
-    public static System.Collections.Generic.List<T> GetRandomSubList<T>(System.Collections.Generic.List<T> _list, int _count) {
+    public static System.Collections.Generic.List<T> GetRandomSubList<T>(this System.Collections.Generic.List<T> _list, int _count) {
         System.Collections.Generic.List<T> _tmp = new System.Collections.Generic.List<T>(_list.ToArray());
         GetDisorderedList(ref _tmp);
         if (_tmp.Count > _count)

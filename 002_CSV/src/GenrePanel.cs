@@ -30,7 +30,7 @@ public class GenrePanel : UISubPanel
     /// genre index 0 is the first row read.
     /// </summary>
     Dictionary<int, List<CSV.GenreMaster.line>> m_genreDic = new Dictionary<int, List<CSV.GenreMaster.line>>();
-    List<Tuple<int, bool>> m_wpns = new List<Tuple<int, bool>>();
+    List<UniRx.Tuple<int, bool>> m_wpns = new List<UniRx.Tuple<int, bool>>();
 
     int m_curSelWpn;
     int m_curSelGnere;
@@ -96,7 +96,7 @@ public class GenrePanel : UISubPanel
         {
             if (Singleton<PlayerEquipMgr>.Instance.OwnedWpns.ContainsKey(i))
             {
-                m_wpns.Add(new Tuple<int, bool>(i, true));
+                m_wpns.Add(new UniRx.Tuple<int, bool>(i, true));
                 // m_showIndex keeps its previous value when the current weapon type is not owned.
                 if (m_mgr.CurWpnType == i)
                     m_showIndex = m_wpns.Count - 1;
@@ -111,7 +111,7 @@ public class GenrePanel : UISubPanel
         // always owned.
         for (int i = 0; i < downWpn.Count; i++)
         {
-            m_wpns.Add(new Tuple<int, bool>(downWpn[i], false));
+            m_wpns.Add(new UniRx.Tuple<int, bool>(downWpn[i], false));
         }
 
         m_wpnList.itemRenderer = RenderWpnButtons;
@@ -142,7 +142,7 @@ public class GenrePanel : UISubPanel
         base.OnRemoved();
     }
 
-    void RefreshPanel(Tuple<int, bool> _data)
+    void RefreshPanel(UniRx.Tuple<int, bool> _data)
     {
         m_showCtrl.SetSelectedIndex(_data.Item2 ? 0 : 1);
 

@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Reads the facing from the Spine skeleton: FlipX true means LEFT.

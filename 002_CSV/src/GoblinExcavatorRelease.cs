@@ -90,7 +90,7 @@ public class GoblinExcavatorRelease : FsmStateAction {
 		disposable = Observable.Timer(TimeSpan.FromSeconds(intervalTime.Value), TimeSpan.FromSeconds(intervalTime.Value)).Subscribe(l => {
 			curNum++;
 			Vector3 v3 = Vector3.zero;
-			if ((ExcavatorReleaseType)type.Value == ExcavatorReleaseType.Single)
+			if ((ExcavatorReleaseType)type.Value == ExcavatorReleaseType.Continued)
 			{
 				v3 = target.Value.transform.position;
 			}

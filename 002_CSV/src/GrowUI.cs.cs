@@ -54,7 +54,7 @@ public class GrowUI : UIBase
         bool showBottomBar = false;
         bool showTopBar = false;
         var delay = EffectsMgr.ins.UILoadingTime;
-        this.SetParameters(true, showBottomBar, showTopBar, useSafeArea: false, triggerHideAll: false, triggerOnFresh: false, useUiMgrLoading: true, delay, UiBgType.Big);
+        this.SetParameters(true, showBottomBar, showTopBar, _guideNeedUI: delay, _bgType: UiBgType.Big);
         base.OnGetComp();
         m_Save = GrowSave.Loads();
         m_oneAwardbtn = mainComp.GetChild("oneawardbtn").asButton;

@@ -114,7 +114,7 @@ public static class IconManager
 		return GetRichTextUrl("ItemIcon", _type.toString());
 	}
 
-	public static string GetQualityFrame(int _qua)
+	public static string GetQualityFrame(this int _qua)
 	{
 		return GetUrlByFairyAtals("Common", string.Format("qua_{0}", _qua));
 	}

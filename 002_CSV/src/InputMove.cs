@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityStandardAssets.CrossPlatformInput;
 using HutongGames.PlayMaker;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Moves the owner from the Horizontal and Vertical axes at its move-speed attribute, keeping it on

@@ -48,14 +48,14 @@ public class IntervalBuffLogic : BaseBuffLogic
     {
         base.Replace(time, data);
 
-        // Add-pile stacking applies another stack at once; Affect-pile stacking applies one more
+        // Effect-pile stacking applies another stack at once; SingleEffect-pile stacking applies one more
         // effect with no new stack.
-        if ((PileType)data.Data.pileType == PileType.Add)
+        if ((PileType)(int)data.Data.pileType == PileType.Effect)
         {
             this.data.Add();
         }
         else
-            if ((PileType)data.Data.pileType == PileType.Affect)
+            if ((PileType)(int)data.Data.pileType == PileType.SingleEffect)
         {
             Affect();
         }

@@ -4,7 +4,6 @@ using DG.Tweening;
 using FairyGUI;
 using UnityEngine;
 using UniRx;
-using ObscuredTool = CodeStage.AntiCheat.ObscuredTypes.ObscuredTypeExtensions;
 
 
 public class ItemBase : MonoBehaviour

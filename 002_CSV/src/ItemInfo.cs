@@ -1,7 +1,6 @@
 using UnityEngine;
 using CSV;
 using CodeStage.AntiCheat.ObscuredTypes;
-using ObscuredTool = CodeStage.AntiCheat.ObscuredTypes.ObscuredTypeExtensions;
 
 /// <summary>
 /// 道具结构体

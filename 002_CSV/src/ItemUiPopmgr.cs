@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using EclipseLibrary.FullSerializer;
 using FairyGUI;
-using FileSystem;
 using LitJson;
-using Sirenix.OdinInspector;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Events;

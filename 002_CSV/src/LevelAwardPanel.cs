@@ -36,7 +36,7 @@ public class LevelAwardPanel : UISubPanel
     public override void Init<T>(T _parent)
     {
         // The parent is passed on as null, not as _parent.
-        base.Init<object>(null);
+        base.Init<UIBase>(null);
         Refreshdata();
         show = false;
     }

@@ -155,7 +155,7 @@ public class LevelDrop : Singleton<LevelDrop>
     {
         dropLevel = DropEnemy.getline(LevelId);
 
-        DropEnemyItem d = DropEnemyItem.Instance();
+        CSVReader d = DropEnemyItem.Instance();
         //初始化所有概率数量 读表
         for (int i = 1; i < 5; i++)
         {
@@ -195,7 +195,7 @@ public class LevelDrop : Singleton<LevelDrop>
     private void BoxDropInit()
     {
         dropLevelBox = DropBox.getline(LevelId);
-        DropBoxItem d = DropBoxItem.Instance();
+        CSVReader d = DropBoxItem.Instance();
     }
 
     /// <summary>  注册掉落信息 </summary>

@@ -32,15 +32,9 @@ public class LoadingScreen : UIBase
         bool bgFill = false;
         bool needScreenBlurBg = false;
         string bgName = $"FairyGUI/Bg/loading{type}";
-        SetParameters(needTop: true,
-            needScreenBlurBg: needScreenBlurBg,
-            needTouchBlocker: bgFill,
-            isCentered: false,
-            isAsyncLoad: false,
-            isPhysical: false,
-            bgFill: false,
-            uiBgType: UiBgType.Custom,
-            customBgResName: bgName);
+        SetParameters(_depthOfFieldUI: needScreenBlurBg,
+            _bgType: UiBgType.Custom,
+            _customBgUrl: bgName);
         base.OnGetComp();
         m_btn = mainComp.GetChild("btn").asButton;
         m_kzt = mainComp.GetChild("kzt").asButton;

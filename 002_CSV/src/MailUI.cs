@@ -36,7 +36,7 @@ public class MailUI : UIBase
         bool isUILoading = EffectsMgr.ins.ShowAnimUI;
         float uiLoadTime = EffectsMgr.ins.UILoadingTime;
 
-        SetParameters(isOpenBar: true, isOpenMask: true, isTweenBgAnimation: true, isSetTopLayer: false, isTweenMiddleAnimation: isUILoading, isBlur: false, isTweenMaskAnimaiton: false, middleAnimationDuration: uiLoadTime, uiBgType: UiBgType.Big, closeCallback: string.Empty);
+        SetParameters(_showAnimUI: isUILoading, _depthOfFieldUI: false, _guideNeedUI: uiLoadTime, _bgType: UiBgType.Big);
 
         base.OnGetComp();
         m_showCtrl = mainComp.GetController("showCtrl");

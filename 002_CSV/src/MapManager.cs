@@ -355,7 +355,7 @@ public class MapManager : IGameModule
                 // 记录房间
                 Singleton<StatisticsMgr>.Instance.AddData(new StatisticsRoom(m_curRoomInfo.Id));
                 
-                little.time.Timer.Instance.Add(0.5f, 0, () =>
+                Timer.Instance.Add(0.5f, 0, () =>
                 {
                     GameUtils.UiMgr.CloseUI<LoadingScreen>(10f);
                     if (GameUtils.BattleUi != null)
@@ -409,7 +409,7 @@ public class MapManager : IGameModule
                 
                 // Destroyable items already used in an earlier visit are not spawned again, and
                 // their saved entry is kept as it is.
-                if (m_curItems[i] != null && m_curItems[i].ItemUsed && m_curItems[i].ItemType == SceneItemType.Destroyable)
+                if (m_curItems[i] != null && m_curItems[i].ItemUsed && m_curItems[i].ItemType == ControllerType.Destroy)
                 {
                     continue;
                 }

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DarkTonic.MasterAudio;
 using DG.Tweening;
 using PathologicalGames;
-using Game.Tools;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Rendering;
@@ -76,20 +74,20 @@ public class MapScene : MonoBehaviour
         public class AxisX
         {
             public float X;                                     //X坐标值
-            public List<Tuple<float, bool>> Ys;                //Y轴 包含当前坐标值 和是否可用
+            public List<UniRx.Tuple<float, bool>> Ys;                //Y轴 包含当前坐标值 和是否可用
 
 
             public AxisX(float _x, Bounds _area, CSV.Maps.line _mapData)
             {
                 X = _x;
                 
-                Ys = new List<Tuple<float, bool>>();
+                Ys = new List<UniRx.Tuple<float, bool>>();
 
                 var maxY = _area.center.y + _area.extents.y;                     //区域Y的最大值
                 var minY = _area.center.y - _area.extents.y;                     //区域Y的最小值
                 var firstY = UnityEngine.Random.Range(minY, maxY);               //保证Y轴上至少有一个位置可用
 
-                Ys.Add(new Tuple<float, bool>(firstY, false)); //默认都是可用的
+                Ys.Add(new UniRx.Tuple<float, bool>(firstY, false)); //默认都是可用的
                 var a1 = firstY - maxY;
                 var a2 = firstY - minY;
                 var sign = true;                                 //默认先加
@@ -107,7 +105,7 @@ public class MapScene : MonoBehaviour
                     newX = firstY + (_mapData.monsterY * (++i) * (sign ? 1 : -1));
                     if (newX <= maxY && newX >= minY)
                     {
-                        Ys.Add(new Tuple<float, bool>(newX, false)); //默认都是可用的
+                        Ys.Add(new UniRx.Tuple<float, bool>(newX, false)); //默认都是可用的
                     }
                     else
                     {
@@ -473,7 +471,7 @@ public class MapScene : MonoBehaviour
         if (m_mgr.IsChapterEnd())
         {
             debug.log("本章节已经全部打通！");
-            var diff = Singleton<SaveManager>.Instance.GetMapData<Tuple<int ,int>>(SaveManager.MapSaveKey.Diff);
+            var diff = Singleton<SaveManager>.Instance.GetMapData<UniRx.Tuple<int ,int>>(SaveManager.MapSaveKey.Diff);
             
             //记录通关信息
             SaveManager.Instance.SaveChapterMax(diff.Item1, diff.Item2);
@@ -610,7 +608,7 @@ public class MapScene : MonoBehaviour
                 if (!yList[i].Item2)
                 {
                     posList.Add(new Vector3(data.Xs[xIndex].X, yList[i].Item1, 0));
-                    yList[i] = new Tuple<float, bool>(yList[i].Item1, true);
+                    yList[i] = new UniRx.Tuple<float, bool>(yList[i].Item1, true);
                     
                 }
                
@@ -816,7 +814,7 @@ public class MapScene : MonoBehaviour
     /// <summary>
     /// 发送结束本章的事件统计
     /// </summary>
-    private void SendEndChapterStatistics(Tuple<int, int> _diff,Vector3 _lastMonsterPos)
+    private void SendEndChapterStatistics(UniRx.Tuple<int, int> _diff,Vector3 _lastMonsterPos)
     {
         //本章节的统计
         var chapter = _diff.Item1;
@@ -839,7 +837,7 @@ public class MapScene : MonoBehaviour
                 curWpn.Level
             });
         //精灵使用率统计
-        int fightSpriteNum = Singleton<SaveManager>.Instance.GetFightSpriteNum();
+        int fightSpriteNum = Singleton<SaveManager>.Instance.GetFightSpriteNum(0);
         if (fightSpriteNum != 0)
         {
             MonoSingleton<GameManager>.Instance.platformGateway.SendEvent("LevelPassSprite",

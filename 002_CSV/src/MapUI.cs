@@ -27,15 +27,9 @@ public class MapUI : UIBase
 
     public override void OnGetComp()
     {
-        SetParameters(needTop: true,
-            needScreenBlurBg: true,
-            needTouchBlocker: true,
-            isCentered: false,
-            isAsyncLoad: false,
-            isPhysical: false,
-            bgFill: false,
-            uiBgType: UiBgType.Custom,
-            customBgResName: "FairyGUI/Bg/mapBg");
+        SetParameters(_depthOfFieldUI: true,
+            _bgType: UiBgType.Custom,
+            _customBgUrl: "FairyGUI/Bg/mapBg");
         base.OnGetComp();
 
         m_name = mainComp.GetChild("name");

@@ -109,7 +109,7 @@ public class BattleAttack
                 //──────────────────触发武器词条
                 if (IsHitMon && IsKill)
                 {
-                    Singleton<WpnTriggerMgr>.Instance.DirectTrigger(new TrigArg(WpnTrigCon.kills,
+                    Singleton<WpnTriggerMgr>.Instance.DirectTrigger(new TrigArg(WpnTrigCon.Kill,
                             new object[] { _AttackBattle.m_AttrStrategy, HitAttr, attackDamage }));
 
                     m_acSave.enemDamage += attackDamage;
@@ -120,7 +120,7 @@ public class BattleAttack
                 {
                     Singleton<StatisticsMgr>.Instance.DeadCount++;
                     Singleton<StatisticsMgr>.Instance.KillMeMonster = _AttackBattle.role as Monster;
-                    Singleton<WpnTriggerMgr>.Instance.DirectTrigger(new TrigArg(WpnTrigCon.dead,
+                    Singleton<WpnTriggerMgr>.Instance.DirectTrigger(new TrigArg(WpnTrigCon.Dead,
                         new object[] { _AttackBattle.m_AttrStrategy, HitAttr, attackDamage }));
 
                     m_acSave.playerDamage += attackDamage;
@@ -131,24 +131,24 @@ public class BattleAttack
                 //──────────────────技能有效打击
                 if (IsHitMon && IsHitSkill && IsKill)
                 {
-                    Singleton<WpnTriggerMgr>.Instance.DirectTrigger(new TrigArg(WpnTrigCon.SkillHit,
+                    Singleton<WpnTriggerMgr>.Instance.DirectTrigger(new TrigArg(WpnTrigCon.SkillKill,
                             new object[] { _AttackBattle.m_AttrStrategy, HitAttr, attackDamage, Skill.id }));
 
                     //是否刺客
                     if (Skill.UseWpnType == (int)WeaponType.OneHandSword)
                     {
                         m_acSave.oneHandSwordDamage += attackDamage;
-                        Singleton<AchievementSys>.Instance.HarmAchieve(AchievementSys.HarmTyp.WeaponHarm, weaponType: (WeaponType)Skill.UseWpnType);
+                        Singleton<AchievementSys>.Instance.HarmAchieve(AchievementSys.HarmTyp.WeaponHarm, _weaponType: (WeaponType)Skill.UseWpnType);
                     }
                     else if (Skill.UseWpnType == (int)WeaponType.Dagger)
                     {
                         m_acSave.daggerDamage += attackDamage;
-                        Singleton<AchievementSys>.Instance.HarmAchieve(AchievementSys.HarmTyp.WeaponHarm, weaponType: (WeaponType)Skill.UseWpnType);
+                        Singleton<AchievementSys>.Instance.HarmAchieve(AchievementSys.HarmTyp.WeaponHarm, _weaponType: (WeaponType)Skill.UseWpnType);
                     }
                     else if (Skill.UseWpnType == (int)WeaponType.Bow)
                     {
                         m_acSave.bowDamage += attackDamage;
-                        Singleton<AchievementSys>.Instance.HarmAchieve(AchievementSys.HarmTyp.WeaponHarm, weaponType: (WeaponType)Skill.UseWpnType);
+                        Singleton<AchievementSys>.Instance.HarmAchieve(AchievementSys.HarmTyp.WeaponHarm, _weaponType: (WeaponType)Skill.UseWpnType);
                     }
 
                     //是否斗士
@@ -159,7 +159,7 @@ public class BattleAttack
                 //──────────────────玩家收到伤害
                 if (IsHitPlay && !IsKill)
                 {
-                    Singleton<WpnTriggerMgr>.Instance.DirectTrigger(new TrigArg(WpnTrigCon.injured,
+                    Singleton<WpnTriggerMgr>.Instance.DirectTrigger(new TrigArg(WpnTrigCon.HurtHpRatio,
                         new object[] { _AttackBattle, HitAttr.PlayeStrategy, attackDamage, IsHitSkill, _crit, Args }));
 
                     m_acSave.playerDamage += attackDamage;
@@ -253,7 +253,7 @@ public class BattleAttack
             {
                 // The pre-hit trigger fires before damage is known, so it always receives power 0
                 // and the crit flag from before the crit roll.
-                Singleton<WpnTriggerMgr>.Instance.OnTrigger(new TrigArg(WpnTrigCon.skillEff, new object[] { Enemy, Player, power, Skill.id, isSkill, _crit, Args }));
+                Singleton<WpnTriggerMgr>.Instance.OnTrigger(new TrigArg(WpnTrigCon.SkillLowHp, new object[] { Enemy, Player, power, Skill.id, isSkill, _crit, Args }));
                 Singleton<WpnTriggerMgr>.Instance.DoAttrTempEffect();
             }
             //──────已触发武器词条─────────
@@ -301,7 +301,7 @@ public class BattleAttack
 
                     if (IsTriggerTalent)
                     {
-                        Singleton<WpnTriggerMgr>.Instance.OnTrigger(new TrigArg(WpnTrigCon.creEff, new object[] { Enemy, Player, power, Skill.id, isSkill, _crit, Args }));
+                        Singleton<WpnTriggerMgr>.Instance.OnTrigger(new TrigArg(WpnTrigCon.Crit, new object[] { Enemy, Player, power, Skill.id, isSkill, _crit, Args }));
                     }
                 }
             }
@@ -348,7 +348,7 @@ public class BattleAttack
         {
             if (_block)
             {
-                Singleton<WpnTriggerMgr>.Instance.OnTrigger(new TrigArg(WpnTrigCon.actEff, new object[] { Enemy, Player, power, Skill.id, isSkill, _crit, Args }));
+                Singleton<WpnTriggerMgr>.Instance.OnTrigger(new TrigArg(WpnTrigCon.AttLowHp, new object[] { Enemy, Player, power, Skill.id, isSkill, _crit, Args }));
                 Singleton<WpnTriggerMgr>.Instance.DoAttrTempEffect();
             }
             //──────已触发武器词条─────────
@@ -393,7 +393,7 @@ public class BattleAttack
                     }
                     // Unlike the skill branch, plain critical hits always fire the crit trigger,
                     // whatever isTriggerTalent says. The plain branches also ignore isTriggerSkin.
-                    Singleton<WpnTriggerMgr>.Instance.OnTrigger(new TrigArg(WpnTrigCon.creEff, new object[] { Enemy, Player, power, Skill.id, isSkill, _crit, Args }));
+                    Singleton<WpnTriggerMgr>.Instance.OnTrigger(new TrigArg(WpnTrigCon.Crit, new object[] { Enemy, Player, power, Skill.id, isSkill, _crit, Args }));
                 }
                 else
                 {

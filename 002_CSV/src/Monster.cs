@@ -1,6 +1,5 @@
 using CSV;
 using DG.Tweening;
-using ObscuredTool;
 using Spine.Unity;
 using System;
 using System.Collections.Generic;

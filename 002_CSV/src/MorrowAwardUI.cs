@@ -23,7 +23,7 @@ public class MorrowAwardUI : UIBase
         bool showBottomBar = false;
         bool showTopBar = false;
         var delay = EffectsMgr.ins.UILoadingTime;
-        this.SetParameters(true, showBottomBar, showTopBar, useSafeArea: false, triggerHideAll: false, triggerOnFresh: false, useUiMgrLoading: true, delay, UiBgType.Big);
+        this.SetParameters(true, showBottomBar, showTopBar, _guideNeedUI: delay, _bgType: UiBgType.Big);
         base.Init();
         m_save.FirstTime();  //非第一次登陆，不做修改
         if (debuger)

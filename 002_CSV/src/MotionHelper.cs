@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class MotionHelper {
 
-    public static System.Func<float, bool> ParabolicMove(Transform trans, Vector3 targetPos, ParabolaMotionArgs motion) {
+    public static System.Func<float, bool> ParabolicMove(this Transform trans, Vector3 targetPos, ParabolaMotionArgs motion) {
 
         ParabolaInfo pInfo = new ParabolaInfo();
         // Nudging x by 0.01 keeps p0.x and p2.x apart so the parabola solve below never divides by

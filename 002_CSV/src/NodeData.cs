@@ -69,7 +69,7 @@ public class NodeData
 
     public override string ToString()
     {
-        return X + " " + Y + " MapId " + MapId + " 墙壁 " + IsWall + " 门 " + Doors.vlistvdic() + " 房间类型 " + NodeType;
+        return X + " " + Y + " MapId " + MapId + " 墙壁 " + IsWall + " 门 " + debug.vlistvdic(Doors) + " 房间类型 " + NodeType;
     }
 
     /// <summary>
@@ -105,7 +105,7 @@ public class NodeData
         // Because of the guard above, it still widens the bound and gets a MapId.
         if (Num < 0)
         {
-            RoomManager.isdebug.log("格子[" + X + "," + Y + "]生成有问题，进行清理！");
+            debug.log(RoomManager.isdebug, "格子[" + X + "," + Y + "]生成有问题，进行清理！");
             Clear();
             _list.Add(this);
         }

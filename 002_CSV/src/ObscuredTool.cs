@@ -34,6 +34,8 @@ public static class ObscuredTool
         return ((float)s).toInt();
     }
 
+    public static int ToInt(this Enum e) => Convert.ToInt32(e); // 枚举转 int
+
     public static float toFloat(this ObscuredFloat s)
     {
         float num = s;

@@ -22,7 +22,7 @@ public class OnepayUI : UIBase
         bool showBottomBar = false;
         bool showTopBar = false;
         var delay = EffectsMgr.ins.UILoadingTime;
-        this.SetParameters(true, showBottomBar, showTopBar, useSafeArea: false, triggerHideAll: false, triggerOnFresh: false, useUiMgrLoading: true, delay, UiBgType.Act);
+        this.SetParameters(true, showBottomBar, showTopBar, _guideNeedUI: delay, _bgType: UiBgType.Act);
         base.OnGetComp();
         m_Save = OnepaySave.Loads();
         m_Isonepay = m_Save.isOnepay;

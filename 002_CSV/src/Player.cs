@@ -1,11 +1,9 @@
-using BehaviorDesigner.Runtime;
 using FairyGUI;
 using Spine;
 using Spine.Unity;
 using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
-using VolumetricLines;
 /// <summary>
 /// 玩家
 /// </summary>
@@ -375,7 +373,7 @@ public class Player : Role
 
             Timer.Instance.Add(1, 1, () =>
             {
-                _hero.avatar.Play("jumpup");
+                _hero.avatar.Play("jumpup", false);
                 GameUtils.toMoveY(_hero.transform, 4, 0.3f);      // 上升 
                 // The handler removes itself on the first completion so the exit runs once per
                 // call.
@@ -458,7 +456,7 @@ public class Player : Role
             {
                 role.transform.position = pos;
                 role.gameObject.SetActive(true);
-                role.avatar.Play("jumpup");
+                role.avatar.Play("jumpup", false);
                 GameUtils.toMoveY(role.transform, 4, 0.4f, true);      // 上升 
                 AssetBundleMgr.LoadAssetBundleAsync("generaleffects", "vfx_TY_ChuanSongMen_end").Subscribe(gos =>
                 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using JALVEDOR.Core.DesignPattern;
 
 /// <summary>
 /// Read on every access, so switching the debug flag takes effect without rebuilding the factory.

@@ -4,7 +4,6 @@ using UnityEngine;
 using UniRx;
 using UniRx.Triggers;
 using CSV;
-using CSVs;
 
 /// <summary>
 /// Tracks nearby pickups and merchants for the player and drives the pick-up and buy buttons.

@@ -3,6 +3,7 @@ using UnityEngine;
 using UniRx;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Starts a jump on the role and watches it every LateUpdate until it starts falling, lands, or

@@ -3,6 +3,7 @@ using UnityEngine;
 using UniRx;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 /// <summary>
 /// Waits every LateUpdate until the role touches the ground, then sends finishEvent and stops

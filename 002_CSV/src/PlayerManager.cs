@@ -1,9 +1,7 @@
-using BehaviorDesigner.Runtime;
 using FairyGUI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using XLua;
 
 public class PlayerManager : IGameModule
 {

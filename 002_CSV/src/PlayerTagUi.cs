@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DG.Tweening;
 using FairyGUI;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Random = UnityEngine.Random;
 
 public class PlayerTagUi : MonoBehaviour

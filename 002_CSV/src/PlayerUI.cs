@@ -52,7 +52,7 @@ public class PlayerUI : UIBase
     public override void OnGetComp()
     {
         var hasAni = EffectsMgr.ins.ShowAnimUI;
-        SetParameters(true, true, true, false, useAni:hasAni);
+        SetParameters(true, true, true, false, _showAnimUI:hasAni);
         base.OnGetComp();
         m_typeCtrl = mainComp.GetController("typeCtrl");
 

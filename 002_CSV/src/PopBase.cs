@@ -1,7 +1,5 @@
 using CSV;
 using FairyGUI;
-using GameDataConfig;
-using PureMVC.Interfaces;
 using System;
 using System.Collections.Generic;
 using UniRx;

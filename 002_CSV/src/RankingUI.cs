@@ -4,9 +4,7 @@ using BayatGames.SaveGamePro;
 using CSV;
 using DG.Tweening;
 using FairyGUI;
-using Sirenix.OdinInspector;
 using UnityEngine;
-using vietlabs.fr2;
 
 
 public class RankingUI : UIBase

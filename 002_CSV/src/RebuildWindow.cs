@@ -1,6 +1,5 @@
 using DG.Tweening;
 using FairyGUI;
-using Framework.MeshExpand;
 using System;
 using System.Linq;
 
@@ -18,7 +17,7 @@ public class RebuildWindow : UIBase
     ArmorManager m_mgr { get { return GameUtils.GetModule<ArmorManager>(); } }
     public override void OnGetComp()
     {
-        SetParameters(true, false, false, false, false, false, false, 0f, UIBase.UiBgType.Big);
+        SetParameters(true, false, false, false, false, false, false, 0f, UiBgType.Big);
 
         base.OnGetComp();
         m_attrList = mainComp.GetChild("attrList").asList;

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using FairyGUI;
-using Framework.MeshExpand;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -15,7 +14,7 @@ public class RewardPanel : UIBase {
     CommodityBag _CommodityBag = null;
     public override void OnGetComp()
     {
-        SetParameters(true, false, false, false, false, false, false, 0f, UIBase.UiBgType.Big);
+        SetParameters(true, false, false, false, false, false, false, 0f, UiBgType.Big);
 
         base.OnGetComp();
         m_list = mainComp.GetChild("list").asList;

@@ -472,7 +472,7 @@ public class RoomManager : IGameModule
                     // Indices past the config length are skipped. An item that has been used and
                     // changes at once is not made again, so it stays consumed when the room is
                     // re-entered.
-                    if (_index >= _mapData.items.Count || m_curItems[_index] != null && m_curItems[_index].ItemUsed && m_curItems[_index].ItemType == ItemChangeType.Immediately)
+                    if (_index >= _mapData.items.Count || m_curItems[_index] != null && m_curItems[_index].ItemUsed && m_curItems[_index].ItemType == ControllerType.Destroy)
                     {
                         continue;
                     }
@@ -625,8 +625,8 @@ public class RoomManager : IGameModule
         Singleton<SaveManager>.Instance.SaveRoomData(SaveManager.MapSaveKey.RoomData, CurRoom.X, CurRoom.Y, CurRoom);
         PerformQueue q = new PerformQueue(null);
         // The two statistics saves run one after another, each finishing through a 0.01 s timer.
-        q.Add((Action<Action> bc) => { Singleton<StatisticsMgr>.Instance.SaveRoomKilledMonsters(); Timer.Instance.Add(0.01f, 1, bc); });
-        q.Add((Action<Action> bc) => { Singleton<StatisticsMgr>.Instance.SaveKilledMonsters(); Timer.Instance.Add(0.01f, 1, bc); });
+        q.Add((Action bc) => { Singleton<StatisticsMgr>.Instance.SaveRoomKilledMonsters(); Timer.Instance.Add(0.01f, 1, bc); });
+        q.Add((Action bc) => { Singleton<StatisticsMgr>.Instance.SaveKilledMonsters(); Timer.Instance.Add(0.01f, 1, bc); });
         q.Next();
         if (GameUtils.InBattle)
         {

@@ -1,5 +1,4 @@
 using FairyGUI;
-using Google.Protobuf;
 using UnityEngine;
 using DG.Tweening;
 

@@ -53,7 +53,7 @@ public class SetAvatarDirection : ComponentAction<Avatar>
             if (isReverse.Value)
             {
                 // FlipX true is taken as facing Left.
-                FaceDirection nowDir = avatar.skel.Skeleton.FlipX ? FaceDirection.Left : FaceDirection.Right;
+                FaceDirection nowDir = avatar.skel.Skeleton.FlipX ? FaceDirection.LEFT : FaceDirection.RIGHT;
 
                 // Reverse mode turns away only when currently facing the given direction.
                 // Otherwise the current facing is kept.
@@ -65,7 +65,7 @@ public class SetAvatarDirection : ComponentAction<Avatar>
             else
             {
                 // Any direction other than Left clears the flip.
-                avatar.skel.Skeleton.FlipX = (FaceDirection)setDirectionValue.Value == FaceDirection.Left ? true : false;
+                avatar.skel.Skeleton.FlipX = (FaceDirection)setDirectionValue.Value == FaceDirection.LEFT ? true : false;
             }
         }
     }

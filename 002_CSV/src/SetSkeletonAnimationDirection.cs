@@ -45,6 +45,6 @@ public class SetSkeletonAnimationDirection : ComponentAction<SkeletonAnimation>
     private void UpdateDirection()
     {
         // FlipX is true only for Left, and every other FaceDirection value faces right.
-        skeletonAnimation.Skeleton.FlipX = (FaceDirection)setDirectionValue.Value == FaceDirection.Left ? true : false;
+        skeletonAnimation.Skeleton.FlipX = (FaceDirection)setDirectionValue.Value == FaceDirection.LEFT ? true : false;
     }
 }

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
 using FairyGUI;
-using Framework.MeshExpand;
 using UniRx;
 using GuideSpace;
 using BayatGames.SaveGamePro;

@@ -1,12 +1,11 @@
 using DG.Tweening;
 using FairyGUI;
-using Framework.MeshExpand;
 public class ShockUI : UIBase
 {
     Transition m_glint;
     public override void OnGetComp()
     {
-        SetParameters(true, true, false, false, false, false, false, 0f, UIBase.UiBgType.Big);
+        SetParameters(true, true, false, false, false, false, false, 0f, UiBgType.Big);
 
         m_glint = mainComp.GetTransition("glint");
     }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Qarth;
 
 /// <summary>
 /// 商店物品数据

@@ -4,10 +4,6 @@ using UnityEngine;
 using FairyGUI;
 using ActivitySpace;
 using HutongGames.PlayMaker;
-using Actions;
-using HR;
-using CelestialCore;
-using NWTimeSpace;
 
 /// <summary>
 /// Daily energy panel. The last CSV row is the reward showcase, and the other rows fill the sign-in

@@ -21,7 +21,7 @@ public class Slime : Villager
     {
         if (m_map != null) {
             // Only offered before the bonus room starts or after a failed try.
-            if (m_map.Status == BonusStatus.Ready || m_map.Status == BonusStatus.Fail) {
+            if (m_map.Status == BonusStatus.None || m_map.Status == BonusStatus.Fail) {
                 base.Show();
             }
         }

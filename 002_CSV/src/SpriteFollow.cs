@@ -191,7 +191,7 @@ public class SpriteFollow : MonoBehaviour
 		spriteEmo.StartIdleCouting();
 		// SpriteNum is set first so Stage belongs to the fighting pet. Stages outside 1–5 leave
 		// the animation unchanged.
-		s.SpriteNum = Singleton<SaveManager>.Instance.GetFightSpriteNum();
+		s.SpriteNum = Singleton<SaveManager>.Instance.GetFightSpriteNum(0);
 		switch (s.Stage)
 		{
 		case 1:
@@ -215,7 +215,7 @@ public class SpriteFollow : MonoBehaviour
 	private void DoRun()
 	{
 		spriteEmo.StopIdleCounting();
-		s.SpriteNum = Singleton<SaveManager>.Instance.GetFightSpriteNum();
+		s.SpriteNum = Singleton<SaveManager>.Instance.GetFightSpriteNum(0);
 		switch (s.Stage)
 		{
 		case 1:

@@ -1,9 +1,6 @@
 using DG.Tweening;
 using FairyGUI;
 using FairyGUI.Utils;
-using FileConfig;
-using GuideSystem;
-using Module;
 using Spine.Unity;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using FairyGUI;
-using Module;
 
 /// <summary>
 /// Holds the four stat values in the same order used for the attribute rows: power, agile,

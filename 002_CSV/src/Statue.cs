@@ -50,7 +50,7 @@ public class Statue : Villager
     public override void Show()
     {
         if (m_map != null) {
-            if (m_map.Status == BonusStatus.Ready || m_map.Status == BonusStatus.Fail) {
+            if (m_map.Status == BonusStatus.None || m_map.Status == BonusStatus.Fail) {
                 base.Show();
             }
         }

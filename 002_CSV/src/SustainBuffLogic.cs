@@ -16,13 +16,13 @@ public class SustainBuffLogic : BaseBuffLogic
     }
 
     /// <summary>
-    /// Only ReplacementEffectAndReset runs the add and stop again; other pile types just take the
+    /// Only Replace runs the add and stop again; other pile types just take the
     /// base replace.
     /// </summary>
     public override void Replace(float _time,BaseBuffData _data)
     {
         base.Replace(_time, _data);
-        if (_data.Data.pileType == PileType.ReplacementEffectAndReset)
+        if ((PileType)(int)_data.Data.pileType == PileType.Replace)
         {
             Process();
         }

@@ -110,7 +110,7 @@ public class TalentInfo : UISubPanel
                 {
                     // Drag data is expected as (skill id, icon url); any other payload makes data
                     // null.
-                    Tuple<int, string> data = context.data as Tuple<int, string>;
+                    UniRx.Tuple<int, string> data = context.data as UniRx.Tuple<int, string>;
                     skillTrans.icon = data.Item2;
                     debug.log("天赋",data.Item1,index);
                     GameUtils.GetModule<PerkManager>().InstallSkill(m_wpnType, data.Item1, index);

@@ -64,7 +64,7 @@ public class TalentPanel : UISubPanel
 
     public override void Init<T>(T _parent)
     {
-        base.Init<object>(null);
+        base.Init<UIBase>(null);
 
         // Plays the grade effect and shows a hint while unspent talent points remain for the
         // current weapon.

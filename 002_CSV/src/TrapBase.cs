@@ -76,7 +76,7 @@ public class TrapBase : MonoBehaviour, ITrap
     /// </summary>
     public virtual bool CheckDepth(Transform target)
     {
-        return UnityExtend.CheckDepth(transform, target.transform,upDepth,downDepth);
+        return UnityExtend.CheckDepth(transform, target.transform,upDepth,downDepth, Vector2.zero);
     }
 
     public virtual void Trigger()

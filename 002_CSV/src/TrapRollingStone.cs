@@ -11,7 +11,7 @@ public class TrapRollingStone : TrapBase
     [Tooltip("延迟")]
     public float delay = 0;
     [SerializeField]
-    public TrapType TrapType = TrapType.NoLoop;
+    public TrapType TrapType = TrapType.One;
     public float moveSpeed = 3;
     public float holdTime = 5;
     public int damage = 10;

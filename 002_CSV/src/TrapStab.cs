@@ -10,7 +10,7 @@ using UniRx.Triggers;
 public class TrapStab : TrapBase
 {
     [SerializeField]
-    public TrapType TrapType = TrapType.NoLoop;
+    public TrapType TrapType = TrapType.One;
     /// <summary>
     /// State cycle: Close, then Warning for warningTime, then Open for holdTime, then Close again.
     /// </summary>

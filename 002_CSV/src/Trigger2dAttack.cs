@@ -3,6 +3,7 @@ using HutongGames.PlayMaker.Actions;
 using System;
 using UniRx;
 using UnityEngine;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 [ActionCategory("MyAction")]
 public class Trigger2dAttack : FsmStateAction {

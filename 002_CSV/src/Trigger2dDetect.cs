@@ -4,6 +4,7 @@ using System;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
+using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
 
 [ActionCategory("MyAction")]
 public class Trigger2dDetect : FsmStateAction {

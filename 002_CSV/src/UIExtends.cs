@@ -112,7 +112,7 @@ public class ElementNameAttribute : PropertyAttribute
 {
     private string[] drawNames;                 //绘制元素 元素名称 根据元素绘制顺序绘制元素
 
-    public ElementNameAttribute(string[] drawNames)
+    public ElementNameAttribute(params string[] drawNames)
     {
         this.drawNames = drawNames;
     }

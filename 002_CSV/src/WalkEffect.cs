@@ -1,4 +1,3 @@
-using PlayerExtension;
 using UniRx;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using MXLua;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
@@ -118,7 +117,7 @@ public class WpnTriggerMgr : Singleton<WpnTriggerMgr>
                     // injury is older than ConAgr seconds. For example, with ConAgr "5" and the
                     // last hit 6 s ago, the check succeeds.
                     BattleRecord.RecordData curRecord = this.Player.battleRecord.FindRecently(BattleRecord.RecordType.Injured);
-                    if (curRecord.type == BattleRecord.RecordType.None) return true;
+                    if (curRecord.type == BattleRecord.RecordType.Null) return true;
 
                     float time = StringTool.toFloat(_data.ConAgr);
                     if (TimeTool.GetCurTtimeSecondsDelta(curRecord.dateTime) > time)

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Xft;
 using DG.Tweening;
 public class exampleMove : MonoBehaviour {
     public Transform strpos;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using G2U3DLib;
 using CodeStage.AntiCheat.ObscuredTypes;
 namespace CSV
 {

@@ -4,7 +4,6 @@ using FairyGUI.Utils;
 using System;
 using System.Collections.Generic;
 using GuideSpace;
-using DragonBones;
 using UniRx;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using FairyGUI;
 using UniRx;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace GuideSpace
 {

@@ -1,7 +1,6 @@
 using CSV;
 using DG.Tweening;
 using FairyGUI;
-using GameCore;
 using GuideSpace;
 using UnityEngine;
 using UnityEngine.SceneManagement;

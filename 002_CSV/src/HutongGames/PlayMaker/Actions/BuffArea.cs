@@ -48,15 +48,15 @@ namespace HutongGames.PlayMaker.Actions
             {
                 // Exactly one trigger phase is subscribed; with Stay the callback runs every
                 // physics step, so interval throttles it.
-                if (trigger == Trigger2DType.Enter)
+                if (trigger == Trigger2DType.OnTriggerEnter2D)
                 {
                     disposable = go.OnTriggerEnter2DAsObservable().Subscribe(TryDoAttack);
                 }
-                else if (trigger == Trigger2DType.Stay)
+                else if (trigger == Trigger2DType.OnTriggerStay2D)
                 {
                     disposable = go.OnTriggerStay2DAsObservable().Subscribe(TryDoAttack);
                 }
-                else if (trigger == Trigger2DType.Exit)
+                else if (trigger == Trigger2DType.OnTriggerExit2D)
                 {
                     disposable = go.OnTriggerExit2DAsObservable().Subscribe(TryDoAttack);
                 }

@@ -39,7 +39,7 @@ namespace HutongGames.PlayMaker.Actions
 			try
 			{
 
-				UniRx.IObservable<Vector2[]> observable = PolyNav2D.current.FindPath(base.Owner.transform.position, targetObject.Value.transform.position);
+				IObservable<Vector2[]> observable = PolyNav2D.current.FindPath(base.Owner.transform.position, targetObject.Value.transform.position);
 				this.findPathDisposable = observable.Subscribe<Vector2[]>(new Action<Vector2[]>(this.SetPath));
 			} catch (System.Exception)
 			{

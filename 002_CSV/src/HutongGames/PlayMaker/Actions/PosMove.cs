@@ -6,8 +6,6 @@ using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Spine.Unity;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 namespace HutongGames.PlayMaker.Actions
 {

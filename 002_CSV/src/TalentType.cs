@@ -1,0 +1,8 @@
+/// <summary>
+/// 天赋类型 (TalentItemData.ActiveType: 1主动技能 2被动技能)
+/// </summary>
+public enum TalentType
+{
+    Active = 1,     //主动
+    Passive = 2,    //被动
+}

@@ -1,0 +1,45 @@
+// The start: boots the game as the Unity player would, then reads typed commands (see README).
+using System;
+using System.Globalization;
+using FairyGUI;
+using UnityEngine;
+
+static class Program
+{
+    static int Main()
+    {
+        using var servers = Servers.GameServers.Start();
+        GameHost.Boot();
+        EngineLoop.RunFor(1f);
+        Console.WriteLine(UITree.Dump());
+        string line;
+        while (!Application.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            string[] parts = line.Trim().Split(' ', 2);
+            string arg = parts.Length > 1 ? parts[1].Trim() : "";
+            switch (parts[0])
+            {
+                case "": continue;
+                case "quit": return 0;
+                case "show": break;
+                case "click":
+                    if (!UITree.Click(arg))
+                        Console.WriteLine("nothing to click at " + arg);
+                    EngineLoop.RunFor(0.5f);
+                    break;
+                case "key":
+                    Input.PressKey(Input.ToKeyCode(arg));
+                    EngineLoop.RunFor(0.5f);
+                    break;
+                case "wait":
+                    EngineLoop.RunFor(float.Parse(arg, CultureInfo.InvariantCulture));
+                    break;
+                default:
+                    Console.WriteLine("commands: show, click <path>, key <name>, wait <seconds>, quit");
+                    continue;
+            }
+            Console.WriteLine(UITree.Dump());
+        }
+        return 0;
+    }
+}

@@ -1,0 +1,265 @@
+// Stand-in for FairyGUI's UIPackage and UIObjectFactory (package registry; objects from absent art are blank or the game's registered classes); own code written from the game's calls.
+using System;
+using System.Collections.Generic;
+using FairyGUI.Utils;
+using UnityEngine;
+
+namespace FairyGUI
+{
+    /// <summary>
+    /// A package's art (.bytes) is absent, so an object made from it is blank: a GComponent (or the game class
+    /// registered with UIObjectFactory.SetPackageItemExtension for "ui://pkg/res") that invents children on lookup.
+    /// A child's kind is decided, in order, by the table below (what the art would say, for the places where the
+    /// game casts instead of calling as*), by a registered class whose resource name equals the child name
+    /// (ignoring case) in the same package, or else later by the first as* call.
+    /// </summary>
+    public class UIPackage
+    {
+        /// <summary>
+        /// "package/childName" -> resource name in that package (or a FairyGUI kind such as "GProgressBar").
+        /// "package/listName[]" gives a list's default item; a trailing '#' stands for any digits.
+        /// Written from the game's casts of GetChild/GetChildAt/item results.
+        /// </summary>
+        private static readonly Dictionary<string, string> s_artHints = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "SpriteUI/AdvebturePanel", "AdventurePanel" },
+            { "SpriteUI/SpriteList[]", "FightSpriteItem" },
+            { "SpriteUI/HaveList[]", "SpriteItem" },
+            { "SpriteUI/AttrList[]", "AttrItem" },
+            { "SpriteUI/AdventrueList[]", "AdventureItem" },
+            { "SpriteUI/AlreadyAdventrueList[]", "AdventureItem" },
+            { "SpriteUI/ChooseList[]", "SendSpriteItem" },
+            { "EquipPanel/armor", "ArmorComp" },
+            { "EquipPanel/slot", "ArmorComp" },
+            { "EquipPanel/slot1", "ArmorComp" },
+            { "ShopUI/buyPanel", "BuyComp" },
+            { "ShopUI/skinPanel", "SkinComp" },
+            { "ShopUI/item", "ShopItem" },
+            { "ShopUI/itemList[]", "ShopItem" },
+            { "ShopUI/itemMidList[]", "ShopItemMid" },
+            { "ShopUI/itemBigList[]", "ShopItemBig" },
+            { "BattleUI/hp", "GProgressBar" },
+            { "BattleUI/mp", "GProgressBar" },
+            { "BattleUI/exp", "GProgressBar" },
+            { "BattleUI/icon", "GLoader" },
+            { "TalentUI/item#", "TalentItem" },
+            { "TaskUI/list[]", "TaskItem" },
+            { "MerchantUI/list[]", "MerchantItem" },
+            { "EquipGambleUI/armorList[]", "ArmorSlot" },
+            { "EquipGambleUI/gambleList[]", "GambleSlot" },
+            { "PlayerUI/list[]", "ArmorBagSlot" },
+            { "WeaponUI/armorList[]", "RebuildSlot" },
+            { "SignInUI/SingnInlist[]", "SignInItem" },
+            { "GradebagUI/list[]", "GLabel" },
+            { "DebugUI/BtnList1[]", "GButton" },
+            { "DebugUI/BtnList2[]", "GButton" },
+            { "DebugUI/BtnList3[]", "GButton" },
+        };
+
+        private static readonly Dictionary<string, UIPackage> s_packages = new Dictionary<string, UIPackage>(StringComparer.OrdinalIgnoreCase);
+        private static string s_lastMissing;
+
+        public string name { get; private set; }
+        public string assetPath { get; private set; }
+
+        private UIPackage(string name)
+        {
+            this.name = name;
+        }
+
+        internal static void Drop()
+        {
+            s_packages.Clear();
+            s_lastMissing = null;
+        }
+
+        public static UIPackage GetByName(string name)
+        {
+            UIPackage pkg;
+            if (name != null && s_packages.TryGetValue(name, out pkg))
+            {
+                return pkg;
+            }
+            s_lastMissing = name;
+            return null;
+        }
+
+        /// <summary>
+        /// The bundle holds no package data here: the package is named after the name just looked up with
+        /// GetByName (as the game does before adding), else after the bundle's name without extension.
+        /// </summary>
+        public static UIPackage AddPackage(AssetBundle bundle)
+        {
+            string pkgName = s_lastMissing;
+            if (string.IsNullOrEmpty(pkgName) && bundle != null && !string.IsNullOrEmpty(bundle.name))
+            {
+                pkgName = System.IO.Path.GetFileNameWithoutExtension(bundle.name);
+            }
+            return Register(pkgName ?? string.Empty, null);
+        }
+
+        public static UIPackage AddPackage(string assetPath)
+        {
+            return Register(System.IO.Path.GetFileName(assetPath), assetPath);
+        }
+
+        private static UIPackage Register(string pkgName, string path)
+        {
+            s_lastMissing = null;
+            UIPackage pkg;
+            if (!s_packages.TryGetValue(pkgName, out pkg))
+            {
+                pkg = new UIPackage(pkgName) { assetPath = path };
+                s_packages[pkgName] = pkg;
+            }
+            return pkg;
+        }
+
+        public static void RemovePackage(string packageIdOrName)
+        {
+            if (packageIdOrName != null)
+            {
+                s_packages.Remove(packageIdOrName);
+            }
+        }
+
+        public static string GetItemURL(string pkgName, string resName)
+        {
+            return "ui://" + pkgName + "/" + resName;
+        }
+
+        public static GObject CreateObject(string pkgName, string resName)
+        {
+            Type type = UIObjectFactory.Lookup(pkgName, resName, true) ?? typeof(GComponent);
+            return Make(type, pkgName, resName, string.Empty);
+        }
+
+        public static GObject CreateObject(string pkgName, string resName, Type userClass)
+        {
+            return Make(userClass ?? typeof(GComponent), pkgName, resName, string.Empty);
+        }
+
+        public static GObject CreateObjectFromURL(string url)
+        {
+            string pkgName, resName;
+            SplitURL(url, out pkgName, out resName);
+            return CreateObject(pkgName, resName);
+        }
+
+        internal static void SplitURL(string url, out string pkgName, out string resName)
+        {
+            string rest = url != null && url.StartsWith("ui://") ? url.Substring(5) : (url ?? string.Empty);
+            int slash = rest.IndexOf('/');
+            pkgName = slash < 0 ? string.Empty : rest.Substring(0, slash);
+            resName = slash < 0 ? rest : rest.Substring(slash + 1);
+        }
+
+        internal static GObject Make(Type type, string pkgName, string resName, string name)
+        {
+            GObject obj = GObject.Make(type);
+            obj.core.blank = true;
+            obj.core.pkgName = pkgName;
+            obj.core.resName = resName;
+            obj.core.name = name ?? string.Empty;
+            var com = obj as GComponent;
+            if (com != null)
+            {
+                com.ConstructFromXML(new XML());
+            }
+            return obj;
+        }
+
+        /// <summary>A blank child named name for the blank component owner (see the class comment).</summary>
+        internal static GObject MakeChild(GComponent owner, string name)
+        {
+            string hint = Hint(owner.core.pkgName + "/" + name);
+            if (hint != null)
+            {
+                return MakeFromHint(owner.core.pkgName, hint, name);
+            }
+            Type ext = UIObjectFactory.Lookup(owner.core.pkgName, name, false);
+            return Make(ext ?? typeof(GObject), owner.core.pkgName, ext != null ? name : null, name);
+        }
+
+        /// <summary>A new item for a list whose art is absent.</summary>
+        internal static GObject MakeListItem(GList list)
+        {
+            string hint = Hint(list.core.pkgName + "/" + list.name + "[]");
+            if (hint == null && !string.IsNullOrEmpty(list.defaultItem))
+            {
+                string pkgName, resName;
+                SplitURL(list.defaultItem, out pkgName, out resName);
+                return MakeFromHint(pkgName, resName, string.Empty);
+            }
+            if (hint == null)
+            {
+                return Make(typeof(GObject), list.core.pkgName, null, string.Empty);
+            }
+            return MakeFromHint(list.core.pkgName, hint, string.Empty);
+        }
+
+        private static GObject MakeFromHint(string pkgName, string res, string name)
+        {
+            Type kind = typeof(GObject).Assembly.GetType("FairyGUI." + res);
+            if (kind != null && typeof(GObject).IsAssignableFrom(kind))
+            {
+                return Make(kind, pkgName, null, name);
+            }
+            return Make(UIObjectFactory.Lookup(pkgName, res, true) ?? typeof(GComponent), pkgName, res, name);
+        }
+
+        private static string Hint(string key)
+        {
+            string value;
+            if (s_artHints.TryGetValue(key, out value))
+            {
+                return value;
+            }
+            string trimmed = key.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9');
+            if (trimmed.Length < key.Length && s_artHints.TryGetValue(trimmed + "#", out value))
+            {
+                return value;
+            }
+            return null;
+        }
+    }
+
+    public static class UIObjectFactory
+    {
+        private static readonly Dictionary<string, Type> s_extensions = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+
+        internal static void Drop() { s_extensions.Clear(); }
+
+        public static void SetPackageItemExtension(string url, Type type)
+        {
+            if (url != null)
+            {
+                s_extensions[url] = type;
+            }
+        }
+
+        /// <summary>The class registered for pkg/res, else (anyPackage) the one registered for res in any package.</summary>
+        internal static Type Lookup(string pkgName, string resName, bool anyPackage)
+        {
+            Type type;
+            if (s_extensions.TryGetValue(UIPackage.GetItemURL(pkgName, resName), out type) || !anyPackage)
+            {
+                return type;
+            }
+            string suffix = "/" + resName;
+            foreach (var pair in s_extensions)
+            {
+                if (pair.Key.EndsWith(suffix, StringComparison.OrdinalIgnoreCase))
+                {
+                    return pair.Value;
+                }
+            }
+            return null;
+        }
+    }
+
+    public static class UIConfig
+    {
+        public static string defaultFont = string.Empty;
+    }
+}

@@ -1,0 +1,168 @@
+// Addition of the stand-in (not in FairyGUI): prints and clicks what GRoot shows, for the start program and the tests.
+using System.Text;
+
+namespace FairyGUI
+{
+    /// <summary>
+    /// An object's label in a path is its name, else its gameObjectName (screens, layers), else for a Window its
+    /// contentPane's label, else (outside lists) its resource name, else its index in the parent (list items).
+    /// </summary>
+    public static class UITree
+    {
+        /// <summary>Indented tree of the visible objects under GRoot: label (kind) "text", icon/value, flags, controllers.</summary>
+        public static string Dump()
+        {
+            var sb = new StringBuilder();
+            foreach (var child in GRoot.inst.GetChildren())
+            {
+                DumpObject(sb, child, 0);
+            }
+            return sb.ToString();
+        }
+
+        private static void DumpObject(StringBuilder sb, GObject obj, int depth)
+        {
+            if (!obj.visible)
+            {
+                return;
+            }
+            sb.Append(' ', depth * 2).Append(Label(obj)).Append(" (").Append(obj.GetType().Name).Append(')');
+            if (!string.IsNullOrEmpty(obj.text))
+            {
+                sb.Append(" \"").Append(obj.text).Append('"');
+            }
+            if (!string.IsNullOrEmpty(obj.icon))
+            {
+                sb.Append(" icon=").Append(obj.icon);
+            }
+            var bar = obj as GProgressBar;
+            if (bar != null)
+            {
+                sb.Append(" value=").Append(bar.value).Append('/').Append(bar.max);
+            }
+            if (obj.core.selected)
+            {
+                sb.Append(" [selected]");
+            }
+            if (obj.grayed)
+            {
+                sb.Append(" [grayed]");
+            }
+            if (!obj.touchable)
+            {
+                sb.Append(" [untouchable]");
+            }
+            foreach (var c in obj.core.controllers)
+            {
+                sb.Append(" {").Append(c.name).Append('=').Append(c.selectedIndex).Append('}');
+            }
+            sb.Append('\n');
+            foreach (var child in obj.core.children.ToArray())
+            {
+                DumpObject(sb, child, depth + 1);
+            }
+        }
+
+        public static string Label(GObject obj)
+        {
+            if (!string.IsNullOrEmpty(obj.name))
+            {
+                return obj.name;
+            }
+            if (!string.IsNullOrEmpty(obj.gameObjectName))
+            {
+                return obj.gameObjectName;
+            }
+            var win = obj as Window;
+            if (win != null && win.contentPane != null)
+            {
+                return Label(win.contentPane);
+            }
+            GComponent p = obj.parent;
+            if (!string.IsNullOrEmpty(obj.core.resName) && !(p is GList))
+            {
+                return obj.core.resName;
+            }
+            return p == null ? string.Empty : p.GetChildIndex(obj).ToString();
+        }
+
+        /// <summary>
+        /// The object at a path of labels separated by '/', from GRoot's children (the first label may also name
+        /// a child of one of them, so the layer can be left out). Inside a Window the path goes on in its
+        /// contentPane. A label may also be a child index. Nothing is invented: null when absent.
+        /// </summary>
+        public static GObject Find(string path)
+        {
+            GObject current = GRoot.inst;
+            string[] parts = path.Trim('/').Split('/');
+            for (int i = 0; i < parts.Length; i++)
+            {
+                GObject next = Child(current, parts[i]);
+                if (next == null && i == 0)
+                {
+                    foreach (var layer in GRoot.inst.core.children)
+                    {
+                        next = next ?? Child(layer, parts[i]);
+                    }
+                }
+                if (next == null)
+                {
+                    return null;
+                }
+                current = next;
+            }
+            return current;
+        }
+
+        private static GObject Child(GObject parent, string label)
+        {
+            var win = parent as Window;
+            if (win != null && win.contentPane != null)
+            {
+                parent = win.contentPane;
+            }
+            GObject any = null;
+            foreach (var child in parent.core.children)
+            {
+                if (Label(child) == label)
+                {
+                    if (child.visible)
+                    {
+                        return child;
+                    }
+                    any = any ?? child;
+                }
+            }
+            int index;
+            if (any == null && int.TryParse(label, out index) && index >= 0 && index < parent.core.children.Count)
+            {
+                any = parent.core.children[index];
+            }
+            return any;
+        }
+
+        /// <summary>
+        /// Clicks the object at path if it is on stage and touchable: onTouchBegin, onTouchEnd, a check/radio
+        /// button's state change (onChanged), then onClick (bubbling to the parents; a list turns its item's click
+        /// into onClickItem with the item as data). False when there is nothing to click.
+        /// </summary>
+        public static bool Click(string path)
+        {
+            GObject obj = Find(path);
+            if (obj == null || !obj.onStage || !obj.touchable)
+            {
+                return false;
+            }
+            var input = new InputEvent { position = obj.xy };
+            obj.Bubble("onTouchBegin", new EventContext { inputEvent = input });
+            obj.Bubble("onTouchEnd", new EventContext { inputEvent = input });
+            var button = obj as GButton;
+            if (button != null)
+            {
+                button.FireClick(true);
+            }
+            obj.Bubble("onClick", new EventContext { inputEvent = input });
+            return true;
+        }
+    }
+}
