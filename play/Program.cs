@@ -23,8 +23,15 @@ static class Program
                 case "quit": return 0;
                 case "show": break;
                 case "click":
-                    if (!UITree.Click(arg))
-                        Console.WriteLine("nothing to click at " + arg);
+                    try
+                    {
+                        if (!UITree.Click(arg))
+                            Console.WriteLine("nothing to click at " + arg);
+                    }
+                    catch (Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
                     EngineLoop.RunFor(0.5f);
                     break;
                 case "key":

@@ -95,9 +95,11 @@ namespace UnityEngine
             return new string[0];
         }
 
+        /// <summary>The bundles are blank placeholders that all exist: each name gets a non-zero hash of itself.</summary>
         public Hash128 GetAssetBundleHash(string assetBundleName)
         {
-            return default(Hash128);
+            uint h = (uint)StringComparer.Ordinal.GetHashCode(assetBundleName ?? "") | 1u;
+            return new Hash128(h, 0, 0, 0);
         }
     }
 

@@ -157,6 +157,45 @@ namespace UnityEngine
             return t.Assembly == typeof(Object).Assembly;
         }
 
+        /// <summary>Unity's serializer never leaves a serialized array, list, string or [Serializable] class field null on a new component or asset.</summary>
+        internal static void InitSerializedDefaults(object o, int depth = 0)
+        {
+            if (o == null || depth > 3 || IsStubType(o.GetType()))
+            {
+                return;
+            }
+            for (Type t = o.GetType(); t != null && !IsEngineBase(t); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f) || f.GetValue(o) != null)
+                    {
+                        continue;
+                    }
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string))
+                    {
+                        f.SetValue(o, "");
+                    }
+                    else if (ft.IsArray)
+                    {
+                        f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                    }
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                    {
+                        f.SetValue(o, Activator.CreateInstance(ft));
+                    }
+                    else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft)
+                        && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        object v = Activator.CreateInstance(ft);
+                        InitSerializedDefaults(v, depth + 1);
+                        f.SetValue(o, v);
+                    }
+                }
+            }
+        }
+
         private static bool IsSerialized(FieldInfo f)
         {
             if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.IsLiteral)

@@ -162,6 +162,7 @@ namespace UnityEngine
                 return m_Transform;
             }
             Component c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.InitSerializedDefaults(c);
             AttachComponent(c);
             Lifecycle.ComponentAdded(c);
             return c;

@@ -17,6 +17,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Cloner.InitSerializedDefaults(so);
             so.Loaded();
             return so;
         }

@@ -1,0 +1,69 @@
+// Each test: its own save folder, a fresh engine and the game's static state as at launch.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    static Dictionary<FieldInfo, object> s_launch;
+
+    protected GameTest()
+    {
+        EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        EngineLoop.Reset();
+        ResetStatics();
+    }
+
+    public virtual void Dispose()
+    {
+        EngineLoop.Reset();
+        try { Directory.Delete(EngineLoop.PersistentDataPath, true); } catch (IOException) { }
+    }
+
+    /// <summary>Puts every static field of the game back to its value at launch; static caches are emptied.</summary>
+    static void ResetStatics()
+    {
+        Type[] types = typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).ToArray();
+        if (s_launch == null)
+        {
+            s_launch = new Dictionary<FieldInfo, object>();
+            foreach (Type t in types)
+            {
+                RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                foreach (FieldInfo f in StaticFields(t))
+                    s_launch[f] = f.GetValue(null);
+            }
+        }
+        foreach (KeyValuePair<FieldInfo, object> e in s_launch)
+        {
+            object now = e.Key.GetValue(null);
+            if (now is IList list && !list.IsFixedSize) list.Clear();
+            else if (now is IDictionary dic) dic.Clear();
+            if (!e.Key.IsInitOnly) e.Key.SetValue(null, e.Value);
+        }
+        foreach (Type t in types.Where(t => t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
+            typeof(Singleton<>).MakeGenericType(t).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
+    }
+
+    static IEnumerable<FieldInfo> StaticFields(Type t)
+    {
+        return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+            .Where(f => !f.IsLiteral);
+    }
+
+    /// <summary>Boots the game as the start program does and runs the given seconds of frames.</summary>
+    protected static GameManager Boot(float seconds = 1f)
+    {
+        GameManager gm = GameHost.Boot();
+        EngineLoop.RunFor(seconds);
+        return gm;
+    }
+}
