@@ -34,6 +34,11 @@ static class Program
                     }
                     EngineLoop.RunFor(0.5f);
                     break;
+                case "touch":
+                    if (!GameHost.Touch(arg))
+                        Console.WriteLine("nothing to touch at " + arg);
+                    EngineLoop.RunFor(0.5f);
+                    break;
                 case "key":
                     Input.PressKey(Input.ToKeyCode(arg));
                     EngineLoop.RunFor(0.5f);
@@ -42,7 +47,7 @@ static class Program
                     EngineLoop.RunFor(float.Parse(arg, CultureInfo.InvariantCulture));
                     break;
                 default:
-                    Console.WriteLine("commands: show, click <path>, key <name>, wait <seconds>, quit");
+                    Console.WriteLine("commands: show, click <path>, touch <object>, key <name>, wait <seconds>, quit");
                     continue;
             }
             Console.WriteLine(UITree.Dump());

@@ -231,7 +231,7 @@ public class BuyComp : UISubPanel
                                 vp_GlobalEvent.Send("PlayTowerGuide");
                                 GameUtils.UiMgr.CloseUI<ShopUI>();
                             }
-                            SkinSave.Loads().SetSkinHave(skinGroups[0], true);
+                            SkinSave.Loads().SetSkinHave(skinGroups[i], true);
                             GuideSpace.GuideSave.Loads().SetUnlock(GuideSpace.GuideSave.Unlock.Tower_1_1);
                             GuideSpace.GuideSave.Loads().SetUnlock(GuideSpace.GuideSave.Unlock.Tower_1_4);
                             GameUtils.ShowTips("购买成功");

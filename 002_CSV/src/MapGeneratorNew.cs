@@ -248,11 +248,13 @@ public class MapGeneratorNew
             VerifyResult = true;
         }
     }
+    private int m_spawnRun;
     /// <summary>
     /// 生成完整的节点地图
     /// </summary>
     private void DoNodeSpawn()
     {
+        int run = ++m_spawnRun;
         TotalCount = 0;
         for (int x = 0; x < Bound.MaxExpandX; x++)
         {
@@ -277,6 +279,9 @@ public class MapGeneratorNew
         // Main-path expansion uses the strict spacing rule, so the path never runs alongside
         // itself; on a dead end the whole map is restarted.
         this.SelfExpand(this.StartX, this.StartY, true, NodeEnum.Battle, RoadList, ref TotalCount, NeedNum, new Action(ExpandNoNodeAct), new Action(ExpandFinish));
+        // A restart (ExpandNoNodeAct) has built the whole map inside SelfExpand; this older run stops here.
+        if (run != m_spawnRun)
+            return;
 
         // Side rooms are added only after ExpandFinish has fixed the main road and its doors.
         DoFill();

@@ -13,17 +13,17 @@ public class NextLevelDoor : BasicDoor
         // Start hides the door, which also runs OnDisable and unregisters, so registration follows
         // it here.
         gameObject.SetActive(false);
-        vp_GlobalEvent.Register("OnChestOpened", OnOpen);
+        vp_GlobalEvent<ChestData, GameObject>.Register("OnChestOpened", OnOpen);
         isUpDoor = true;
     }
     private void OnDisable()
     {
-        vp_GlobalEvent.Unregister("OnChestOpened", OnOpen);
+        vp_GlobalEvent<ChestData, GameObject>.Unregister("OnChestOpened", OnOpen);
     }
-    private void OnOpen()
+    private void OnOpen(ChestData _data, GameObject _chest)
     {
         // One-shot: only the first chest opening shows the door.
-        vp_GlobalEvent.Unregister("OnChestOpened", OnOpen);
+        vp_GlobalEvent<ChestData, GameObject>.Unregister("OnChestOpened", OnOpen);
         gameObject.SetActive(true);
     }
     protected override void TriggerEvent() {

@@ -9,6 +9,7 @@ public class RepairAwardSys : Singleton<RepairAwardSys>
         if (GameUtils.InBattle == false)
         {
             AndroidPlatformGateway.RepairPay();
+            vp_GlobalEvent<int>.Unregister("OnRepairAwardComplete", RepairAwardComplete);
             vp_GlobalEvent<int>.Register("OnRepairAwardComplete", RepairAwardComplete);
         }
         else
@@ -61,7 +62,7 @@ public class RepairAwardSys : Singleton<RepairAwardSys>
                     GameUtils.ShowRewardPanel(new List<ItemInfo>(){
         	            new ItemInfo(shop.itemID,shop.num)
         	        });
-                    Singleton<SaveManager>.Instance.SaveRmbCount((int)shop.price * shop.num);
+                    Singleton<SaveManager>.Instance.SaveRmbCount((int)(shop.price * shop.num));
                 }
                 break;
             case BuyPoint.CommodityBuy:

@@ -68,7 +68,7 @@ public class SpriteUI : UIBase
 
 	public void LoadAdventureList()
 	{
-		m_panels[2].Init<UIBase>(null);
+		m_panels[2].Init(null);
 		TimeNet.ins.doneSaveTime -= LoadAdventureList;
 	}
 
@@ -135,7 +135,7 @@ public class SpriteUI : UIBase
 	{
 		if (!m_panels[panelIndex].Initialized)
 		{
-			m_panels[panelIndex].Init<UIBase>(null);
+			m_panels[panelIndex].Init(null);
 		}
 		else
 		{

@@ -33,7 +33,7 @@ public static class vp_GlobalEvent
 
     internal static void AddClearer(Action clear)
     {
-        m_Clearers.Add(clear);
+        UnityEngine.EngineLoop.OnReset += clear;
     }
 
     internal static void Add(Dictionary<string, Delegate> table, string name, Delegate callback)

@@ -28,6 +28,7 @@ namespace FairyGUI
         public string icon;
         public bool visible = true;
         public bool onStage;
+        public bool attached;
         public bool disposed;
         public float alpha = 1f;
         public bool grayed;
@@ -255,19 +256,33 @@ namespace FairyGUI
             }
         }
 
-        /// <summary>Keeps onStage in step (in the tree under GRoot and visible up the chain) and raises the stage events.</summary>
+        /// <summary>
+        /// Keeps onStage in step (in the tree under GRoot and visible up the chain) and raises the stage events, which
+        /// as in FairyGUI follow being in the tree under GRoot, not visibility (a hidden object stays on the stage).
+        /// </summary>
         internal void UpdateStage(bool parentOnStage)
         {
+            GComponent p = parent;
+            UpdateStage(parentOnStage, parentOnStage || (p != null && p.core.attached));
+        }
+
+        void UpdateStage(bool parentOnStage, bool parentAttached)
+        {
             bool now = parentOnStage && core.visible && !core.disposed;
-            if (now == core.onStage)
+            bool attached = parentAttached && !core.disposed;
+            if (now == core.onStage && attached == core.attached)
             {
                 return;
             }
             core.onStage = now;
-            Listener(now ? "onAddedToStage" : "onRemovedFromStage").Call();
+            if (attached != core.attached)
+            {
+                core.attached = attached;
+                Listener(attached ? "onAddedToStage" : "onRemovedFromStage").Call();
+            }
             foreach (var child in core.children.ToArray())
             {
-                child.UpdateStage(now);
+                child.UpdateStage(now, attached);
             }
         }
 

@@ -17,7 +17,8 @@ namespace FairyGUI
     {
         /// <summary>
         /// "package/childName" -> resource name in that package (or a FairyGUI kind such as "GProgressBar").
-        /// "package/listName[]" gives a list's default item; a trailing '#' stands for any digits.
+        /// "package/listName[]" gives a list's default item; a trailing '#' stands for any digits; "GGroup:res,res"
+        /// is a group with members of those resources.
         /// Written from the game's casts of GetChild/GetChildAt/item results.
         /// </summary>
         private static readonly Dictionary<string, string> s_artHints = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
@@ -42,7 +43,16 @@ namespace FairyGUI
             { "BattleUI/mp", "GProgressBar" },
             { "BattleUI/exp", "GProgressBar" },
             { "BattleUI/icon", "GLoader" },
+            { "BattleUI/skills", "GGroup:attckBtn,skillBtn,skillBtn,skillBtn,skillBtn" },
             { "TalentUI/item#", "TalentItem" },
+            { "TaskUI/list", "GList" },
+            { "BattleUI/BottomMenu", "GList" },
+            { "BattleUI/BottomMenu[]", "GButton" },
+            { "BattleUI/TopMenu", "GList" },
+            { "BattleUI/TopMenu[]", "GButton" },
+            { "WeaponUI/btnList", "GList" },
+            { "WeaponUI/btnList[]", "GButton" },
+            { "EquipGambleUI/gambleList", "GList" },
             { "TaskUI/list[]", "TaskItem" },
             { "MerchantUI/list[]", "MerchantItem" },
             { "EquipGambleUI/armorList[]", "ArmorSlot" },
@@ -54,6 +64,16 @@ namespace FairyGUI
             { "DebugUI/BtnList1[]", "GButton" },
             { "DebugUI/BtnList2[]", "GButton" },
             { "DebugUI/BtnList3[]", "GButton" },
+        };
+
+        /// <summary>Lists whose items the art places (the code reads numChildren, never sets numItems): "package/listName" -> count.</summary>
+        private static readonly Dictionary<string, int> s_placedItems = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
+        {
+            { "TaskUI/list", 3 },
+            { "BattleUI/BottomMenu", 4 },
+            { "BattleUI/TopMenu", 4 },
+            { "WeaponUI/btnList", 3 },
+            { "EquipGambleUI/gambleList", 8 },
         };
 
         private static readonly Dictionary<string, UIPackage> s_packages = new Dictionary<string, UIPackage>(StringComparer.OrdinalIgnoreCase);
@@ -173,9 +193,29 @@ namespace FairyGUI
         internal static GObject MakeChild(GComponent owner, string name)
         {
             string hint = Hint(owner.core.pkgName + "/" + name);
+            if (hint != null && hint.StartsWith("GGroup:"))
+            {
+                // a group: its members (resource names) are added to the owner beside it
+                var group = (GGroup)Make(typeof(GGroup), owner.core.pkgName, null, name);
+                string[] members = hint.Substring(7).Split(',');
+                for (int i = 0; i < members.Length; i++)
+                {
+                    owner.AddChild(MakeFromHint(owner.core.pkgName, members[i], members[i] + i)).group = group;
+                }
+                return group;
+            }
             if (hint != null)
             {
-                return MakeFromHint(owner.core.pkgName, hint, name);
+                GObject made = MakeFromHint(owner.core.pkgName, hint, name);
+                int placed;
+                if (made is GList && s_placedItems.TryGetValue(owner.core.pkgName + "/" + name, out placed))
+                {
+                    for (int i = 0; i < placed; i++)
+                    {
+                        ((GList)made).AddChild(MakeListItem((GList)made));
+                    }
+                }
+                return made;
             }
             Type ext = UIObjectFactory.Lookup(owner.core.pkgName, name, false);
             return Make(ext ?? typeof(GObject), owner.core.pkgName, ext != null ? name : null, name);

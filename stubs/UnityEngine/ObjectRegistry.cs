@@ -16,7 +16,8 @@ namespace UnityEngine
 
         internal static void Add(Object o)
         {
-            if (o is GameObject || o is Component)
+            // The manifest lives in AssetBundleMgr's static readonly field for the whole process: Reset keeps it.
+            if (o is GameObject || o is Component || o is AssetBundleManifest)
             {
                 return;
             }

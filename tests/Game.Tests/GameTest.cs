@@ -20,6 +20,9 @@ public abstract class GameTest : IDisposable
         EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         EngineLoop.Reset();
         ResetStatics();
+        // the host's prefabs and scenes are installed by Boot (after a test's own provider, if any)
+        Resources.Provider = null;
+        UnityEngine.SceneManagement.SceneManager.SceneBuilder = null;
     }
 
     public virtual void Dispose()
@@ -57,6 +60,34 @@ public abstract class GameTest : IDisposable
     {
         return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
             .Where(f => !f.IsLiteral);
+    }
+
+    /// <summary>A later launch: a fresh engine and statics on the same saves, then Boot.</summary>
+    protected static GameManager Relaunch(float seconds = 1f)
+    {
+        EngineLoop.Reset();
+        ResetStatics();
+        Resources.Provider = null;
+        UnityEngine.SceneManagement.SceneManager.SceneBuilder = null;
+        return Boot(seconds);
+    }
+
+    /// <summary>
+    /// A new player's way to the camp as the start program takes it: the intro video skipped, the title's enter
+    /// button, then the exit door of each of the two tutorial rooms.
+    /// </summary>
+    protected static void BootToCamp()
+    {
+        Boot(3f);
+        FairyGUI.UITree.Click("FullScreenSkip/btn");
+        EngineLoop.RunFor(4f);
+        FairyGUI.UITree.Click("InitialScreen/EnterBtn");
+        EngineLoop.RunFor(5f);
+        for (int i = 0; i < 2; i++)
+        {
+            GameHost.Touch("DoorRight/EnterPos");
+            EngineLoop.RunFor(5f);
+        }
     }
 
     /// <summary>Boots the game as the start program does and runs the given seconds of frames.</summary>

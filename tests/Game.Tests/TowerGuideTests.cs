@@ -1,0 +1,115 @@
+// J41 the tower (door, TowerUI, floors, results, daily reset) and J07 the guide (steps from GuideInfo, GuideUI, unlocks).
+using System;
+using System.Linq;
+using FairyGUI;
+using GuideSpace;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Xunit.Abstractions;
+
+public class TowerGuideTests : GameTest
+{
+    readonly ITestOutputHelper m_out;
+    readonly Servers.GameServers m_servers = Servers.GameServers.Start();
+    public TowerGuideTests(ITestOutputHelper o) { m_out = o; }
+
+    public override void Dispose()
+    {
+        m_servers.Dispose();
+        base.Dispose();
+    }
+
+    /// <summary>Boots past the intro video and enters the camp from the title screen, the guide level already done.</summary>
+    static void ToCamp()
+    {
+        Boot(25f);
+        GameUtils.GetModule<GuideManager>().m_save.SaveGuideLevel();
+        Assert.True(UITree.Click("NormalLayer/InitialScreen/EnterBtn"));
+        EngineLoop.RunUntil(() => GameUtils.Hero != null && GameUtils.BattleUi != null, 1200);
+        EngineLoop.RunFor(2f);
+    }
+
+    /// <summary>The camp's tower door, touched by the hero: the trigger message the physics engine sends.</summary>
+    static void TouchTowerDoor()
+    {
+        var door = new GameObject("TowerDoor");
+        door.AddComponent<BoxCollider2D>().isTrigger = true;
+        door.AddComponent<TowerDoor>();
+        EngineLoop.Step(2);
+        door.SendMessage("OnTriggerEnter2D", GameUtils.Hero.GetComponent<Collider2D>());
+        EngineLoop.RunFor(1f);
+    }
+
+    static string Text(string path) => UITree.Find(path)?.text;
+
+    [Fact]
+    public void BootShowsGuideDialogueAndCampEntryUnlocksAndGivesDiamonds()
+    {
+        Boot(25f);
+        Assert.StartsWith("欢迎来到彩虹村", Text("FixLayer/GuideUI/Dialogue/0/L/title"));
+        EngineLoop.RunFor(4f);
+        Assert.Equal(2, GuideSave.Loads().stepsId);
+        int diamonds = GameUtils.GetCurrency(AssetType.DIAMOND);
+        GameUtils.GetModule<GuideManager>().m_save.SaveGuideLevel();
+        Assert.True(UITree.Click("NormalLayer/InitialScreen/EnterBtn"));
+        EngineLoop.RunUntil(() => GuideSave.Loads().GetUnlock(GuideSave.Unlock.store), 1200);
+        EngineLoop.RunFor(1f);
+        Assert.True(GuideSave.Loads().GetUnlock(GuideSave.Unlock.level_1_0));
+        Assert.True(GuideSave.Loads().GetUnlock(GuideSave.Unlock.spirit));
+        Assert.Equal(diamonds + 50, GameUtils.GetCurrency(AssetType.DIAMOND));
+        Assert.Equal(0, GuideSave.Loads().stepsId);
+    }
+
+    [Fact]
+    public void TowerDoorOpensTowerUiAndChallengeEntersFloorOne()
+    {
+        ToCamp();
+        GuideSave.Loads().SetUnlock(GuideSave.Unlock.Tower_1_1);
+        TouchTowerDoor();
+        Assert.Equal("3[color=#FFFFFF]/3[/color]", Text("NormalLayer/TowerUI/num"));
+        Assert.True(UITree.Click("NormalLayer/TowerUI/challengeBtn"));
+        EngineLoop.RunFor(3f);
+        Assert.True(Singleton<SaveManager>.Instance.IsInTower());
+        Assert.Equal(2, TowerSave.Loads().towernum);
+        Assert.Contains("Loading", SceneManager.LoadHistory);
+        Assert.StartsWith("tower_", SceneManager.LoadHistory.Last());
+        EngineLoop.RunUntil(() => UITree.Find("NormalLayer/TowerPanel") != null, 600);
+        Assert.Equal("目前层数:1层", Text("NormalLayer/TowerPanel/layer"));
+    }
+
+    [Theory]
+    [InlineData(1, 3)]
+    [InlineData(0, 0)]
+    public void TimeServerDayDecidesAttemptReset(int daysSinceRefresh, int attemptsAfter)
+    {
+        ToCamp();
+        GuideSave.Loads().SetUnlock(GuideSave.Unlock.Tower_1_1);
+        TowerSave save = TowerSave.Loads();
+        save.towernum = 0;
+        save.buynum = 0;
+        save.refreshtime = TimeTool.GetNow(DateTime.Now.AddDays(-daysSinceRefresh));
+        TouchTowerDoor();
+        EngineLoop.RunFor(2f);
+        Assert.Equal(attemptsAfter, save.towernum);
+        Assert.Equal(attemptsAfter, save.buynum);
+    }
+
+    [Fact]
+    public void FloorClearShowsAwardAndNextGoesUpAFloor()
+    {
+        ToCamp();
+        GuideSave.Loads().SetUnlock(GuideSave.Unlock.Tower_1_1);
+        GuideSave.Loads().SetUnlock(GuideSave.Unlock.Tower_1_4);
+        TouchTowerDoor();
+        Assert.True(UITree.Click("NormalLayer/TowerUI/challengeBtn"));
+        EngineLoop.RunUntil(() => UITree.Find("NormalLayer/TowerPanel") != null, 600);
+        GameUtils.Scene.TowerSuccess();
+        EngineLoop.RunFor(1f);
+        Assert.Equal("1层", Text("NormalLayer/TowerLayerAward/layer"));
+        Assert.True(TowerSave.Loads().GetAllRoom(1).IsSuccess);
+        Assert.True(UITree.Click("NormalLayer/TowerLayerAward/nexBtn"));
+        EngineLoop.RunFor(5f);
+        Assert.Equal("目前层数:2层", Text("NormalLayer/TowerPanel/layer"));
+    }
+}
