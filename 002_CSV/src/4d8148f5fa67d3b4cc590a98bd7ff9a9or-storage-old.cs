@@ -488,6 +488,7 @@ public class ItemManager : IGameModule
 
     public void OnModuleInitComplete()
     {
+        Singleton<CurrencyVerify>.Instance.Init();
     }
 
     public void OnModuleUpdate()
@@ -511,6 +512,7 @@ public class ItemManager : IGameModule
         var entity = GetItemEntity(id);
         entity.Count += count;
         Save.SetItem(entity);
+        CurrencyRecord(id, count);
         // Type 1 items are currencies; each change to them raises CurrencyChange for the UI.
         if (entity.Data.type == 1)
         {

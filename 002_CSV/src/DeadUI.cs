@@ -181,7 +181,7 @@ public class DeadUI : UIBase
 		MonoSingleton<GameManager>.Instance.platformGateway.SendEvent("LevelUse", new object[]
 		{
 			"failed",
-			string.Format("{0}_{1}", mapData.Item1, mapData.Item2 + 1)
+			string.Format("{0}_{1}", mapData?.Item1, mapData?.Item2 + 1)
 		});
 		// Inside a tower the tower quits and its panel closes. Other battles quit the room.
 		// Outside battle, returning counts as a revive.
@@ -207,6 +207,8 @@ public class DeadUI : UIBase
 		if (!GameUtils.InBattle)
 		{
 			this.DoRevive();
+			base.Close(10f);
+			return;
 		}
 		if (this.m_revivedNum == 0)
 		{
@@ -258,7 +260,7 @@ public class DeadUI : UIBase
 		UniRx.Tuple<int, int> mapData = Singleton<SaveManager>.Instance.GetMapData<UniRx.Tuple<int, int>>(SaveManager.MapSaveKey.Diff);
 		MonoSingleton<GameManager>.Instance.platformGateway.SendEvent("PlayerRevive", new object[]
 		{
-			string.Format("{0}_{1}", mapData.Item1, mapData.Item2 + 1)
+			string.Format("{0}_{1}", mapData?.Item1, mapData?.Item2 + 1)
 		});
 	}
 }

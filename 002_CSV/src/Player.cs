@@ -116,7 +116,7 @@ public class Player : Role
         var data = Singleton<SaveManager>.Instance.GetMapData<Tuple<int, int>>(SaveManager.MapSaveKey.Diff);
         // The second number is sent one higher than stored, so a saved pair (2, 0) is reported as
         // "2_1".
-        MonoSingleton<GameManager>.Instance.platformGateway.SendEvent("PlayerDead", string.Format("{0}_{1}", data.Item1, data.Item2 + 1));
+        MonoSingleton<GameManager>.Instance.platformGateway.SendEvent("PlayerDead", string.Format("{0}_{1}", data?.Item1, data?.Item2 + 1));
         vp_GlobalEvent.Send("OnPlayerDie");
         // Inside the tower with a revive count of exactly 4 the tower result panel is shown as a
         // loss instead of the normal death UI.

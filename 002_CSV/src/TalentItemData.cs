@@ -61,7 +61,7 @@ public class TalentItemData
 
         WpnTalent.line data = WpnTalent.getline(string.Format("{0}{1:D2}", _id, 1)); //1级的ID
         this.Name = data.Name;
-        this.ActiveType = data.Active; //1主动技能 2被动技能 
+        this.ActiveType = data.Active; //1主动技能 0被动技能 
         if (this.ActiveType == 1)
         {
             //如果类型是主动技能

@@ -109,6 +109,7 @@ namespace BestHTTP
 
         private async Task Run(Uri target, int generation)
         {
+            System.Threading.Interlocked.Increment(ref UnityEngine.EngineLoop.PendingRequests);
             try
             {
                 using HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(MethodType.ToString().ToUpperInvariant()), target);
@@ -155,6 +156,10 @@ namespace BestHTTP
             catch (Exception e)
             {
                 Finish(null, e, generation);
+            }
+            finally
+            {
+                System.Threading.Interlocked.Decrement(ref UnityEngine.EngineLoop.PendingRequests);
             }
         }
 

@@ -17,7 +17,7 @@ namespace FairyGUI
     {
         /// <summary>
         /// "package/childName" -> resource name in that package (or a FairyGUI kind such as "GProgressBar").
-        /// "package/listName[]" gives a list's default item; a trailing '#' stands for any digits; "GGroup:res,res"
+        /// "package/listName[]" (or "package/parentName/listName[]") gives a list's default item; a trailing '#' stands for any digits; "GGroup:res,res"
         /// is a group with members of those resources.
         /// Written from the game's casts of GetChild/GetChildAt/item results.
         /// </summary>
@@ -45,6 +45,16 @@ namespace FairyGUI
             { "BattleUI/icon", "GLoader" },
             { "BattleUI/skills", "GGroup:attckBtn,skillBtn,skillBtn,skillBtn,skillBtn" },
             { "TalentUI/item#", "TalentItem" },
+            { "TalentUI/bgGroup", "GGroup:bg,bg,bg" },
+            { "TalentUI/conGroup", "GGroup:con,con,con" },
+            { "TalentUI/skills", "GGroup:GLabel,GLabel,GLabel,GLabel,GLabel" },
+            { "PlayerUI/labList", "GList" },
+            { "PlayerUI/labList[]", "GButton" },
+            { "PlayerUI/SkinPanel/list[]", "GButton" },
+            { "WeaponUI/attrList", "GList" },
+            { "WeaponUI/attrList[]", "GButton" },
+            { "RebuildWindow/attrList", "GList" },
+            { "RebuildWindow/attrList[]", "GButton" },
             { "TaskUI/list", "GList" },
             { "BattleUI/BottomMenu", "GList" },
             { "BattleUI/BottomMenu[]", "GButton" },
@@ -54,6 +64,7 @@ namespace FairyGUI
             { "WeaponUI/btnList[]", "GButton" },
             { "EquipGambleUI/gambleList", "GList" },
             { "TaskUI/list[]", "TaskItem" },
+            { "MerchantUI/list", "GList" },
             { "MerchantUI/list[]", "MerchantItem" },
             { "EquipGambleUI/armorList[]", "ArmorSlot" },
             { "EquipGambleUI/gambleList[]", "GambleSlot" },
@@ -70,6 +81,10 @@ namespace FairyGUI
         private static readonly Dictionary<string, int> s_placedItems = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
         {
             { "TaskUI/list", 3 },
+            { "MerchantUI/list", 4 },
+            { "PlayerUI/labList", 3 },
+            { "WeaponUI/attrList", 4 },
+            { "RebuildWindow/attrList", 4 },
             { "BattleUI/BottomMenu", 4 },
             { "BattleUI/TopMenu", 4 },
             { "WeaponUI/btnList", 3 },
@@ -224,7 +239,8 @@ namespace FairyGUI
         /// <summary>A new item for a list whose art is absent.</summary>
         internal static GObject MakeListItem(GList list)
         {
-            string hint = Hint(list.core.pkgName + "/" + list.name + "[]");
+            string hint = Hint(list.core.pkgName + "/" + list.parent?.name + "/" + list.name + "[]")
+                ?? Hint(list.core.pkgName + "/" + list.name + "[]");
             if (hint == null && !string.IsNullOrEmpty(list.defaultItem))
             {
                 string pkgName, resName;

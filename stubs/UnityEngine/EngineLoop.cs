@@ -13,6 +13,12 @@ namespace UnityEngine
         /// <summary>Seconds per frame before Time.timeScale.</summary>
         public static float FrameSeconds = 1f / 60f;
 
+        /// <summary>
+        /// Real HTTP requests in flight (WWW, BestHTTP). While one is, a frame lasts at least its real time, so the
+        /// game's frame-time timeouts (TimeNet's 2 s) cannot run out before a local server has had time to answer.
+        /// </summary>
+        public static int PendingRequests;
+
         /// <summary>Folder of the game's Resources (Resources.Load reads files below it). Setting: GAME_DATA_DIR.</summary>
         public static string ResourcesPath = Environment.GetEnvironmentVariable("GAME_DATA_DIR")
             ?? System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
@@ -128,6 +134,10 @@ namespace UnityEngine
             InFrame = true;
             try
             {
+                if (System.Threading.Volatile.Read(ref PendingRequests) > 0)
+                {
+                    System.Threading.Thread.Sleep((int)(FrameSeconds * 1000));
+                }
                 Input.BeginFrame();
                 Time.Advance(FrameSeconds);
                 Guard(SceneManager.ProcessPending);

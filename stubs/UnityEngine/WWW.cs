@@ -88,6 +88,7 @@ namespace UnityEngine
                 r.Error = "Cannot resolve destination host";
                 return r;
             }
+            System.Threading.Interlocked.Increment(ref EngineLoop.PendingRequests);
             try
             {
                 using (HttpRequestMessage msg = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, target))
@@ -126,6 +127,10 @@ namespace UnityEngine
             catch (Exception e)
             {
                 r.Error = e.Message;
+            }
+            finally
+            {
+                System.Threading.Interlocked.Decrement(ref EngineLoop.PendingRequests);
             }
             return r;
         }

@@ -10,70 +10,20 @@ using Xunit;
 
 public class BattleTests : GameTest
 {
-    /// <summary>Boots; the monster prefabs join the host's prefabs.</summary>
-    static GameManager BootBattle()
-    {
-        GameManager gm = Boot();
-        Func<string, Type, UnityEngine.Object> host = Resources.Provider;
-        Resources.Provider = (n, t) => Prefab(n, t) ?? host?.Invoke(n, t);
-        return gm;
-    }
-
     /// <summary>
-    /// Boots, runs the first-room set-up the loading screen starts (RoomManager.InitMap: hero, BattleUI) and enters
-    /// chapter 1 as ChapterUI's enter button does; the entry room's scene is loaded and its monsters spawned.
+    /// The player's way into chapter 1: the camp (title, tutorial rooms), the chapter door, ChapterUI's enter button;
+    /// the entry room's scene is loaded and its monsters spawned.
     /// </summary>
-    static RoomManager EnterChapter()
+    internal static RoomManager EnterChapter()
     {
-        BootBattle();
-        RoomManager rm = GameUtils.GetModule<RoomManager>();
-        GameUtils.GetModule<GuideManager>().m_save.SaveGuideLevel(); // a player past the guide level
-        rm.InitMap();
-        EngineLoop.RunFor(3f);
-        FairyGUI.UITree.Click("NormalLayer/ActBaseUI/closeBtn"); // the camp's log-in pop-up
-        EngineLoop.RunFor(0.5f);
-        rm.EnterChapter(1, 0);
+        BootToCamp();
+        Assert.True(GameHost.Touch("ChapterDoor_1(Clone)"));
+        EngineLoop.RunFor(1f);
+        Assert.True(FairyGUI.UITree.Click("ChapterUI/enterBtn"));
         EngineLoop.RunFor(5f);
-        return rm;
-    }
-
-    /// <summary>The prefabs battle loads by name: monsters (EnemAttr.Prefab), their name plate, the drops (Items.dropPrefab).</summary>
-    static UnityEngine.Object Prefab(string name, Type type)
-    {
-        if (type != typeof(GameObject) && type != typeof(UnityEngine.Object)) return null;
-        if (CSV.Items.Instance().Datadic.Keys.Any(k => CSV.Items.getline(k).dropPrefab == name))
-        {
-            var drop = new GameObject(name);
-            drop.AddComponent<BoxCollider2D>().isTrigger = true;
-            drop.AddComponent<FairyGUI.UIPanel>().packageName = "Item";
-            drop.AddComponent<ItemBase>();
-            return drop;
-        }
-        if (name.EndsWith("EnemyTagUi"))
-        {
-            var tag = new GameObject("EnemyTagUi");
-            tag.AddComponent<EnemyTagUi>();
-            return tag;
-        }
-        if (CSV.EnemAttr.Instance().Datadic.Keys.Any(k => CSV.EnemAttr.getline(k).Prefab == name))
-            return MonsterPrefab(name);
-        return null;
-    }
-
-    static GameObject MonsterPrefab(string name)
-    {
-        var go = new GameObject(name);
-        var avatarGo = new GameObject("avatar");
-        avatarGo.transform.SetParent(go.transform);
-        avatarGo.AddComponent<SkeletonAnimation>();
-        var tagPos = new GameObject("TagUipos");
-        tagPos.transform.SetParent(go.transform);
-        Monster m = go.AddComponent<Monster>();
-        m.avatar = avatarGo.AddComponent<Avatar>();
-        m.TagUipos = tagPos.transform;
-        m.boneAttachments = new Role.BoneAttachment[0];
-        m.roleCamp = CampType.MONSTER;
-        return go;
+        FairyGUI.UITree.Click("NormalLayer/ActBaseUI/closeBtn"); // the sign-in pop-up, if the room's load opened it
+        EngineLoop.RunFor(0.5f);
+        return GameUtils.GetModule<RoomManager>();
     }
 
     /// <summary>
@@ -98,8 +48,35 @@ public class BattleTests : GameTest
         return scene;
     }
 
+    /// <summary>The player clears each room on the way and walks through its door (BFS over the rooms' doors) to the target room.</summary>
+    static MapScene WalkTo(RoomManager rm, NodeData target)
+    {
+        while (rm.CurRoom != target)
+        {
+            var prev = new Dictionary<NodeData, (NodeData from, MapDir door)> { [rm.CurRoom] = (null, MapDir.Null) };
+            var queue = new Queue<NodeData>(new[] { rm.CurRoom });
+            while (queue.Count > 0)
+            {
+                NodeData n = queue.Dequeue();
+                foreach (MapDir d in n.Doors)
+                {
+                    NodeData next = rm.GetRoomByDoor(n, d);
+                    if (next != null && !prev.ContainsKey(next)) { prev[next] = (n, d); queue.Enqueue(next); }
+                }
+            }
+            NodeData step = target;
+            while (prev[step].from != rm.CurRoom) step = prev[step].from;
+            KillAll();
+            Assert.True(GameHost.Touch("Door" + prev[step].door + "/EnterPos"));
+            EngineLoop.RunFor(5f);
+            FairyGUI.UITree.Click("NormalLayer/ActBaseUI/closeBtn");
+            EngineLoop.RunFor(0.5f);
+        }
+        return rm.GameScene;
+    }
+
     /// <summary>A preset hit as a trap or a release object deals it (AttackArgs.damage set, no attacker).</summary>
-    static int Hit(Role target, int damage)
+    internal static int Hit(Role target, int damage)
     {
         var skill = ScriptableObject.CreateInstance<AttackSkill>();
         var args = new AttackArgs { damage = damage };
@@ -110,7 +87,7 @@ public class BattleTests : GameTest
     }
 
     /// <summary>Kills the room's monsters (they die 2 s after their HP reaches 0).</summary>
-    static void KillAll()
+    internal static void KillAll()
     {
         foreach (Monster m in Singleton<EnemyMgr>.Instance.CurMonstersInfo.ToList())
             Assert.True(Hit(m, 100000) > 0);
@@ -118,7 +95,7 @@ public class BattleTests : GameTest
     }
 
     /// <summary>An FSM on the object whose only state runs the given actions (FSM templates are assets: none are written).</summary>
-    static void RunFsm(GameObject go, string name, params FsmStateAction[] actions)
+    internal static void RunFsm(GameObject go, string name, params FsmStateAction[] actions)
     {
         var fsm = go.AddComponent<PlayMakerFSM>();
         fsm.Fsm = new Fsm { Name = name, States = new[] { new FsmState { Name = "run", Actions = actions } } };
@@ -129,8 +106,15 @@ public class BattleTests : GameTest
     [Fact]
     public void ChapterMapHasEntryMainRoadAndBossRoom()
     {
-        BootBattle();
+        Boot();
         CSV.Chapter.line chapter = GenericDataHolder.MapDic[1][0];
+        // many builds: a dead end restarts the build inside itself (ExpandNoNodeAct), which must not fill the map twice
+        for (int run = 0; run < 30; run++)
+            CheckMap(chapter);
+    }
+
+    static void CheckMap(CSV.Chapter.line chapter)
+    {
         var gen = new MapGeneratorNew();
         NodeData entry = gen.RefreshData(chapter);
         List<NodeData> rooms = gen.TotalMap.Cast<NodeData>().Where(n => n.NodeType != NodeEnum.Null).ToList();
@@ -182,6 +166,40 @@ public class BattleTests : GameTest
         Assert.All(monsters, m => Assert.NotNull(m.Nameplate));
     }
 
+    // J46: the hero's sword strike (skill 10001) as the attack FSM actions deal it: damage from the attributes
+    [Fact]
+    public void HeroStrikeDamagesAMonsterFromTheAttributes()
+    {
+        EnterChapter();
+        Player hero = GameUtils.Hero;
+        Monster target = Singleton<EnemyMgr>.Instance.CurMonstersInfo.First();
+        float hp = target.GetCurAttr().Hp;
+        var skill = Resources.Load<AttackSkill>("Skills/Skill10001");
+        int total = 0;
+        for (int i = 0; i < 10; i++)
+        {
+            int damage = 0;
+            bool crit = false, block = false;
+            BattleAttack.GetDamages(ref damage, ref crit, target.battleObj, hero.battleObj, skill, new AttackArgs(), ref block, 0f);
+            total += damage;
+        }
+        Assert.True(total > 0);
+        Assert.Equal(Math.Max(0f, hp - total), target.GetCurAttr().Hp, 0.5f);
+    }
+
+    // J44 elite room: the map's weighted types (1001: groups 1|2 at 0.6|0.4) fill the slots, plus one elite of Chapter.eliteMonType
+    [Fact]
+    public void EliteRoomSpawnsOneEliteBesideTheWeightedMonsters()
+    {
+        RoomManager rm = EnterChapter();
+        KillAll();
+        GoToRoom(rm, new NodeData("1001", NodeEnum.Elite));
+        List<Monster> monsters = Singleton<EnemyMgr>.Instance.CurMonstersInfo;
+        Assert.InRange(monsters.Count, 3 + 1, 5 + 1);
+        Assert.Equal(2001, Assert.Single(monsters, m => m.monsterType == MonsterType.Elite_2).ID);
+        Assert.All(monsters.Where(m => m.ID != 2001), m => Assert.Contains(m.ID, new[] { 1001, 1002, 1003 }));
+    }
+
     // J51 (with J46 preset damage and J50 monster death)
     [Fact]
     public void KillingTheLastMonsterClearsTheRoom()
@@ -201,8 +219,7 @@ public class BattleTests : GameTest
     public void KillingTheBossRecordsTheChapterClear()
     {
         RoomManager rm = EnterChapter();
-        KillAll();
-        MapScene scene = GoToRoom(rm, rm.TotalMap.Cast<NodeData>().Single(n => n.NodeType == NodeEnum.Boss));
+        MapScene scene = WalkTo(rm, rm.TotalMap.Cast<NodeData>().Single(n => n.NodeType == NodeEnum.Boss));
         Monster boss = Assert.Single(Singleton<EnemyMgr>.Instance.CurMonstersInfo);
         Assert.Equal(3001, boss.ID);
         Hit(boss, 1000000);
@@ -217,8 +234,7 @@ public class BattleTests : GameTest
     public void BossDropsArePickedUpIntoTheBag()
     {
         RoomManager rm = EnterChapter();
-        KillAll();
-        MapScene scene = GoToRoom(rm, rm.TotalMap.Cast<NodeData>().Single(n => n.NodeType == NodeEnum.Boss));
+        MapScene scene = WalkTo(rm, rm.TotalMap.Cast<NodeData>().Single(n => n.NodeType == NodeEnum.Boss));
         int armors = Singleton<BagMgr>.Instance.GetBagArmorCount();
         Monster boss = Singleton<EnemyMgr>.Instance.CurMonstersInfo.Single();
         Hit(boss, 1000000);
@@ -252,6 +268,77 @@ public class BattleTests : GameTest
         Assert.True(hero.CurAttr(AttrType.Atk) > atk);
         EngineLoop.RunFor(30f);
         Assert.Equal(atk, hero.CurAttr(AttrType.Atk));
+    }
+
+    // J49: the hero walks into a trap trigger; the stab trap it lists warns, then opens
+    [Fact]
+    public void TrapTriggerStartsItsStabTrap()
+    {
+        EnterChapter();
+        var stabGo = new GameObject("TrapStab");
+        stabGo.transform.SetParent(GameUtils.Scene.transform);
+        stabGo.AddComponent<BoxCollider2D>().isTrigger = true;
+        var anim = new GameObject("anim").AddComponent<SkeletonAnimation>();
+        anim.transform.SetParent(stabGo.transform);
+        TrapStab stab = stabGo.AddComponent<TrapStab>();
+        var trigger = new GameObject("TrapTrigger");
+        trigger.transform.SetParent(GameUtils.Scene.transform);
+        trigger.AddComponent<BoxCollider2D>().isTrigger = true;
+        trigger.AddComponent<TrapTrigger>().traps = new TrapBase[] { stab };
+        EngineLoop.Step(2);
+        trigger.SendMessage("OnTriggerEnter2D", GameUtils.Hero.GetComponent<BoxCollider2D>());
+        EngineLoop.Step(1);
+        Assert.StartsWith("pre_attack", anim.AnimationName);
+        EngineLoop.RunFor(stab.warningTime + 0.2f);
+        Assert.StartsWith("attack", anim.AnimationName);
+    }
+
+    // J49 damage: an attack trap hurts the hero it touches (through the hero's "beaten" FSM)
+    [Fact]
+    public void AttackTrapHurtsTheHero()
+    {
+        EnterChapter();
+        Player hero = GameUtils.Hero;
+        var trap = new GameObject("AttackTrap");
+        trap.transform.SetParent(GameUtils.Scene.transform);
+        trap.AddComponent<BoxCollider2D>().isTrigger = true;
+        var skill = ScriptableObject.CreateInstance<AttackSkill>();
+        skill.attacks = new[] { new AttackArgs { damage = 30 } };
+        trap.AddComponent<AttackTrap>().skill = skill;
+        EngineLoop.Step(2);
+        float hp = hero.GetCurAttr().Hp;
+        trap.SendMessage("OnTriggerEnter2D", hero.GetComponent<BoxCollider2D>());
+        Assert.InRange(hp - hero.GetCurAttr().Hp, 20f, 40f);
+        Assert.NotNull(PlayMakerFSM.FindFsmOnGameObject(hero.gameObject, "beaten").Fsm.GetFsmObject("damageArgs").Value);
+    }
+
+    /// <summary>A touch event at a screen position, as the FairyGUI stage sends it.</summary>
+    static void Touch(FairyGUI.EventListener listener, Vector2 pos)
+    {
+        var ctx = new FairyGUI.EventContext();
+        typeof(FairyGUI.EventContext).GetProperty("inputEvent").SetValue(ctx, new FairyGUI.InputEvent { position = pos });
+        typeof(FairyGUI.EventListener).GetMethod("Invoke", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(listener, new object[] { ctx });
+    }
+
+    // J45: dragging BattleUI's joystick to the right drives the hero's move FSM (InputMove) to the right; releasing stops it
+    [Fact]
+    public void JoystickDragMovesTheHero()
+    {
+        EnterChapter();
+        Player hero = GameUtils.Hero;
+        RunFsm(hero.gameObject, "move", new InputMove());
+        Joystick joy = GameUtils.BattleUi.joystick;
+        Vector2 center = joy.GetChild("center").position;
+        float x = hero.transform.position.x;
+        Touch(joy.onTouchBegin, new Vector2(center.x, 200f));
+        Touch(joy.onTouchMove, new Vector2(center.x + 100f, center.y));
+        EngineLoop.RunFor(1f);
+        float moved = hero.transform.position.x - x;
+        Assert.InRange(moved, hero.CurAttr(AttrType.MoSpd) * 0.8f, hero.CurAttr(AttrType.MoSpd) * 1.2f);
+        Touch(joy.onTouchEnd, new Vector2(center.x + 100f, center.y));
+        x = hero.transform.position.x;
+        EngineLoop.RunFor(0.5f);
+        Assert.Equal(x, hero.transform.position.x);
     }
 
     // J50

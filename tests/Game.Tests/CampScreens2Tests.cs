@@ -1,76 +1,27 @@
 using System;
-using System.Linq;
-using Spine.Unity;
 using BayatGames.SaveGamePro;
-using System.Reflection;
 using FairyGUI;
 using UnityEngine;
 using Xunit;
 
 public class CampScreens2Tests : GameTest
 {
-    // AssetBundleMgr keeps its manifest in a static readonly field, which the engine reset marks destroyed
-    // after the first test of the run; it is the same asset, so it is kept alive here.
-    public CampScreens2Tests()
-    {
-        const BindingFlags any = BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic;
-        object manifest = typeof(AssetBundleMgr).GetField("mainfest", any).GetValue(null);
-        typeof(UnityEngine.Object).GetField("m_Destroyed", any).SetValue(manifest, false);
-    }
-
-    /// <summary>Boots to the camp (BattleUI with the hero).</summary>
+    /// <summary>A new player's way to the camp; the login pop-up closed as the player does.</summary>
     static void Camp()
     {
-        Boot(3);
-        Func<string, Type, UnityEngine.Object> host = Resources.Provider;
-        Resources.Provider = (path, type) => Prefab(host?.Invoke(path, type), path.Substring(path.LastIndexOf('/') + 1));
-        if (GameUtils.Hero == null)
-        {
-            try { GameUtils.GetModule<RoomManager>().InitMap(); } catch (Exception) { }
-            EngineLoop.RunFor(1f);
-        }
-    }
-
-    /// <summary>
-    /// Prefabs the camp screens read besides what the start gives (ask: move to GameHost.Prefab): the hero's Spine
-    /// child (PlayerUI preview), the sprites' show models and the pet (SpriteAssistant with its skeleton and panel).
-    /// </summary>
-    static bool s_inProvider;
-
-    static UnityEngine.Object Prefab(UnityEngine.Object given, string name)
-    {
-        if (given is GameObject hero && name == "Player")
-        {
-            var spine = new GameObject("Spine GameObject (houzi)");
-            spine.transform.SetParent(hero.transform, false);
-            spine.AddComponent<SkeletonAnimation>();
-            spine.AddComponent<MeshRenderer>();
-            for (int i = 0; i < 8; i++) new GameObject("part" + i).transform.SetParent(spine.transform, false);
-            var follow = new GameObject("SpriteFollowPos");
-            follow.transform.SetParent(hero.transform, false);
-            hero.GetComponent<Player>().SpriteFollowPos = follow.transform;
-            return hero;
-        }
-        if (given != null || s_inProvider) return given;
-        s_inProvider = true;
-        bool pet = CSV.SpriteInfo.Instance().Datadic.Values.Any(l => name == l["Prefab"]);
-        s_inProvider = false;
-        if (!pet && !name.EndsWith("_show") && !name.EndsWith("forui"))
-            return given;
-        var go = new GameObject(name);
-        go.AddComponent<MeshRenderer>();
-        var skel = go.AddComponent<SkeletonAnimation>();
-        if (pet)
-        {
-            go.AddComponent<PlayMakerFSM>();
-            var assistant = go.AddComponent<SpriteAssistant>();
-            assistant.skel = skel;
-            assistant.uiPanel = go.AddComponent<UIPanel>();
-        }
-        return go;
+        BootToCamp();
+        if (UITree.Click("ActBaseUI/closeBtn")) EngineLoop.RunFor(1f);
     }
 
     static string Shown(string path) { return UITree.Find(path)?.text; }
+
+    static void Click(string path)
+    {
+        Assert.True(UITree.Click(path), "nothing to click at " + path + "\n" + UITree.Dump());
+        EngineLoop.RunFor(1f);
+    }
+
+    static SaveManager Saves => Singleton<SaveManager>.Instance;
 
     // J19: the starter sprite picked in SelectSprite is owned, fights in slot 0 and the pet follows the hero.
     [Fact]
@@ -158,7 +109,8 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(30, new SpriteData { SpriteNum = 1 }.Exp);
     }
 
-    // J18: a mission started with a sprite saves the time server's start time and marks the sprite as away.
+    // J18: a mission started with a sprite saves the time server's start time and marks the sprite as away; speeding
+    // it up costs energy; once done on the time server its award is claimed.
     [Fact]
     public void AdventureMissionStartsOnServerTime()
     {
@@ -176,6 +128,13 @@ public class CampScreens2Tests : GameTest
         Assert.True(SaveGame.Exists("StartTime" + mission));
         Assert.True(Singleton<SaveManager>.Instance.IsSpriteAdven(1));
 
+        // speeding it up by 15 minutes costs 10 energy
+        int energy = GameUtils.GetCurrency(AssetType.ENEGY);
+        Click("SpriteUI/AdvebturePanel/AlreadyAdventrueList/0/MinBtn");
+        Click("ConfirmBox/yesBtn");
+        Assert.Equal(energy - 10, GameUtils.GetCurrency(AssetType.ENEGY));
+        Assert.Equal(15, Singleton<SaveManager>.Instance.GetMinTime(mission));
+
         // 13 hours later on the time server: the mission is done and its award is claimed.
         servers.Time.Clock = () => DateTimeOffset.UtcNow.AddHours(13);
         GameUtils.UiMgr.CloseUI<SpriteUI>();
@@ -187,5 +146,177 @@ public class CampScreens2Tests : GameTest
         Assert.True(UITree.Click("SpriteUI/AdvebturePanel/AlreadyAdventrueList/0/finisgBtn"));
         Assert.True(GameUtils.ItemMgr.GetItemCount(award) > before);
         Assert.False(Singleton<SaveManager>.Instance.IsSpriteAdven(1));
+    }
+
+    // J20: the talent button; a talent (坚韧, unlocked by 旋风斩 Lv1) upgraded with the last point; reset returns all points.
+    [Fact]
+    public void TalentUpgradeSpendsPointAndResetReturnsAll()
+    {
+        Camp();
+        int total = Saves.GetTalentTotalPoint(1);
+        Click("BattleUI/BottomMenu/2");
+        Assert.Equal(1, Saves.GetTalentPoint(1));
+        Click("TalentUI/talentPanel/list/0/item1/btn");
+        Click("TalentUI/talentPanel/talentInfo/upgradeBtn");
+        Assert.Equal(1, Saves.GetTalentLevel("103"));
+        Assert.Equal(0, Saves.GetTalentPoint(1));
+        Assert.Equal("1", Shown("TalentUI/talentPanel/list/0/item1/level"));
+
+        Click("TalentUI/talentPanel/talentInfo/upgradeBtn");                 // no point left
+        Assert.Equal(1, Saves.GetTalentLevel("103"));
+        Assert.Contains("没有足够的天赋", UITree.Dump());
+
+        Click("TalentUI/talentPanel/talentInfo/resetBtn");
+        Click("ConfirmBox/yesBtn");
+        Assert.Equal(total, Saves.GetTalentPoint(1));
+        Assert.Equal(0, Saves.GetTalentLevel("102"));
+        Assert.Equal(0, Saves.GetTalentLevel("103"));
+    }
+
+    // J20: the genre tab's "map" sets the genre's talents (map 1: 101 and 102 at level 1) from the total points.
+    [Fact]
+    public void GenreMapSetsItsTalents()
+    {
+        Camp();
+        Click("BattleUI/BottomMenu/2");
+        UITree.Find("TalentUI").asCom.GetController("typeCtrl").selectedIndex = 1;   // the genre tab (art button)
+        EngineLoop.RunFor(1f);
+        Assert.Equal("剑士", UITree.Find("TalentUI/genrePanel/genreList/0").text);
+        Saves.SaveTalentLevel("103", 1);
+        Click("TalentUI/genrePanel/mapBtn");
+        Assert.Equal(1, Saves.GetTalentLevel("101"));
+        Assert.Equal(1, Saves.GetTalentLevel("102"));
+        Assert.Equal(0, Saves.GetTalentLevel("103"));
+        Assert.Equal(Saves.GetTalentTotalPoint(1) - 2, Saves.GetTalentPoint(1));
+    }
+
+    static float Atk => GameUtils.Hero.m_PlayeAttrStrategy.GetCurAttr(AttrType.Atk);
+
+    /// <summary>The character screen's skin tab (the art's skin button selects typeCtrl page 2).</summary>
+    static void SkinTab()
+    {
+        Click("BattleUI/PlayerInfo");
+        UITree.Find("PlayerUI").asCom.GetController("typeCtrl").selectedIndex = 2;
+        EngineLoop.RunFor(1f);
+    }
+
+    // J16: 烈焰之剑 (20101) bought for 300 diamonds, worn (+10 attack from SkinInfo level 1), then levelled up for 5.
+    [Fact]
+    public void SkinBoughtIsWornAndLevelledUp()
+    {
+        Camp();
+        GameUtils.SetCurrency(AssetType.DIAMOND, 500);
+        int diamond = GameUtils.GetCurrency(AssetType.DIAMOND);
+        float atk = Atk;
+        SkinTab();
+        Click("PlayerUI/SkinPanel/list/0/buyBtn");
+        Click("ConfirmBox/yesBtn");
+        Assert.True(SkinSave.Loads().GetSkinHave(20101));
+        Assert.Equal(diamond - 300, GameUtils.GetCurrency(AssetType.DIAMOND));
+        EngineLoop.RunFor(2f);                                  // the tower guide's unlock closes the screen
+        SkinTab();
+        Assert.Equal("1级", Shown("PlayerUI/SkinPanel/list/0/level"));
+        Click("PlayerUI/SkinPanel/list/0");
+        Click("PlayerUI/SkinPanel/defaultBtn");
+        Assert.Equal(20101, SaveGame.Load<int>(SkinSave.cs));
+        Assert.Equal("已装备", Shown("PlayerUI/SkinPanel/list/0/equip"));
+        Assert.Equal(atk + 10, Atk);
+
+        Click("PlayerUI/SkinPanel/list/0/buyBtn");
+        Click("ConfirmBox/yesBtn");
+        Assert.Equal(2, SkinSave.Loads().skinlevel[20101]);
+        Assert.Equal(diamond - 305, GameUtils.GetCurrency(AssetType.DIAMOND));
+        Assert.Equal(atk + 20, Atk);
+    }
+
+    // J16: a skin of another weapon type (the dagger's 20301) is refused while the sword is held.
+    [Fact]
+    public void SkinNeedsItsWeaponType()
+    {
+        Camp();
+        SkinTab();
+        Click("PlayerUI/SkinPanel/labList/1");
+        Click("PlayerUI/SkinPanel/list/0/rmbBuyBtn");
+        Assert.Contains("请先装备当前职业武器", UITree.Dump());
+        Assert.False(SkinSave.Loads().GetSkinHave(20301));
+    }
+
+    // J16: a skin card (item 201011: skin 20101, 1 day) adds days to the rental; once its end date has passed the skin
+    // is no longer owned and the weapon's worn skin falls back to its default on the next launch.
+    [Fact]
+    public void RentalSkinExpiresAtItsEndDate()
+    {
+        Camp();
+        GameUtils.ItemMgr.AddItem(201011, 1);
+        GameUtils.ItemMgr.AddItem(201011, 1);
+        Assert.Equal(2, Saves.GetSkinTime("20101"));
+        Saves.SaveWpnSkin(1, "20101");
+        SaveGame.Save("Key_SkinTime_20101", DateTime.Now.AddMinutes(-1));   // its end date has passed (device clock)
+        Relaunch();
+        Assert.Equal(CSV.Weapon.getline(Singleton<PlayerEquipMgr>.Instance.CurWpn.WpnId).Skin, Singleton<PlayerEquipMgr>.Instance.CurWpn.SkinId);
+        Assert.DoesNotContain("20101", Saves.GetOwnedSkins());
+        Assert.False(SaveGame.Exists("Key_WpnSkin_1"));
+    }
+
+    // J17: with 10 pieces (item 70706202) the unowned 火精灵 (2) is composed: its compose button twice, then confirm.
+    [Fact]
+    public void SpriteComposedFromPieces()
+    {
+        Camp();
+        GameUtils.ItemMgr.AddItem(70706202, 10);
+        Click("BattleUI/BottomMenu/1");
+        Click("SpriteUI/SpritePanel/HaveList/0/composeBtn1");
+        Click("SpriteUI/SpritePanel/HaveList/0/composeBtn1");
+        Click("ConfirmBox/yesBtn");
+        Assert.True(Saves.IsHaveSprite(2));
+        Assert.Equal(0, GameUtils.ItemMgr.GetItemCount(70706202));
+    }
+
+    // J17: an owned sprite with 10 pieces opens selected with its star-up ready; a tap on it goes up a stage for 10 pieces.
+    [Fact]
+    public void SpriteStageUpSpendsPieces()
+    {
+        Camp();
+        Saves.GetSprite(1, 1);
+        GameUtils.ItemMgr.AddItem(70706201, 12);
+        Click("BattleUI/BottomMenu/1");
+        Assert.Equal(1, new SpriteData { SpriteNum = 1 }.Stage);
+        Click("SpriteUI/SpritePanel/HaveList/0/item1Click");
+        Assert.Equal(2, new SpriteData { SpriteNum = 1 }.Stage);
+        Assert.Equal(2, GameUtils.ItemMgr.GetItemCount(70706201));
+    }
+
+    // J17: the fight tab puts an owned sprite in the main slot; a second waits for the chapter that opens slot 2;
+    // the main slot's click takes the sprite out again.
+    [Fact]
+    public void FightSlotsTakeSpritesAsUnlocked()
+    {
+        Camp();
+        Saves.GetSprite(1, 1);
+        Saves.GetSprite(2, 1);
+        GameUtils.UiMgr.LoadSubPanel(UiType.SpriteUI, 1);
+        EngineLoop.RunFor(1f);
+        Click("SpriteUI/FightPanel/SpriteList/0");
+        Assert.Equal(1, Saves.GetFightSpriteNum(0));
+        Click("SpriteUI/FightPanel/SpriteList/1");
+        Assert.Equal(0, Saves.GetFightSpriteNum(1));
+        Assert.Equal(CSV.SpriteInfo.getline("1010101").name, Shown("SpriteUI/FightPanel/MainSprite/MainSpriteName"));
+        Click("SpriteUI/FightPanel/MainSprite");
+        Assert.Equal(0, Saves.GetFightSpriteNum(0));
+    }
+
+    // J42: the stamina "+" opens the shop's stamina tab (label 7); a potion (20001) bought with 10 diamonds adds 1.
+    [Fact]
+    public void StaminaPotionBoughtInShop()
+    {
+        Camp();
+        Assert.True(Singleton<Vitality>.Instance.InLevelConsume(30));
+        int diamond = GameUtils.GetCurrency(AssetType.DIAMOND);
+        Click("BattleUI/AddBtn4");
+        Click("ShopUI/itemList/0");
+        Click("ShopUI/buyPanel/buyBtn");
+        Assert.Equal(diamond - 10, GameUtils.GetCurrency(AssetType.DIAMOND));
+        Assert.Equal(71, VitalityData.Loads().vitality);
+        Assert.Equal("71", Shown("BattleUI/Vitality"));
     }
 }

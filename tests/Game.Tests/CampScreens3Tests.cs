@@ -1,26 +1,23 @@
 // Camp screens III (jobs J22-J34): sign-in, tasks, mail, ranking, settings and the activity screens.
 using System;
+using System.Linq;
 using ActivitySpace;
 using BayatGames.SaveGamePro;
 using FairyGUI;
+using GuideSpace;
 using Servers;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class CampScreens3Tests : GameTest
 {
-    /// <summary>A returning player (guide done) enters the camp from the title screen.</summary>
+    /// <summary>A new player's way to the camp; the login pop-up (activity screen) closed as the player does.</summary>
     static void Camp()
     {
-        Boot(2);
-        EngineLoop.RunUntil(() => UITree.Find("InitialScreen/EnterBtn") != null, 3000);
-        GameUtils.GetModule<GuideManager>().m_save.isGuidLevel = false;
-        Assert.True(UITree.Click("InitialScreen/EnterBtn"), UITree.Dump());
-        Assert.True(EngineLoop.RunUntil(() => GameUtils.Hero != null, 1200), UITree.Dump());
-        EngineLoop.RunFor(2f);
-        // the login pop-up (next-day award) opens over the camp: close it as the player does
-        if (UITree.Click("ActBaseUI/closeBtn")) EngineLoop.RunFor(1f);
-        Assert.True(GameUtils.BattleUi != null, UITree.Dump());
+        BootToCamp();
+        Click("ActBaseUI/closeBtn");
+        Assert.NotNull(UITree.Find("BattleUI/TopMenu"));
     }
 
     static void Click(string path)
@@ -29,98 +26,327 @@ public class CampScreens3Tests : GameTest
         EngineLoop.RunFor(1f);
     }
 
+    /// <summary>On show: found and visible (a closed screen stays hidden in its layer for a while).</summary>
+    static bool Shown(string path) { GObject o = UITree.Find(path); return o != null && o.visible; }
+
+    static string Tip() { return UITree.Find("TipsUI/title")?.text; }
+    static int Diamonds() { return GameUtils.GetCurrency(AssetType.DIAMOND); }
+
+    /// <summary>The chapter door and ChapterUI's enter button: the first room of chapter 1.</summary>
+    static void EnterChapter()
+    {
+        Assert.True(GameHost.Touch("ChapterDoor_1(Clone)"));
+        EngineLoop.RunFor(1f);
+        Click("ChapterUI/enterBtn");
+        EngineLoop.RunFor(5f);
+        Assert.True(GameUtils.InBattle);
+    }
+
+    /// <summary>A preset hit (as a trap deals it) that takes all the monster's health.</summary>
+    static void Kill(Monster m)
+    {
+        var skill = ScriptableObject.CreateInstance<AttackSkill>();
+        var args = new AttackArgs { damage = 10000000 };
+        skill.attacks = new[] { args };
+        int damage = args.damage;
+        bool crit = false, block = false;
+        BattleAttack.GetDamages(ref damage, ref crit, m.battleObj, null, skill, args, ref block, 0f);
+    }
+
+    // J22: the day's cell of the sign-in grid is claimed by the time server's answer
     [Fact]
-    public void SignInCellClaimsTodayByServerDay()
+    public void SignInClaimsTodaysCell()
     {
         using (GameServers.Start())
         {
             Camp();
-            int gold = GameUtils.GetCurrency(AssetType.COIN);
-            GameUtils.ShowActUI(Activitys.SignIn);
-            EngineLoop.RunFor(1f);
+            int coin = GameUtils.GetCurrency(AssetType.COIN);
+            Click("BattleUI/TopMenu/1");
             Click("ActBaseUI/SignInUI/SingnInlist/0/GetBtn");
-            EngineLoop.RunUntil(() => SignInSave.Loads().SignInNum == 1, 300);
-            Assert.Equal(1, SignInSave.Loads().SignInNum);
+            Assert.True(EngineLoop.RunUntil(() => SignInSave.Loads().SignInNum == 1, 300));
             Assert.Equal(3, SignInSave.Loads().SignInState[1]);
-            Assert.Equal(gold + 500, GameUtils.GetCurrency(AssetType.COIN));
+            Assert.Equal(coin + 500, GameUtils.GetCurrency(AssetType.COIN));
+            Assert.False(SignInSave.Loads().todayCan);
         }
     }
 
+    // J22: day 1 was claimed yesterday (device clock); the next cell pays only when the server's day is a new one
+    [Theory]
+    [InlineData(0, true)]
+    [InlineData(-1, false)]
+    public void SignInNextCellNeedsANewServerDay(int serverDays, bool claimed)
+    {
+        using (GameServers servers = GameServers.Start())
+        {
+            Camp();
+            SignInSave save = SignInSave.Loads();
+            save.Prize(1, TimeTool.GetNow(DateTime.Now.AddDays(-1)));
+            servers.Time.Clock = () => DateTimeOffset.UtcNow.AddDays(serverDays);
+            Click("BattleUI/TopMenu/1");
+            Click("ActBaseUI/SignInUI/SingnInlist/1/GetBtn");
+            EngineLoop.RunFor(2f);
+            Assert.Equal(claimed ? 2 : 1, SignInSave.Loads().SignInNum);
+            Assert.Equal(claimed ? 3 : 1, SignInSave.Loads().SignInState[2]);
+        }
+    }
+
+    // J22: with no network time nothing is claimed and the failure is told
     [Fact]
     public void SignInWithoutNetworkTimeClaimsNothing()
     {
         Camp();
-        GameUtils.ShowActUI(Activitys.SignIn);
-        EngineLoop.RunFor(1f);
+        Click("BattleUI/TopMenu/1");
         Click("ActBaseUI/SignInUI/SingnInlist/0/GetBtn");
         EngineLoop.RunFor(15f);
         Assert.Equal(0, SignInSave.Loads().SignInNum);
-        Assert.Contains("网络连接失败", UITree.Dump());
+        Assert.StartsWith("网络连接失败!", Tip());
     }
 
+    // J22: the stamina bag pays at lunch (12:00-13:00) or in the evening (18:00-20:00) by the device clock, once a day
     [Fact]
-    public void TaskAcquireSavesTheSlot()
+    public void SignInStaminaBagOnlyInsideItsTimeWindow()
     {
-        Camp();
+        using (GameServers.Start())
+        {
+            Camp();
+            Click("BattleUI/TopMenu/1");
+            int hour = DateTime.Now.Hour;
+            bool open = hour == 12 || hour == 18 || hour == 19;
+            Click("ActBaseUI/SignInUI/GetBtn");
+            EngineLoop.RunFor(2f);
+            SignInSave save = SignInSave.Loads();
+            Assert.Equal(open, save.LunchTime != 0 || save.NightTime != 0);
+            if (!open) Assert.Equal("本时间段不能领取哦", Tip());
+        }
+    }
+
+    /// <summary>The task board (the notice-board NPC's task button opens it with LoadSubPanel(TaskUI, 0)).</summary>
+    static TaskManager TaskBoard()
+    {
         GameUtils.UiMgr.LoadSubPanel(UiType.TaskUI, 0);
         EngineLoop.RunFor(1f);
-        Click("TaskUI/list/0/acquireBtn");
-        Assert.True(Singleton<SaveManager>.Instance.GetTaskData<bool>(SaveManager.TaskSaveKey.DataAcquire, 0));
-        Assert.Single(GameUtils.GetModule<TaskManager>().AcquiredTasks);
+        return GameUtils.GetModule<TaskManager>();
     }
 
+    // J23: a kill task acquired and tracked on the board counts the kills of a chapter run
     [Fact]
-    public void MailClaimSavesTimeAndDropsTheGift()
+    public void TaskAcquiredAndTrackedCountsKillsInALevel()
+    {
+        Camp();
+        TaskManager mgr = TaskBoard();
+        // task 3001: defeat 5 monsters of spawn group 1 with any weapon
+        int slot = mgr.PoolTasks.FindIndex(p => p.Data?.Id == "3001");
+        for (int i = 0; slot < 0 && i < 100; i++)
+        {
+            Click($"TaskUI/list/{i % 3}/refreshBtn");
+            slot = mgr.PoolTasks.FindIndex(p => p.Data?.Id == "3001");
+        }
+        Click($"TaskUI/list/{slot}/acquireBtn");
+        Click($"TaskUI/list/{slot}/trackBtn");
+        TaskItemData task = mgr.PoolTasks[slot].Data;
+        Assert.True(task.Acquired && task.Tracked);
+        Assert.StartsWith(task.CsvData.Desc, UITree.Find("BattleUI/task").text);
+        Click("TaskUI/closeBtn");
+
+        EnterChapter();
+        foreach (Monster m in Singleton<EnemyMgr>.Instance.CurMonstersInfo.ToList())
+            Kill(m);
+        EngineLoop.RunFor(4f);
+        Assert.True(task.Count > 0);
+        Assert.Equal($"{task.CsvData.Desc} {task.Count}/{task.MaxCount}", UITree.Find("BattleUI/task").text);
+    }
+
+    // J23: a finished task's reward empties the slot into a countdown; the speed-up halves the interval; refresh draws anew
+    [Fact]
+    public void TaskRewardCountdownAccelerateAndRefresh()
+    {
+        Camp();
+        TaskManager mgr = TaskBoard();
+        string before = mgr.PoolTasks[1].Data.Id;
+        Click("TaskUI/list/1/refreshBtn");
+        Assert.NotEqual(before, mgr.PoolTasks[1].Data.Id);
+
+        Click("TaskUI/list/0/acquireBtn");
+        TaskItemData task = mgr.PoolTasks[0].Data;
+        task.Finish();
+        int owned = GameUtils.ItemMgr.GetItemCount(task.Reward.itemId);
+        Click("TaskUI/list/0/rewardBtn");
+        Assert.True(GameUtils.ItemMgr.GetItemCount(task.Reward.itemId) > owned);
+        TaskPool pool = mgr.PoolTasks[0];
+        Assert.Empty(mgr.AcquiredTasks);
+        // the first finish of the day was earned by the elapsed interval: a new task at once
+        Assert.NotNull(pool.Data);
+        Assert.Equal(1, pool.FinishCount);
+        Click("TaskUI/list/0/acquireBtn");
+        pool.Data.Finish();
+        Click("TaskUI/list/0/rewardBtn");
+        // the next one waits RefreshTime * (finishes + 1) = 1200 s; the speed-up takes half of it off
+        Assert.Null(pool.Data);
+        Assert.True(pool.CanCountDown);
+        Assert.InRange(pool.CountDownTimer, 1190, 1200);
+        Click("TaskUI/list/0/acceBtn");
+        Assert.InRange(pool.CountDownTimer, 590, 600);
+        Assert.Equal(0, pool.AcceCount);
+    }
+
+    // J24: the mail gift is rolled and saved; claiming grants it, saves the time and leaves a countdown
+    [Fact]
+    public void MailGiftClaimedThenCountdown()
     {
         Camp();
         GameUtils.UiMgr.LoadSubPanel(UiType.MailUI, 0);
         EngineLoop.RunFor(1f);
-        Assert.NotNull(Singleton<SaveManager>.Instance.GetMerchantData<MailItemData>(SaveManager.MerchantSaveKey.MailItem));
+        MailItemData gift = Singleton<SaveManager>.Instance.GetMerchantData<MailItemData>(SaveManager.MerchantSaveKey.MailItem);
+        Assert.NotNull(gift);
+        int owned = GameUtils.ItemMgr.GetItemCount(gift.ItemId);
         Click("MailUI/acquireBtn");
+        Assert.Equal(owned + gift.Num, GameUtils.ItemMgr.GetItemCount(gift.ItemId));
         Assert.Null(Singleton<SaveManager>.Instance.GetMerchantData<MailItemData>(SaveManager.MerchantSaveKey.MailItem));
         DateTime got = Singleton<SaveManager>.Instance.GetMerchantData<DateTime>(SaveManager.MerchantSaveKey.MailTime);
-        Assert.True((DateTime.Now - got).TotalMinutes < 5);
+        Assert.True((DateTime.Now - got).TotalMinutes < 1);
+        Assert.Equal(1, UITree.Find("MailUI").asCom.GetController("showCtrl").selectedIndex);
     }
 
+    // J24: doubling costs Mailconst (20) diamonds, short of them the shop opens; with ads on, a rewarded ad doubles it
+    [Theory]
+    [InlineData(100, false, true)]
+    [InlineData(5, false, false)]
+    [InlineData(5, true, true)]
+    public void MailDoubleByDiamondsOrAd(int diamonds, bool ad, bool doubled)
+    {
+        Camp();
+        GameUtils.SetCurrency(AssetType.DIAMOND, diamonds - Diamonds());
+        CustomVars.Instance.ISAD_CONFIG.IsAd = ad;
+        AndroidNative.NativeSide.Rewarded = ad;
+        GameUtils.UiMgr.LoadSubPanel(UiType.MailUI, 0);
+        EngineLoop.RunFor(1f);
+        int num = Singleton<SaveManager>.Instance.GetMerchantData<MailItemData>(SaveManager.MerchantSaveKey.MailItem).Num;
+        Click("MailUI/doubleBtn");
+        if (!ad) Click("ConfirmBox/yesBtn");
+        MailItemData gift = Singleton<SaveManager>.Instance.GetMerchantData<MailItemData>(SaveManager.MerchantSaveKey.MailItem);
+        Assert.Equal(doubled ? num * 2 : num, gift.Num);
+        Assert.Equal(doubled && !ad ? diamonds - 20 : diamonds, Diamonds());
+        Assert.Equal(!doubled, Shown("ShopUI"));
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    /// <summary>The camp's tower door, open (Tower_1_1), touched by the hero.</summary>
+    static void TowerDoor()
+    {
+        GuideSave.Loads().SetUnlock(GuideSave.Unlock.Tower_1_1);
+        Assert.True(GameHost.Touch("TowerDoor(Clone)"));
+        EngineLoop.RunFor(2f);
+    }
+
+    // J25: TowerUI fetches the rank server's top list on the day's first visit; its rank button shows it
     [Fact]
     public void RankingShowsTheRankServersTopList()
     {
         using (GameServers servers = GameServers.Start())
         {
             Camp();
-            SaveManager.Instance.SaveName("Tester");
             Singleton<NestManager>.Instance.updateRankData(new Info { id = "other", name = "Climber", layer = 7, time = "03:10" });
             Assert.True(EngineLoop.RunUntil(() => servers.Rank.Top().Count == 1, 300));
-            GameUtils.UiMgr.LoadUI<TowerUI>();
+            TowerDoor();
             Assert.True(EngineLoop.RunUntil(() => RankSave.Loads().rankdata.Count == 1, 600));
             Click("TowerUI/rankBtn");
-            Assert.Contains("Climber", UITree.Dump());
+            Assert.Equal("Climber", UITree.Find("RankingUI/list/0/name").text);
+            Assert.Equal("7", UITree.Find("RankingUI/list/0/layer").text);
+            Click("RankingUI/closeBtn");
+            Assert.True(Shown("TowerUI"));
         }
     }
 
+    // J25 and J26: a tower floor clear uploads the rank; a rename uploads the new name, a banned word is refused
     [Theory]
     [InlineData("Brave", "Brave")]
     [InlineData("superadmin", null)]
-    public void SettingRenameRefusesBannedWords(string typed, string saved)
+    public void TowerClearAndRenameUploadTheRank(string typed, string saved)
     {
-        Camp();
-        string before = SaveManager.Instance.GetName();
-        Click("BattleUI/settingBtn");
-        UITree.Find("SettingUI/name").text = typed;
-        Click("SettingUI/modbtn");
-        Assert.Equal(saved ?? before, SaveManager.Instance.GetName());
+        using (GameServers servers = GameServers.Start())
+        {
+            Camp();
+            string before = SaveManager.Instance.GetName();
+            GuideSave.Loads().SetUnlock(GuideSave.Unlock.Tower_1_4);
+            TowerDoor();
+            Click("TowerUI/challengeBtn");
+            EngineLoop.RunUntil(() => UITree.Find("TowerPanel") != null, 600);
+            GameUtils.Scene.TowerSuccess();
+            Assert.True(EngineLoop.RunUntil(() => servers.Rank.Top().Count == 1, 300));
+            Assert.Equal(1, servers.Rank.Top()[0].layer);
+            Assert.True(EngineLoop.RunUntil(() => Shown("TowerLayerAward"), 300));
+            Click("TowerLayerAward/nexBtn"); // up to floor 2, where the settings are at hand again
+            EngineLoop.RunFor(5f);
+
+            Click("BattleUI/settingBtn");
+            UITree.Find("SettingUI/name").text = typed;
+            Click("SettingUI/modbtn");
+            Assert.Equal(saved ?? before, SaveManager.Instance.GetName());
+            EngineLoop.RunFor(1f);
+            Assert.Equal(saved ?? before, servers.Rank.Top()[0].name);
+            if (saved == null) Assert.Equal("昵称暂不可用", Tip());
+        }
     }
 
+    // J26: the music toggle mutes and is saved; the joystick mode follows the panel's page
     [Fact]
-    public void SettingMusicToggleIsSaved()
+    public void SettingMusicAndJoystick()
     {
         Camp();
         Click("BattleUI/settingBtn");
-        bool was = ((GButton)UITree.Find("SettingUI/musicBtn")).selected;
+        var music = (GButton)UITree.Find("SettingUI/musicBtn");
+        music.mode = ButtonMode.Check; // a check button in the art
+        Assert.True(music.selected);
         Click("SettingUI/musicBtn");
-        Assert.Equal(!was, SaveGame.Load<bool>("Audio_Volume"));
+        Assert.False(SaveGame.Load<bool>("Audio_Volume"));
+        Assert.Equal(0f, GameManager.Instance.audioInstance.volume);
+        UITree.Find("SettingUI").asCom.GetController("joyStick").selectedIndex = 1; // the art's "flexible" tab
+        Assert.True(Joystick.isFlexible);
     }
 
+    // J26: a redeem code is refused by the native side; the feedback box shows the device id
+    [Fact]
+    public void SettingRedeemCodeRefusedAndFeedbackBox()
+    {
+        Camp();
+        Click("BattleUI/settingBtn");
+        UITree.Find("SettingUI").asCom.GetController("panel").selectedIndex = 1;
+        UITree.Find("SettingUI/exchangePanel/codeTxt").text = "ABCD1234";
+        Click("SettingUI/exchangePanel/finishBtn");
+        Assert.Equal("兑换码不存在", Tip());
+        Click("SettingUI/extraBtn");
+        Assert.Equal(SystemInfo.deviceUniqueIdentifier, UITree.Find("ConfirmBox/CodeTxt").text);
+        Assert.False(Shown("SettingUI"));
+    }
+
+    // J26: in a chapter, back-to-camp (confirmed) leaves the run for the camp; continue closes and resumes
+    [Theory]
+    [InlineData("returnBtn")]
+    [InlineData("continueBtn")]
+    public void SettingBackToCampOrContinue(string button)
+    {
+        Camp();
+        EnterChapter();
+        GameUtils.Hero.avatar.Play("stand", true); // what the hero's FSM (an asset) does on the entry's "Stand" event
+        Click("BattleUI/settingBtn");
+        Assert.Equal(0f, Time.timeScale);
+        Click("SettingUI/" + button);
+        if (button == "returnBtn")
+        {
+            Click("ConfirmBox/yesBtn");
+            EngineLoop.RunFor(6f);
+            Assert.Equal("Camp", SceneManager.LoadHistory.Last());
+            Assert.False(GameUtils.InBattle);
+        }
+        else
+        {
+            Assert.True(GameUtils.InBattle);
+        }
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(Shown("SettingUI"));
+    }
+
+    // J27 (J33): permanent activities at once; the timed one and the login count only after network time
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -130,14 +356,22 @@ public class CampScreens3Tests : GameTest
         try
         {
             Camp();
-            EngineLoop.RunFor(10f);
-            var mgr = GameUtils.GetModule<ActivityManager>();
-            Assert.NotNull(mgr.GetActivityData(Activitys.SignIn));
-            Assert.Equal(network, mgr.GetActivityData(Activitys.DragonBoat) != null);
+            Click("BattleUI/TopMenu/0");
+            GList tabs = UITree.Find("ActBaseUI/labelList").asList;
+            Assert.Equal(network ? 4 : 3, tabs.numChildren);
+            Click("ActBaseUI/labelList/1");
+            Assert.True(Shown("ActBaseUI/FudaiUI"));
+            Assert.False(UITree.Find("ActBaseUI/GrowUI").visible);
+            Click("ActBaseUI/closeBtn");
+            Click("BattleUI/TopMenu/1");
+            EngineLoop.RunFor(network ? 2f : 15f);
+            Assert.Equal(network ? 1 : 0, MorrowAwardSave.Loads().LoginNum);
+            if (!network) Assert.StartsWith("网络连接失败!", Tip());
         }
         finally { servers?.Dispose(); }
     }
 
+    // J28: the first-charge button pays through the native side: paid gives the pack, the pig sprite and the charge count
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -145,15 +379,17 @@ public class CampScreens3Tests : GameTest
     {
         Camp();
         AndroidNative.NativeSide.Paid = paid;
-        GameUtils.ShowActUI(Activitys.FirstCharge);
-        EngineLoop.RunFor(1f);
+        int diamonds = Diamonds();
+        Click("BattleUI/onepayBtn");
         Click("ActBaseUI/OnepayUI/onepaybtn");
-        EngineLoop.RunFor(1f);
         Assert.Equal(paid, OnepaySave.Loads().isOnepay);
         Assert.Equal(paid ? 10 : 0, SaveManager.Instance.GetFightSpriteNum(0));
-        if (!paid) Assert.Contains("支付失败", UITree.Dump());
+        Assert.Equal(paid ? 6 : 0, SaveManager.Instance.GetRmbCount());
+        Assert.Equal(paid ? diamonds + 100 : diamonds, Diamonds());
+        Assert.Equal(paid ? "首冲完成" : "支付失败！！！", Tip());
     }
 
+    // J29: a growth-fund tier counts and pays only when paid
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -161,35 +397,112 @@ public class CampScreens3Tests : GameTest
     {
         Camp();
         AndroidNative.NativeSide.Paid = paid;
-        GameUtils.ShowActUI(Activitys.GrowthAward);
-        EngineLoop.RunFor(1f);
+        int diamonds = Diamonds();
+        Click("BattleUI/TopMenu/0");
         Click("ActBaseUI/GrowUI/oneawardbtn");
         Click("ActBaseUI/GrowUI/oneyesbtn");
         Assert.Equal(paid ? 1 : 0, GrowSave.Loads().oneNum);
         Assert.Equal(paid ? 6 : 0, SaveManager.Instance.GetRmbCount());
+        Assert.Equal(paid ? diamonds + 60 : diamonds, Diamonds());
     }
 
-    [Fact]
-    public void LuckyBagSpendsDiamonds()
+    // J30: a lucky bag costs its diamonds and pays its goods; short of diamonds it offers the shop
+    [Theory]
+    [InlineData(100)]
+    [InlineData(10)]
+    public void LuckyBagSpendsDiamonds(int diamonds)
     {
         Camp();
-        GameUtils.SetCurrency(AssetType.DIAMOND, 1000);
-        int before = GameUtils.GetCurrency(AssetType.DIAMOND);
-        GameUtils.ShowActUI(Activitys.Fudai);
-        EngineLoop.RunFor(1f);
+        GameUtils.SetCurrency(AssetType.DIAMOND, diamonds - Diamonds());
+        int ore = GameUtils.ItemMgr.GetItemCount(10006);
+        Click("BattleUI/TopMenu/0");
+        Click("ActBaseUI/labelList/1");
         Click("ActBaseUI/FudaiUI/materialbtn");
         Click("ActBaseUI/FudaiUI/materialyesbtn");
-        Assert.Equal(before - 50, GameUtils.GetCurrency(AssetType.DIAMOND));
+        bool bought = diamonds >= 50;
+        Assert.Equal(bought ? diamonds - 50 : diamonds, Diamonds());
+        Assert.Equal(bought ? ore + 5 : ore, GameUtils.ItemMgr.GetItemCount(10006));
+        if (!bought) Assert.True(Shown("ConfirmBox"));
     }
 
+    // J31: a reached total-charge tier is claimed once; a tier not reached tells so
     [Fact]
-    public void MorrowAwardCountsTheFirstLoginDay()
+    public void TotalChargeTierClaimedOnce()
+    {
+        Camp();
+        SaveManager.Instance.SaveRmbCount(12);
+        int diamonds = Diamonds();
+        Click("BattleUI/TopMenu/0");
+        Click("ActBaseUI/labelList/2");
+        Click("ActBaseUI/TotalChargeUI/list/0");
+        Assert.Equal(diamonds + 80, Diamonds());
+        Assert.True(TotalChargeSave.Loads().GetState(0));
+        Assert.False(UITree.Click("ActBaseUI/TotalChargeUI/list/0"));
+        Click("ActBaseUI/TotalChargeUI/list/1");
+        Assert.Equal("累冲尚未达标，少侠还需努力哦", Tip());
+    }
+
+    // J32: the event pop-up's go button points the hero's path at the boat; the dummy's death drops event items
+    [Fact]
+    public void DragonBoatGoPointsAtTheBoatAndTheDummyDrops()
+    {
+        using (GameServers.Start())
+        {
+            BootToCamp();
+            Click("ActBaseUI/DragonBoatUI/goBtn");
+            Assert.False(Shown("ActBaseUI"));
+            EngineLoop.RunFor(0.5f);
+            LineRenderer path = GameUtils.Hero.PathEffect.Line;
+            Assert.True(path.enabled);
+            Assert.Equal(2, path.positionCount);
+
+            Monster dummy = GameObject.Find("StrawPeople").GetComponentInChildren<Monster>();
+            Assert.Equal(5, DragonBoatSave.Loads().dropnum);
+            Kill(dummy);
+            EngineLoop.RunFor(4f);
+            Assert.Equal(4, DragonBoatSave.Loads().dropnum);
+        }
+    }
+
+    // J33: a login on a new server day counts; day 2 and day 7 pay their packs, day 7 ends the activity
+    [Theory]
+    [InlineData(1, 50, false)]
+    [InlineData(6, 100, true)]
+    public void MorrowAwardPaysOnLoginDays(int before, int diamondsGained, bool over)
     {
         using (GameServers.Start())
         {
             Camp();
-            GameUtils.ShowActUI(Activitys.MorrowAward);
-            Assert.True(EngineLoop.RunUntil(() => MorrowAwardSave.Loads().LoginNum == 1, 600));
+            MorrowAwardSave save = MorrowAwardSave.Loads();
+            save.LoginNum = before;
+            save.LoginTime = TimeTool.GetNow(DateTime.Now.AddDays(-1));
+            int diamonds = Diamonds();
+            Click("BattleUI/TopMenu/1");
+            EngineLoop.RunFor(2f);
+            Assert.Equal(before + 1, MorrowAwardSave.Loads().LoginNum);
+            Assert.Equal(diamonds + diamondsGained, Diamonds());
+            Assert.Equal(over, MorrowAwardSave.Loads().IsOver);
+            Assert.True(Shown("SpriteUI"));
         }
+    }
+
+    // J34: a grade pack is claimed once the hero reaches its level; below it there is no button
+    [Theory]
+    [InlineData(1)]
+    [InlineData(5)]
+    public void GradePackClaimedAtItsLevel(int level)
+    {
+        Camp();
+        var attr = (PlayerAttr)GameUtils.Hero.m_AttrStrategy.m_AttrBuilder.m_RoleAttr;
+        while (attr.m_Level < level) GameUtils.Hero.AddExp(100);
+        EngineLoop.RunFor(11f); // the login pop-up's screens, closed, are released after 10 s
+        int coin = GameUtils.GetCurrency(AssetType.COIN);
+        Click("BattleUI/TopMenu/1");
+        Click("ActBaseUI/labelList/1");
+        Assert.Equal(level >= 5, UITree.Click("ActBaseUI/GradebagUI/lists/0/prizebtn"));
+        EngineLoop.RunFor(1f);
+        Assert.Equal(level >= 5 ? coin + 1000 : coin, GameUtils.GetCurrency(AssetType.COIN));
+        Assert.Equal(level >= 5, GradebagSave.Loads().isFive);
+        Assert.False(UITree.Click("ActBaseUI/GradebagUI/lists/1/prizebtn"));
     }
 }

@@ -1,16 +1,16 @@
 // Camp screens (J08-J15): the HUD, the shop, character and bag, the strengthen hub, smithy, compound, wash, gamble.
+using BayatGames.SaveGamePro;
 using FairyGUI;
 using UnityEngine;
 using Xunit;
 
 public class CampScreensTests : GameTest
 {
-    /// <summary>Boots and builds the hero and the HUD as RoomManager.InitMap does on entering the camp.</summary>
+    /// <summary>A new player's way to the camp; the login pop-up closed as the player does.</summary>
     static void Camp()
     {
-        Boot();
-        GameUtils.GetModule<RoomManager>().InitMap();
-        EngineLoop.RunFor(1f);
+        BootToCamp();
+        if (UITree.Click("ActBaseUI/closeBtn")) EngineLoop.RunFor(1f);
     }
 
     static void Click(string path)
@@ -198,5 +198,145 @@ public class CampScreensTests : GameTest
         Click("EquipPanel/armor/gambleBtn");
         EngineLoop.RunFor(1f);
         Assert.Equal(armors + 1, Singleton<BagMgr>.Instance.GetBagArmorCount());
+    }
+
+    // J08: the settings button and the name open the settings; the first-charge button its activity; the head the character.
+    [Fact]
+    public void HudOpensSettingsFirstChargeAndCharacter()
+    {
+        Camp();
+        Click("BattleUI/settingBtn");
+        Assert.True(Shown("SettingUI"));
+        GameUtils.UiMgr.CloseUI<SettingUI>();
+        EngineLoop.RunFor(1f);
+        Click("BattleUI/name");
+        Assert.Equal(Text("BattleUI/name"), Text("SettingUI/name"));
+        GameUtils.UiMgr.CloseUI<SettingUI>();
+        EngineLoop.RunFor(1f);
+        Click("BattleUI/onepayBtn");
+        Assert.True(Shown("ActBaseUI/OnepayUI"));
+        Click("ActBaseUI/closeBtn");
+        Click("BattleUI/PlayerInfo");
+        Assert.Equal(0, UITree.Find("PlayerUI").asCom.GetController("typeCtrl").selectedIndex);
+        Assert.Equal("LV.1", Text("PlayerUI/lv"));
+    }
+
+    static ArmorData Armor(int type)
+    {
+        ArmorManager mgr = GameUtils.GetModule<ArmorManager>();
+        ArmorData armor = mgr.CalcArmor(type, 1, 1);
+        mgr.ObtainArmor(armor);
+        return armor;
+    }
+
+    // J10: the bag button, an armor's slot, "equip": it leaves the bag for body slot 1 (saved) and adds its HP;
+    // the body slot's "unequip" puts it back.
+    [Fact]
+    public void BagEquipsArmorAndBodySlotUnequipsIt()
+    {
+        Camp();
+        ArmorData helmet = Armor(1);
+        float hp = GameUtils.Hero.m_PlayeAttrStrategy.GetCurAttr(AttrType.Hp);
+        Click("BattleUI/BottomMenu/3");
+        Assert.Equal("1/30", Text("PlayerUI/bagPanel/slotNum"));
+        Click("PlayerUI/bagPanel/list/0/btn");
+        Click("EquipPanel/armor/equipBtn");
+        Assert.Equal(helmet.SoleKey, SaveGame.Load<string>("equip_Slot_1"));
+        Assert.Equal("1级", Text("PlayerUI/armor1"));
+        Assert.Equal("0/30", Text("PlayerUI/bagPanel/slotNum"));
+        Assert.Equal(helmet.TotalAttrs[AttrType.Hp], Singleton<PlayerEquipMgr>.Instance.BodyArmorAttrs[AttrType.Hp]);
+        Assert.True(GameUtils.Hero.m_PlayeAttrStrategy.GetCurAttr(AttrType.Hp) > hp);
+
+        Click("PlayerUI/armor1");
+        Click("EquipPanel/slot/unequipBtn");
+        Assert.False(SaveGame.Exists("equip_Slot_1"));
+        Assert.Equal(1, Singleton<BagMgr>.Instance.GetBagArmorCount());
+    }
+
+    // J10: with a full bag the body slot's "unequip" is refused.
+    [Fact]
+    public void UnequipWithFullBagIsRefused()
+    {
+        Camp();
+        Singleton<PlayerEquipMgr>.Instance.EquipArmor(Armor(1), 1);
+        for (int i = 0; i < 30; i++) Armor(2);
+        Click("BattleUI/BottomMenu/3");
+        Click("PlayerUI/armor1");
+        Click("EquipPanel/slot/unequipBtn");
+        Assert.True(SaveGame.Exists("equip_Slot_1"));
+        Assert.Contains("背包已满", UITree.Dump());
+    }
+
+    // J10: batch resolve: a locked armor cannot be picked; the picked one is resolved into its dust (item 10005).
+    [Fact]
+    public void BatchResolveSkipsLockedArmorAndPaysDust()
+    {
+        Camp();
+        ArmorData locked = Armor(1), other = Armor(2);
+        locked.SetLoakState(true);
+        Click("BattleUI/BottomMenu/3");
+        Click("PlayerUI/bagPanel/resolveBtn");
+        Click("PlayerUI/bagPanel/list/0/btn");
+        Assert.Contains("请先解锁装备", UITree.Dump());
+        Click("PlayerUI/bagPanel/list/1/btn");
+        Click("PlayerUI/bagPanel/yesBtn");
+        Assert.Equal((int)other.CsvData.resolve, GameUtils.ItemMgr.GetItemCount(10005));
+        Assert.False(SaveGame.Exists("equip_Armor_" + other.SoleKey));
+        Assert.True(SaveGame.Exists("equip_Armor_" + locked.SoleKey));
+        Assert.Equal("1/30", Text("PlayerUI/bagPanel/slotNum"));
+    }
+
+    // J10: a locked bag slot is bought with diamonds (slot 31: 10); the materials tab shows an item's info.
+    [Fact]
+    public void BagSlotUnlockCostsDiamondsAndMaterialShowsInfo()
+    {
+        Camp();
+        int diamond = GameUtils.GetCurrency(AssetType.DIAMOND);
+        Click("BattleUI/BottomMenu/3");
+        Click("PlayerUI/bagPanel/list/30/btn");
+        Click("ConfirmBox/confirmBtn");
+        Assert.Equal(diamond - 10, GameUtils.GetCurrency(AssetType.DIAMOND));
+        Assert.Equal(31, SaveGame.Load<int>("OwnedBagSlot"));
+        Assert.Equal("0/31", Text("PlayerUI/bagPanel/slotNum"));
+
+        GameUtils.ItemMgr.AddItem(10006, 2);
+        Click("PlayerUI/bagPanel/labList/1");
+        Click("PlayerUI/bagPanel/list/0/btn");
+        Assert.Contains(CSV.Items.getline(10006).name, UITree.Dump());
+    }
+
+    // J14: WeaponUI's rebuild tab: an armor, its second attribute, "rebuild" (dust spent), "keep": the new value is saved.
+    [Fact]
+    public void WashRerollsAttributeAndKeepSavesIt()
+    {
+        Camp();
+        ArmorData armor = Armor(1);
+        GameUtils.ItemMgr.AddItem(10005, 50);
+        float before = armor.Attrs[1].value;
+        GameUtils.UiMgr.LoadSubPanel(UiType.WeaponUI, 1);
+        EngineLoop.RunFor(0.5f);
+        Click("WeaponUI/rebuildPanel/armorList/0/btn");
+        Click("WeaponUI/rebuildPanel/attrList/1");
+        Click("WeaponUI/rebuildPanel/rebuildBtn");
+        Assert.Equal(50 - (int)armor.CsvData.rebuild, GameUtils.ItemMgr.GetItemCount(10005));
+        Click("RebuildWindow/keepBtn");
+        ArmorData saved = Singleton<SaveManager>.Instance.GetEquipData<string, ArmorData>(SaveManager.EquipSaveKey.Armor, armor.SoleKey);
+        Assert.NotEqual(before, saved.Attrs[1].value);
+        Assert.Equal(armor.Attrs[1].value, saved.Attrs[1].value);
+    }
+
+    // J14: short of dust nothing is spent and the confirm leads to the gamble screen.
+    [Fact]
+    public void WashShortOfDustOffersGamble()
+    {
+        Camp();
+        Armor(1);
+        GameUtils.UiMgr.LoadSubPanel(UiType.WeaponUI, 1);
+        EngineLoop.RunFor(0.5f);
+        Click("WeaponUI/rebuildPanel/armorList/0/btn");
+        Click("WeaponUI/rebuildPanel/rebuildBtn");
+        Click("ConfirmBox/yesBtn");
+        Assert.False(Shown("RebuildWindow"));
+        Assert.True(Shown("EquipGambleUI"));
     }
 }

@@ -26,4 +26,20 @@ public class ConfigTablesTests : GameTest
         Assert.Equal("-1", items.getstringById("424242", CSV.Items._name));
         Assert.Equal(-1, items.getintById("1", "noSuchColumn"));
     }
+
+    [Fact]
+    public void CompositeIdAndMatrixCellAreRead()
+    {
+        Assert.Equal(0, (int)CSV.WpnExp.getline("1_1").TalentPoint);
+        CSV.MatrixInt attrs = CSV.GenreMaster.getline(1).attrs;
+        Assert.Equal(2, attrs.Count);
+        Assert.Equal(10, attrs[0, 1]);
+        Assert.Equal(8, attrs[1, 0]);
+    }
+
+    [Fact]
+    public void MissingTableReadsAsMinusOne()
+    {
+        Assert.Equal("-1", ConfigManager.GetCsvData("NoSuchTable").getstringById("1", "name"));
+    }
 }

@@ -14,6 +14,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     static Dictionary<FieldInfo, object> s_launch;
+    static string s_launchPath;
 
     protected GameTest()
     {
@@ -38,6 +39,7 @@ public abstract class GameTest : IDisposable
         if (s_launch == null)
         {
             s_launch = new Dictionary<FieldInfo, object>();
+            s_launchPath = EngineLoop.PersistentDataPath;
             foreach (Type t in types)
             {
                 RuntimeHelpers.RunClassConstructor(t.TypeHandle);
@@ -50,7 +52,9 @@ public abstract class GameTest : IDisposable
             object now = e.Key.GetValue(null);
             if (now is IList list && !list.IsFixedSize) list.Clear();
             else if (now is IDictionary dic) dic.Clear();
-            if (!e.Key.IsInitOnly) e.Key.SetValue(null, e.Value);
+            // a path under the first test's save folder (e.g. CollectLogs' log folder) moves to this test's folder
+            object value = e.Value is string path && path.StartsWith(s_launchPath) ? EngineLoop.PersistentDataPath + path.Substring(s_launchPath.Length) : e.Value;
+            if (!e.Key.IsInitOnly) e.Key.SetValue(null, value);
         }
         foreach (Type t in types.Where(t => t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
             typeof(Singleton<>).MakeGenericType(t).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);

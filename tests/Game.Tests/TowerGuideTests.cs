@@ -30,14 +30,20 @@ public class TowerGuideTests : GameTest
         EngineLoop.RunFor(2f);
     }
 
-    /// <summary>The camp's tower door, touched by the hero: the trigger message the physics engine sends.</summary>
+    /// <summary>
+    /// The hero walks into the camp's tower door; then frames run, in real time, until TowerUI's time request is
+    /// answered (the local server answers in milliseconds, frames run faster: a player clicks long after).
+    /// </summary>
     static void TouchTowerDoor()
     {
-        var door = new GameObject("TowerDoor");
-        door.AddComponent<BoxCollider2D>().isTrigger = true;
-        door.AddComponent<TowerDoor>();
-        EngineLoop.Step(2);
-        door.SendMessage("OnTriggerEnter2D", GameUtils.Hero.GetComponent<Collider2D>());
+        Assert.True(GameHost.Touch("TowerDoor(Clone)"));
+        var pending = (System.Collections.IList)typeof(TimeNet).GetField("RequestList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+        var sw = System.Diagnostics.Stopwatch.StartNew();
+        while (pending.Count > 0 && sw.Elapsed.TotalSeconds < 10)
+        {
+            EngineLoop.Step();
+            System.Threading.Thread.Sleep(2);
+        }
         EngineLoop.RunFor(1f);
     }
 
@@ -51,10 +57,16 @@ public class TowerGuideTests : GameTest
         EngineLoop.RunFor(4f);
         Assert.Equal(2, GuideSave.Loads().stepsId);
         int diamonds = GameUtils.GetCurrency(AssetType.DIAMOND);
-        GameUtils.GetModule<GuideManager>().m_save.SaveGuideLevel();
+        // the guide level (RoomManager.EnterFixLevel): the tutorial rooms Guide1 and Guide2, then the camp
         Assert.True(UITree.Click("NormalLayer/InitialScreen/EnterBtn"));
-        EngineLoop.RunUntil(() => GuideSave.Loads().GetUnlock(GuideSave.Unlock.store), 1200);
-        EngineLoop.RunFor(1f);
+        EngineLoop.RunFor(5f);
+        for (int i = 0; i < 2; i++)
+        {
+            Assert.True(GameHost.Touch("DoorRight/EnterPos"));
+            EngineLoop.RunFor(5f);
+        }
+        Assert.Equal(new[] { "Loading", "Guide1", "Loading", "Guide2", "Loading", "Camp" }, SceneManager.LoadHistory);
+        Assert.False(GuideSave.Loads().isGuidLevel);
         Assert.True(GuideSave.Loads().GetUnlock(GuideSave.Unlock.level_1_0));
         Assert.True(GuideSave.Loads().GetUnlock(GuideSave.Unlock.spirit));
         Assert.Equal(diamonds + 50, GameUtils.GetCurrency(AssetType.DIAMOND));

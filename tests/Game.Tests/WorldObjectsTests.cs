@@ -1,72 +1,17 @@
-// World objects and small screens (J36-J40, J52): the scene objects built as the scene holds them, started by the
-// handler the host calls (trigger, NPC button, FSM event), checked on the saves and what is shown.
+// World objects and small screens (J36-J40, J52): the scene objects as the camp and the chapter rooms hold them,
+// reached by walking into them (GameHost.Touch), their NPC buttons and their screens' clicks.
 using System;
-using System.Reflection;
+using System.Collections.Generic;
+using System.Linq;
 using FairyGUI;
+using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
 public class WorldObjectsTests : GameTest
 {
-    static void Set(object o, string field, object value)
-    {
-        o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(o, value);
-    }
-
-    /// <summary>The room the objects stand in: a map scene with its walkable ground and the hero in it (as RoomManager
-    /// holds them once a room is loaded; the hero is not Init-ed: that needs the new player's weapon, J03).</summary>
-    static T Room<T>(int x = 0, int y = 0) where T : MapScene
-    {
-        var rm = GameUtils.GetModule<RoomManager>();
-        var heroGo = new GameObject("Player");
-        heroGo.tag = TagMgr.Player;
-        heroGo.SetActive(false);
-        Player hero = heroGo.AddComponent<Player>();
-        hero.suckPoint = heroGo.transform;
-        typeof(RoomManager).GetProperty("Player").SetValue(rm, hero);
-        typeof(RoomManager).GetProperty("CurRoom").SetValue(rm, new NodeData(x, y, false));
-        new GameObject("nav").AddComponent<PolyNav2D>();
-        var sceneGo = new GameObject("map");
-        sceneGo.SetActive(false);
-        T scene = sceneGo.AddComponent<T>();
-        rm.GameScene = scene;
-        return scene;
-    }
-
-    static Collider2D Body(string tag, int layer)
-    {
-        var go = new GameObject("body");
-        go.tag = tag;
-        go.layer = layer;
-        return go.AddComponent<BoxCollider2D>();
-    }
-
-    static WishingWell Well()
-    {
-        var go = new GameObject("WishingWell");
-        go.SetActive(false);
-        WishingWell well = go.AddComponent<WishingWell>();
-        well.coinPos = new GameObject("coinPos").transform;
-        foreach (string f in new[] { "chestPosLeft", "chestPosRight" })
-            Set(well, f, new GameObject(f).transform);
-        foreach (string f in new[] { "m_addFx", "m_pray", "m_full", "m_prayFx", "m_fullFx" })
-            Set(well, f, new GameObject(f));
-        var r = go.AddComponent<SpriteRenderer>();
-        r.sharedMaterial = new Material(Shader.Find("Sprites/Default"));
-        Set(well, "m_render", r);
-        Set(well, "m_ui", new GameObject("ui").AddComponent<UIPanel>());
-        go.SetActive(true);
-        return well;
-    }
-
-    static T ChestObject<T>(int dropId) where T : Chest
-    {
-        var go = new GameObject("chest");
-        go.AddComponent<BoxCollider2D>();
-        T chest = go.AddComponent<T>();
-        chest.Init(new ChestData(dropId));
-        return chest;
-    }
+    static SaveManager Save => Singleton<SaveManager>.Instance;
+    static ItemManager Items => GameUtils.ItemMgr;
 
     /// <summary>Runs frames for up to the given real seconds (the time server answers over real HTTP) or until done.</summary>
     static void Pump(double seconds, Func<bool> done)
@@ -79,73 +24,437 @@ public class WorldObjectsTests : GameTest
         }
     }
 
-    // J36: the well's start asks the time server; a new server day gives one wish coin, once a day.
+    /// <summary>The camp (with the time server: the first day's wish coin given) and the login pop-up closed.</summary>
+    static void Camp(bool timeServer = true)
+    {
+        BootToCamp();
+        if (timeServer)
+            Pump(5, () => Items.GetItemCount(10004) > 0);
+        UITree.Click("ActBaseUI/closeBtn");
+        EngineLoop.RunFor(0.5f);
+    }
+
+    static RoomManager Rooms => GameUtils.GetModule<RoomManager>();
+
+    /// <summary>From the camp through the chapter door and ChapterUI's enter button into chapter 1's entry room.</summary>
+    static void EnterChapter()
+    {
+        BootToCamp();
+        Assert.True(GameHost.Touch("ChapterDoor_1(Clone)"));
+        EngineLoop.RunFor(1f);
+        Assert.True(UITree.Click("ChapterUI/enterBtn"));
+        EngineLoop.RunFor(5f);
+        UITree.Click("ActBaseUI/closeBtn");
+        EngineLoop.RunFor(0.5f);
+    }
+
+    /// <summary>Kills the room's monsters (those of a shown wave too) with a hit that takes all their health (they die 2 s later).</summary>
+    static void KillAll()
+    {
+        foreach (Monster m in UnityEngine.Object.FindObjectsOfType<Monster>().Where(m => !m.m_AttrStrategy.IsDie()))
+        {
+            var skill = ScriptableObject.CreateInstance<AttackSkill>();
+            var args = new AttackArgs { damage = 1000000 };
+            skill.attacks = new[] { args };
+            int damage = 1000000;
+            bool crit = false, block = false;
+            BattleAttack.GetDamages(ref damage, ref crit, m.battleObj, null, skill, args, ref block, 0f);
+        }
+        EngineLoop.RunFor(3f);
+    }
+
+    /// <summary>Through the door to the neighbour room, once the room is cleared.</summary>
+    static void Walk(MapDir door)
+    {
+        KillAll();
+        EngineLoop.RunUntil(() => GameObject.Find("Door" + door + "/EnterPos") != null, 300);
+        Assert.True(GameHost.Touch("Door" + door + "/EnterPos"));
+        EngineLoop.RunFor(5f);
+    }
+
+    /// <summary>Walks chapter 1's rooms door by door to the nearest room of the type (each run holds a merchant room and
+    /// a bonus room: Chapter mercGap/amuseGap).</summary>
+    static void WalkTo(NodeEnum type, string mapId = null)
+    {
+        EnterChapter();
+        var from = new Dictionary<NodeData, (NodeData, MapDir)> { [Rooms.CurRoom] = (null, MapDir.Null) };
+        var queue = new Queue<NodeData>(from.Keys);
+        NodeData n = null;
+        while (queue.Count > 0 && (n = queue.Dequeue()).NodeType != type)
+        {
+            foreach (MapDir d in n.NodeType == NodeEnum.Boss ? new List<MapDir>() : n.Doors)
+            {
+                NodeData next = Rooms.GetRoomByDoor(n, d);
+                if (next != null && !from.ContainsKey(next))
+                {
+                    from[next] = (n, d);
+                    queue.Enqueue(next);
+                }
+            }
+        }
+        Assert.Equal(type, n.NodeType);
+        n.MapId = mapId ?? n.MapId;                                 // the map the room's library gave it
+        var path = new List<MapDir>();
+        for (NodeData m = n; from[m].Item1 != null; m = from[m].Item1)
+            path.Insert(0, from[m].Item2);
+        foreach (MapDir d in path)
+            Walk(d);
+        Assert.Same(n, Rooms.CurRoom);
+    }
+
+    /// <summary>The player walks up to an NPC and taps one of the buttons its chat panel (world-space UI) shows.</summary>
+    static void ClickNpc(string npc, int button = 0)
+    {
+        Assert.True(GameHost.Touch(npc));
+        Transform go = GameObject.Find(npc).transform;
+        go.Find("Chat_" + go.name).GetComponent<UIPanel>().ui.GetChildAt(button).onClick.Call();
+        EngineLoop.RunFor(1f);
+    }
+
+    /// <summary>The player's attack (or what the player releases) reaching a chest's trigger.</summary>
+    static void Hit(Component chest, string tag = "Player")
+    {
+        var go = new GameObject("AttackBox");
+        go.tag = tag;
+        go.layer = LayersMgr.AttackLayer;
+        chest.gameObject.SendMessage("OnTriggerEnter2D", go.AddComponent<BoxCollider2D>());
+    }
+
+    // J36: at the well the wish button spends a wish coin; the well counts it and drops the WishingWellAward chest
     [Fact]
-    public void WellGivesOneWishCoinPerServerDay()
+    public void WishSpendsACoinAndDropsTheAwardChest()
     {
         using var servers = Servers.GameServers.Start();
-        Boot();
-        Room<MapScene>();
-        Well();
-        Pump(5, () => GameUtils.ItemMgr.GetItemCount(10004) > 0);
-        Assert.Equal(1, GameUtils.ItemMgr.GetItemCount(10004));
-        DateTime saved = Singleton<SaveManager>.Instance.GetData<DateTime>(SaveManager.GenericSave.WishTime);
-        Assert.Equal(DateTime.Now.Date, saved.Date);
+        Camp();
+        Assert.DoesNotContain("wishBtn", UITree.Dump());
+        Assert.True(GameHost.Touch("WishingWell(Clone)"));
+        Assert.Contains("wishBtn (GButton) \"许愿X1\"", UITree.Dump());
 
-        Well();
-        Pump(1, () => false);
-        Assert.Equal(1, GameUtils.ItemMgr.GetItemCount(10004));
-    }
-
-    // J39: a hit of the player's attack opens the chest and the next-floor door (listening to OnChestOpened) shows.
-    [Fact]
-    public void HitChestOpensAndShowsTheNextFloorDoor()
-    {
-        Boot();
-        Room<MapScene>();
-        var door = new GameObject("NextLevelDoor").AddComponent<NextLevelDoor>();
-        Chest chest = ChestObject<Chest>(5001);
-        EngineLoop.RunFor(0.2f);
-        Assert.False(door.gameObject.activeSelf);
-
-        chest.gameObject.SendMessage("OnTriggerEnter2D", Body(TagMgr.Player, LayersMgr.AttackLayer));
+        Assert.True(UITree.Click("BattleUI/wishBtn"));
         EngineLoop.RunFor(3f);
+        Assert.Equal(0, Items.GetItemCount(10004));
+        Assert.Equal(1, Save.GetData<int>(SaveManager.GenericSave.WishNum));
+        Assert.Equal(1, Save.GetData<int>(SaveManager.GenericSave.WishTotalNum));
+        Assert.Contains("wishBtn (GButton) \"许愿X0\" [grayed]", UITree.Dump());
+        Chest chest = GameObject.Find("wishchest1(Clone)").GetComponent<Chest>();
 
+        Hit(chest);
+        EngineLoop.RunFor(0.5f);
+        UITree.Click("RewardPanel/closeBtn");                       // the preview of a coin heap, if one dropped
+        EngineLoop.RunFor(3f);
         Assert.True(chest.isOpen);
-        Assert.True(door.gameObject.activeSelf);
+        Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<ItemBase>());
     }
 
-    // J39: only the player's attack (or what the player releases) opens a chest, not the player's body.
+    // J36: a new server day gives a wish coin and empties the well only when it was full; the same day gives nothing
     [Theory]
-    [InlineData("Player", 0, false)]
-    [InlineData("PlayerRelease", 0, true)]
-    public void ChestOpensOnlyToAttacks(string tag, int layer, bool opens)
+    [InlineData(-1, 5, 0, 2)]
+    [InlineData(-1, 3, 3, 2)]
+    [InlineData(0, 5, 5, 1)]
+    public void NewServerDayGivesACoinAndEmptiesAFullWell(int days, int wished, int wishedAfter, int coins)
     {
-        Boot();
-        Room<MapScene>();
-        Chest chest = ChestObject<Chest>(5001);
-        chest.gameObject.SendMessage("OnTriggerEnter2D", Body(tag, layer));
-        Assert.Equal(opens, chest.isOpen);
+        using var servers = Servers.GameServers.Start();
+        Camp();
+        Save.SaveData(SaveManager.GenericSave.WishNum, wished);
+        Save.SaveData(SaveManager.GenericSave.WishTime, DateTime.Now.AddDays(days));
+        Relaunch();
+        UITree.Click("InitialScreen/EnterBtn");
+        EngineLoop.RunFor(5f);
+        Pump(3, () => Items.GetItemCount(10004) > 1);
+        Assert.Equal(coins, Items.GetItemCount(10004));
+        Assert.Equal(wishedAfter, Save.GetData<int>(SaveManager.GenericSave.WishNum));
     }
 
-    // J52: a bonus room saves its chest when spawned and looted, and rebuilds it from the save on the next visit.
+    // J39: a cleared room's chest opens to the player's attack: box drops and exp; it stays open on the next visit
     [Fact]
-    public void BonusRoomSavesItsChestStatus()
+    public void ClearedRoomsChestOpensOnceToAnAttack()
     {
-        Boot();
-        BonusMap map = Room<BonusMap>(3, 4);
-        map.gameObject.SetActive(true);
-        var data = new ChestData(5001);
-        vp_GlobalEvent<UniRx.Tuple<string, Vector3, ChestData>>.Send("OnChestSpawned",
-            new UniRx.Tuple<string, Vector3, ChestData>("wishchest1", Vector3.one, data));
-        Assert.Equal(BonusStatus.ChestSpawned, map.Status);
-        data.Looted = true;
-        vp_GlobalEvent<ChestData, GameObject>.Send("OnChestOpened", data, map.gameObject);
+        EnterChapter();
+        NodeData room = Rooms.CurRoom;
+        // the chest SpawnChest saves for the room on the first clear (its quality rolled: here the small one)
+        Save.SaveRoomData(SaveManager.MapSaveKey.Chest, room.X, room.Y, new ChestData(room) { Qua = ChestQuality.Qua_1 });
+        KillAll();
+        var chest = GameObject.Find("mapchestPoint1(Clone)/baoxiang").GetComponent<MapChest>();
+        var exp = (GProgressBar)UITree.Find("BattleUI/PlayerInfo/exp");
+        double before = exp.value;
+        Hit(chest, "Player");
+        EngineLoop.RunFor(3f);
+        Assert.True(Save.GetRoomData<ChestData>(SaveManager.MapSaveKey.Chest, room.X, room.Y).Looted);
+        Assert.True(exp.value > before);
+        int drops = UnityEngine.Object.FindObjectsOfType<ItemBase>().Length;
+        Assert.True(drops > 0);
 
-        Assert.Equal(BonusStatus.ChestLooted, map.Status);
-        Assert.Equal(BonusStatus.ChestLooted,
-            Singleton<SaveManager>.Instance.GetBonusRoomStatus<BonusStatus>(SaveManager.MapSaveKey.BonusRoom));
-        Assert.Contains("map_BonusRoom_" + map.MapName + "_3_4",
-            Singleton<SaveManager>.Instance.GetBonusList(SaveManager.MapSaveKey.BonusRoom));
+        MapDir door = room.Doors[0];
+        Walk(door);
+        Walk(Rooms.GetOppositeDoor(door));
+        Assert.Same(room, Rooms.CurRoom);
+        chest = GameObject.Find("mapbaoxiangxiao(Clone)").GetComponent<MapChest>();
+        Assert.True(chest.isOpen);
+        Hit(chest, "PlayerRelease");
+        EngineLoop.RunFor(3f);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<ItemBase>());
+    }
+
+    // J38: the camp merchant's button opens MerchantUI; a slot's info button shows ItemInfoPanel, its buy button pays its
+    // price and gives its goods (through RewardPanel); a refresh rolls new goods for RefreshCost diamonds
+    [Fact]
+    public void CampMerchantSellsItsGoodsAndRefreshes()
+    {
+        Camp(false);
+        GameUtils.SetCurrency(AssetType.COIN, 5000);
+        GameUtils.SetCurrency(AssetType.DIAMOND, 5000);
+        ClickNpc("Merchant");
+        // a slot of bag goods (weapon-exp books go to the weapons)
+        int slot = Array.FindIndex(GameUtils.GetModule<MerchantManager>().Goods, g => g.ItemData.type != (int)ItemType.Exp);
+        MerchantItemData goods = GameUtils.GetModule<MerchantManager>().Goods[slot];
+        int have = Items.GetItemCount(goods.ItemId), money = GameUtils.GetCurrency(goods.Currency);
+        int diamonds = GameUtils.GetCurrency(AssetType.DIAMOND) - (goods.Currency == AssetType.DIAMOND ? goods.Price : 0);
+
+        Assert.True(UITree.Click($"MerchantUI/list/{slot}/content/infoBtn"));
+        EngineLoop.RunFor(0.5f);
+        Assert.Contains(goods.ItemData.describe, UITree.Dump());        // ItemInfoPanel
+        Assert.True(UITree.Click("ItemInfoPanel/closeBtn"));
+        Assert.True(UITree.Click($"MerchantUI/list/{slot}/content/buyBtn"));
+        EngineLoop.RunFor(0.5f);
+        Assert.Contains("RewardPanel", UITree.Dump());
+        Assert.Equal(have + goods.Num, Items.GetItemCount(goods.ItemId));
+        Assert.Equal(money - goods.Price, GameUtils.GetCurrency(goods.Currency));
+        Assert.True(Save.GetMerchantData<MerchantItemData>(SaveManager.MerchantSaveKey.GoodsItem, slot).Sold);
+        Assert.Contains("{stockOut=1}", UITree.Dump());
+
+        Assert.True(UITree.Click("RewardPanel/closeBtn"));
+        Assert.True(UITree.Click("MerchantUI/refreshBtn"));
+        Assert.Equal(diamonds - 20, GameUtils.GetCurrency(AssetType.DIAMOND));
+        Assert.False(Save.GetMerchantData<MerchantItemData>(SaveManager.MerchantSaveKey.GoodsItem, slot).Sold);
+        Assert.DoesNotContain("{stockOut=1}", UITree.Dump());
+    }
+
+    // J38: a bargain lowers one slot's discount and price for BargainCost diamonds; without the diamonds a ConfirmBox
+    // offers the shop and nothing is spent
+    [Theory]
+    [InlineData(150, true)]
+    [InlineData(5, false)]
+    public void MerchantBargainCostsDiamonds(int diamonds, bool bargains)
+    {
+        Camp(false);
+        GameUtils.SetCurrency(AssetType.DIAMOND, diamonds - GameUtils.GetCurrency(AssetType.DIAMOND));
+        ClickNpc("Merchant");
+        MerchantItemData[] goods = GameUtils.GetModule<MerchantManager>().Goods;
+        int paid = goods.Sum(g => g.Price);
+        Assert.True(UITree.Click("MerchantUI/enBarBtn"));
+        Assert.Equal(bargains ? diamonds - 10 : diamonds, GameUtils.GetCurrency(AssetType.DIAMOND));
+        Assert.Equal(bargains ? 1 : 0, goods.Count(g => g.Discount < 10));
+        Assert.Equal(bargains, goods.Sum(g => g.Price) < paid);
+        if (!bargains)
+        {
+            Assert.True(UITree.Click("ConfirmBox/yesBtn"));
+            EngineLoop.RunFor(0.5f);
+            Assert.Contains("ShopUI", UITree.Dump());
+            Assert.DoesNotContain("MerchantUI", UITree.Dump());
+        }
+    }
+
+    // J37: in the bonus room the statue's button opens StatueUI; choosing a statue gives its buffs to the hero
+    [Fact]
+    public void StatueBlessingGivesItsBuffs()
+    {
+        WalkTo(NodeEnum.Amuse, "1301");
+        ClickNpc("Statue(Clone)");
+        Assert.Contains("StatueUI", UITree.Dump());
+        Assert.True(UITree.Click("StatueUI/bp1"));
+        Assert.True(UITree.Click("StatueUI/bp1/btn"));
+        EngineLoop.RunFor(1f);
+        var buffs = GameUtils.HeroObj.GetComponent<BattleBuff>().buffs.Select(b => b.data.id).ToList();
+        Assert.Contains("1001", buffs);
+        Assert.Contains("1003", buffs);
+        Assert.DoesNotContain("StatueUI", UITree.Dump());
+    }
+
+    // J38: in the merchant room a goods slot, walked up to, is bought with the battle screen's buy button
+    [Fact]
+    public void FieldMerchantSellsAGoodsSlot()
+    {
+        WalkTo(NodeEnum.Merchant);
+        GameUtils.SetCurrency(AssetType.COIN, 5000);
+        EngineLoop.RunFor(2f);
+        Assert.True(GameHost.Touch("FieldMerchants(Clone)/1|1"));
+        var slot = GameObject.Find("FieldMerchants(Clone)/1|1").GetComponent<FieldCommodity>();
+        int coins = GameUtils.GetCurrency(AssetType.COIN);
+        Assert.True(UITree.Click("BattleUI/buy"));
+        Assert.Equal(coins - (int)slot.m_commodity.expendNum, GameUtils.GetCurrency(AssetType.COIN));
+        Assert.True(slot.isBuyWin);
+        Assert.False(UITree.Find("BattleUI/buy").visible);
+        NodeData room = Rooms.CurRoom;
+        var saved = Save.GetRoomData<FieldMerchants.FieldMerchantsSave>(SaveManager.MapSaveKey.FieldMerchants, room.X, room.Y);
+        Assert.True(saved.items[0].isBuyWin);
+    }
+
+    // J52: the bonus room saves the chest its FSM spawns (SpawnChest) and its looting, and rebuilds it, open, on the
+    // next visit
+    [Fact]
+    public void BonusRoomRebuildsItsLootedChest()
+    {
+        WalkTo(NodeEnum.Amuse, "1301");
+        NodeData room = Rooms.CurRoom;
+        var spawn = new SpawnChest
+        {
+            ChestName = new FsmString { Value = "wishchest1" }, DropId = new FsmInt { Value = 5001 },
+            Pos = new FsmVector3 { Value = new Vector3(2f, 0f, 0f) }, PosObj = new FsmGameObject(),
+            ChestObj = new FsmGameObject(), StoreObj = new FsmGameObject(),
+        };
+        var fsm = Rooms.GameScene.gameObject.AddComponent<PlayMakerFSM>();
+        fsm.Fsm = new Fsm { Name = "chest", States = new[] { new FsmState { Name = "spawn", Actions = new FsmStateAction[] { spawn } } } };
+        EngineLoop.RunFor(1f);
+        Assert.Equal(BonusStatus.ChestSpawned, Save.GetBonusRoomStatus<BonusStatus>(SaveManager.MapSaveKey.BonusRoom));
+        Hit(GameObject.Find("wishchest1(Clone)").GetComponent<Chest>());
+        EngineLoop.RunFor(1f);
+        Assert.Equal(BonusStatus.ChestLooted, Save.GetBonusRoomStatus<BonusStatus>(SaveManager.MapSaveKey.BonusRoom));
+
+        MapDir door = room.Doors[0];
+        Walk(door);
+        Walk(Rooms.GetOppositeDoor(door));
+        Assert.Same(room, Rooms.CurRoom);
+        Chest chest = GameObject.Find("wishchest1(Clone)").GetComponent<Chest>();
+        Assert.True(chest.isOpen);
+        Assert.Equal(2f, chest.transform.position.x);
+    }
+
+    // J39: a locked chest hit by the player opens LockUI; pressing while the moving pick is over each closed slot opens
+    // the chest, one press beside them closes LockUI and leaves the chest locked
+    [Theory]
+    [InlineData(0f, true)]
+    [InlineData(500f, false)]
+    public void LockChestOpensWhenEverySlotIsPicked(float pickX, bool opens)
+    {
+        Camp(false);
+        var go = new GameObject("LockChest");
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        var chest = go.AddComponent<LockChest>();
+        chest.Init(new ChestData(5001));
+        Hit(chest);
+        EngineLoop.RunFor(0.5f);
+        Assert.False(chest.isOpen);
+        Assert.Contains("LockUI", UITree.Dump());
+        UITree.Find("LockUI/pick").x = pickX;
+        for (int i = 0; i < 3; i++)
+        {
+            UITree.Click("LockUI/btn");
+            EngineLoop.RunFor(1.5f);
+        }
+        Assert.Equal(opens, chest.isOpen);
+        Assert.DoesNotContain("LockUI", UITree.Dump());
+    }
+
+    // J40: while its activity runs, the camp's money tree takes a daily water (growth and diamonds back after the
+    // effect) and, after a ConfirmBox, fertilizer bought with diamonds
+    [Fact]
+    public void MoneyTreeGrowsFromWaterAndFertilizer()
+    {
+        using var servers = Servers.GameServers.Start();
+        Camp();
+        int diamonds = GameUtils.GetCurrency(AssetType.DIAMOND);
+        ClickNpc("NewYearTree", 1);
+        EngineLoop.RunFor(3.5f);
+        Assert.Equal(2, Save.GetData<int>(SaveManager.GenericSave.TreeWater));
+        Assert.Equal(10, Save.GetData<int>(SaveManager.GenericSave.TreeGrowth));
+        Assert.Equal(diamonds + 5, GameUtils.GetCurrency(AssetType.DIAMOND));
+
+        ClickNpc("NewYearTree", 0);
+        Assert.True(UITree.Click("ConfirmBox/yesBtn"));
+        EngineLoop.RunFor(2.5f);
+        Assert.Equal(40, Save.GetData<int>(SaveManager.GenericSave.TreeGrowth));
+        Assert.Equal(diamonds + 5 - 20 + 10, GameUtils.GetCurrency(AssetType.DIAMOND));
+    }
+
+    // J38: without the price a field goods slot is not sold: coin goods show a tip, diamond goods a ConfirmBox that
+    // leads to the shop
+    [Theory]
+    [InlineData("1|1", AssetType.COIN, "没有足够的小钱钱")]
+    [InlineData("1|2", AssetType.DIAMOND, "钻石不足，是否前往商城购买")]
+    public void FieldGoodsWithoutThePriceAreNotSold(string slotName, AssetType currency, string shown)
+    {
+        WalkTo(NodeEnum.Merchant);
+        GameUtils.SetCurrency(currency, -GameUtils.GetCurrency(currency));
+        EngineLoop.RunFor(2f);
+        Assert.True(GameHost.Touch("FieldMerchants(Clone)/" + slotName));
+        Assert.True(UITree.Click("BattleUI/buy"));
+        EngineLoop.RunFor(0.5f);
+        Assert.Contains(shown, UITree.Dump());
+        Assert.False(GameObject.Find("FieldMerchants(Clone)/" + slotName).GetComponent<FieldCommodity>().isBuyWin);
+        if (currency == AssetType.DIAMOND)
+        {
+            Assert.True(UITree.Click("ConfirmBox/yesBtn"));
+            EngineLoop.RunFor(0.5f);
+            Assert.Contains("ShopUI", UITree.Dump());
+        }
+    }
+
+    // J40: the minimap opens MapUI, the run's map with the current room marked
+    [Fact]
+    public void MinimapOpensTheRunsMap()
+    {
+        EnterChapter();
+        Assert.True(UITree.Click("BattleUI/miniMap"));
+        EngineLoop.RunFor(0.5f);
+        Assert.Contains("name (GObject) \"第1章\"", UITree.Dump());
+        Assert.Contains("icon=ui://MapUI/Cur", UITree.Dump());
+    }
+
+    // J40: the boss's tag opens BossUI with its name and health bar; the boss's death closes it
+    [Fact]
+    public void BossRoomShowsBossUIUntilTheBossDies()
+    {
+        WalkTo(NodeEnum.Boss);
+        EngineLoop.RunFor(1f);
+        Assert.Contains("Boss (GLabel) \"恶魔领主\"", UITree.Dump());
+        KillAll();
+        Assert.DoesNotContain("BossUI", UITree.Dump());
+    }
+
+    // J52: the collect room's slime starts the waves (the room FSM then runs EnemyWaveSpawn): DefendUI shows each wave
+    // in turn; killing every wave's monsters makes the room succeed and DefendUI close
+    [Fact]
+    public void SlimeRoomRunsItsWavesUntilAllAreKilled()
+    {
+        WalkTo(NodeEnum.Amuse, "1302");
+        ClickNpc("BonusSlime(Clone)");
+        var fsm = Rooms.GameScene.gameObject.AddComponent<PlayMakerFSM>();
+        var spawn = new EnemyWaveSpawn { wave = new FsmInt { Value = 1 }, countDownSpawn = new FsmBool { Value = true } };
+        fsm.Fsm = new Fsm { Name = "waves", States = new[] { new FsmState { Name = "spawn", Actions = new FsmStateAction[] { spawn } } } };
+        EngineLoop.RunFor(1f);
+        Assert.Contains("wave (GObject) \"1/2\"", UITree.Dump());
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Monster>().Length);
+        KillAll();
+        Assert.Contains("wave (GObject) \"2/2\"", UITree.Dump());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Monster>().Where(m => !m.m_AttrStrategy.IsDie()));
+        KillAll();
+        EngineLoop.RunFor(2f);
+        Assert.DoesNotContain("DefendUI", UITree.Dump());
+    }
+
+    // J52: the crossbow room's cart opens CrossbowUI and carries the hero; a move waits for the cart's FSM to end it
+    // (the slot bounds then decide the buttons); killing the wave fills the bar and shows the success
+    [Fact]
+    public void CrossbowRoomMovesTheCartAndCountsTheKills()
+    {
+        WalkTo(NodeEnum.Amuse, "1303");
+        ClickNpc("Crossbow(Clone)");
+        var cart = GameObject.Find("Crossbow(Clone)").GetComponent<Crossbow>();
+        Assert.Equal(cart.transform.Find("bow").position.x, GameUtils.Hero.transform.position.x);
+        Assert.Contains("upBtn (GObject)\n", UITree.Dump());
+        Assert.True(UITree.Click("CrossbowUI/upBtn"));
+        Assert.Contains("upBtn (GObject) [grayed] [untouchable]", UITree.Dump());
+        Assert.Contains("downBtn (GObject) [grayed] [untouchable]", UITree.Dump());
+        cart.MoveAnalyze();                                         // the FSM's move reaches the top slot
+        Assert.Contains("upBtn (GObject) [grayed] [untouchable]", UITree.Dump());
+        Assert.Contains("downBtn (GObject)\n", UITree.Dump());
+
+        var fsm = Rooms.GameScene.gameObject.AddComponent<PlayMakerFSM>();
+        var spawn = new EnemyWaveSpawn { wave = new FsmInt { Value = 1 }, countDownSpawn = new FsmBool { Value = false } };
+        fsm.Fsm = new Fsm { Name = "waves", States = new[] { new FsmState { Name = "spawn", Actions = new FsmStateAction[] { spawn } } } };
+        EngineLoop.RunFor(1f);
+        KillAll();
+        Assert.Contains("progress (GProgressBar) value=2/2", UITree.Dump());
+        Assert.Contains("CrossbowUI (GComponent) {show=1}", UITree.Dump());
     }
 }
