@@ -330,7 +330,7 @@ public class AchievementSys :Singleton<AchievementSys>
     }
 
     /// <summary>
-    /// monsterType and _weaponType default to None and are only read by EnemyType and WeaponHarm.
+    /// monsterType defaults to 0 (no type) and _weaponType to None; they are only read by EnemyType and WeaponHarm.
     /// </summary>
     public void HarmAchieve(HarmTyp _type,MonsterType monsterType = 0, WeaponType _weaponType = WeaponType.None)
     {
@@ -380,7 +380,7 @@ public class AchievementSys :Singleton<AchievementSys>
                             }
                             break; 
                         case HarmTyp.EnemyNum:
-                            // EnemyNum adds up kills across the Normal, Elite, Boss and Break
+                            // EnemyNum adds up kills across the Ordinary, Elite, Princes and Minion
                             // types; the result goes into the float damage variable.
                             damage = Singleton<SaveManager>.Instance.GetMonsterTypeKill((int)MonsterType.Ordinary_1) 
                                 + Singleton<SaveManager>.Instance.GetMonsterTypeKill((int)MonsterType.Elite_2) 

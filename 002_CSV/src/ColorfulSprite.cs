@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// 给精英/王子怪的骨骼换色 (EnemAttr 的 Color 参数), 回收时恢复默认颜色。
-/// The colour itself is drawn by a shader; here the parameters are kept (Params, IsColored).
+/// The colour itself is drawn by a shader; here the parameters are kept (Params).
 /// </summary>
 public class ColorfulSprite : MonoBehaviour
 {
@@ -10,11 +10,6 @@ public class ColorfulSprite : MonoBehaviour
     /// 当前颜色参数, 没有换色时为 null
     /// </summary>
     public float[] Params { get; private set; }
-
-    public bool IsColored
-    {
-        get { return Params != null; }
-    }
 
     public void SetData(float[] colorParams)
     {

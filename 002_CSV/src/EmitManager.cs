@@ -1,10 +1,8 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// 战斗飘字 (伤害、治疗、暴击、格挡、护盾数字)。
-/// The numbers are art shown over the target; here each Emit is kept as a record (latest last, at
-/// most MaxRecords) so what was shown can be read back.
+/// The numbers are art shown over the target: Emit shows nothing here.
 /// </summary>
 public class EmitManager
 {
@@ -28,25 +26,7 @@ public class EmitManager
         Dark = (int)AttrType.DarAtk,        // 暗
     }
 
-    /// <summary>
-    /// 一次飘字
-    /// </summary>
-    public struct EmitRecord
-    {
-        public Transform target;
-        public EmitType type;
-        public long value;
-        public bool critical;
-    }
-
-    public const int MaxRecords = 100;
-
     private static EmitManager m_inst;
-
-    static EmitManager()
-    {
-        EngineLoop.OnReset += () => m_inst = null;
-    }
 
     public static EmitManager inst
     {
@@ -58,26 +38,7 @@ public class EmitManager
         }
     }
 
-    private readonly List<EmitRecord> m_records = new List<EmitRecord>();
-
-    /// <summary>
-    /// 已显示的飘字, 最新的在最后
-    /// </summary>
-    public List<EmitRecord> Records
-    {
-        get { return m_records; }
-    }
-
     public void Emit(Transform target, EmitType type, long value, bool critical = false)
     {
-        if (m_records.Count >= MaxRecords)
-            m_records.RemoveAt(0);
-
-        EmitRecord record;
-        record.target = target;
-        record.type = type;
-        record.value = value;
-        record.critical = critical;
-        m_records.Add(record);
     }
 }

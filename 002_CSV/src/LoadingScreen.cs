@@ -32,7 +32,7 @@ public class LoadingScreen : UIBase
         bool bgFill = false;
         bool needScreenBlurBg = false;
         string bgName = $"FairyGUI/Bg/loading{type}";
-        SetParameters(_isFullScreenUI: false, _depthOfFieldUI: needScreenBlurBg,
+        SetParameters(_isFullScreenUI: bgFill, _depthOfFieldUI: needScreenBlurBg,
             _bgType: UiBgType.Custom,
             _customBgUrl: bgName);
         base.OnGetComp();

@@ -9,12 +9,6 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
 {
     private static T m_instance;
 
-    static MonoSingleton()
-    {
-        // 新的引擎状态里旧对象已不存在
-        EngineLoop.OnReset += () => m_instance = null;
-    }
-
     public static T Instance
     {
         get

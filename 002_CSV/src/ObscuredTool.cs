@@ -34,7 +34,13 @@ public static class ObscuredTool
         return ((float)s).toInt();
     }
 
-    public static int ToInt(this Enum e) => Convert.ToInt32(e); // 枚举转 int
+    /// <summary>
+    /// 枚举转 int
+    /// </summary>
+    public static int ToInt(this Enum e)
+    {
+        return Convert.ToInt32(e);
+    }
 
     public static float toFloat(this ObscuredFloat s)
     {

@@ -10,11 +10,6 @@ public class ParticlesSize : MonoBehaviour
     private bool m_hasOrigin;
     private Vector3 m_originScale;
 
-    /// <summary>
-    /// 当前缩放
-    /// </summary>
-    public float scale = 1f;
-
     public void ScaleParticleSystem(float _scale)
     {
         if (!m_hasOrigin)
@@ -22,7 +17,6 @@ public class ParticlesSize : MonoBehaviour
             m_originScale = transform.localScale;
             m_hasOrigin = true;
         }
-        scale = _scale;
         transform.localScale = m_originScale * _scale;
     }
 }

@@ -470,7 +470,7 @@ public class RoomManager : IGameModule
                 for (int _index = 0; _index < m_curItems.Length; _index++)
                 {
                     // Indices past the config length are skipped. An item that has been used and
-                    // changes at once is not made again, so it stays consumed when the room is
+                    // is destroyed when used is not made again, so it stays consumed when the room is
                     // re-entered.
                     if (_index >= _mapData.items.Count || m_curItems[_index] != null && m_curItems[_index].ItemUsed && m_curItems[_index].ItemType == ControllerType.Destroy)
                     {

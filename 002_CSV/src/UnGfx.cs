@@ -24,8 +24,6 @@ public static class UnGfx
     /// </summary>
     public static Transform FindNode(this GameObject root, string name)
     {
-        if (root == null)
-            return null;
         return root.transform.FindDeepChild(name);
     }
 
@@ -34,8 +32,6 @@ public static class UnGfx
     /// </summary>
     public static T GetComponentInChildren<T>(Transform parent, string childName) where T : Component
     {
-        if (parent == null)
-            return null;
         Transform child = parent.FindDeepChild(childName);
         if (child == null)
             return null;

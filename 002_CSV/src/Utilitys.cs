@@ -7,8 +7,6 @@ public static class Utilitys
     /// </summary>
     public static void RandomizeList<T>(this List<T> list)
     {
-        if (list == null)
-            return;
         for (int i = list.Count - 1; i > 0; i--)
         {
             int j = UnityEngine.Random.Range(0, i + 1);

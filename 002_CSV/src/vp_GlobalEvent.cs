@@ -11,29 +11,18 @@ public static class vp_GlobalEvent
 {
     private static readonly Dictionary<string, Delegate> m_Callbacks = new Dictionary<string, Delegate>();
 
-    // 所有签名表的清空方法 (每个泛型表在首次使用时登记)
-    private static readonly List<Action> m_Clearers = new List<Action>();
+    // 泛型签名的表, 按回调的委托类型
+    private static readonly Dictionary<Type, Dictionary<string, Delegate>> m_Tables = new Dictionary<Type, Dictionary<string, Delegate>>();
 
-    static vp_GlobalEvent()
+    internal static Dictionary<string, Delegate> Table(Type signature)
     {
-        m_Clearers.Add(m_Callbacks.Clear);
-        UnityEngine.EngineLoop.OnReset += ClearAll;
-    }
-
-    /// <summary>
-    /// 清空所有签名的全部注册 (新的引擎状态时调用)
-    /// </summary>
-    public static void ClearAll()
-    {
-        for (int i = 0; i < m_Clearers.Count; i++)
+        Dictionary<string, Delegate> table;
+        if (!m_Tables.TryGetValue(signature, out table))
         {
-            m_Clearers[i]();
+            table = new Dictionary<string, Delegate>();
+            m_Tables.Add(signature, table);
         }
-    }
-
-    internal static void AddClearer(Action clear)
-    {
-        UnityEngine.EngineLoop.OnReset += clear;
+        return table;
     }
 
     internal static void Add(Dictionary<string, Delegate> table, string name, Delegate callback)
@@ -101,11 +90,9 @@ public static class vp_GlobalEvent
 /// </summary>
 public static class vp_GlobalEvent<T>
 {
-    private static readonly Dictionary<string, Delegate> m_Callbacks = new Dictionary<string, Delegate>();
-
-    static vp_GlobalEvent()
+    private static Dictionary<string, Delegate> m_Callbacks
     {
-        vp_GlobalEvent.AddClearer(m_Callbacks.Clear);
+        get { return vp_GlobalEvent.Table(typeof(vp_GlobalCallback<T>)); }
     }
 
     public static void Register(string name, vp_GlobalCallback<T> callback)
@@ -131,11 +118,9 @@ public static class vp_GlobalEvent<T>
 /// </summary>
 public static class vp_GlobalEvent<T, U>
 {
-    private static readonly Dictionary<string, Delegate> m_Callbacks = new Dictionary<string, Delegate>();
-
-    static vp_GlobalEvent()
+    private static Dictionary<string, Delegate> m_Callbacks
     {
-        vp_GlobalEvent.AddClearer(m_Callbacks.Clear);
+        get { return vp_GlobalEvent.Table(typeof(vp_GlobalCallback<T, U>)); }
     }
 
     public static void Register(string name, vp_GlobalCallback<T, U> callback)
@@ -161,11 +146,9 @@ public static class vp_GlobalEvent<T, U>
 /// </summary>
 public static class vp_GlobalEvent<T, U, V>
 {
-    private static readonly Dictionary<string, Delegate> m_Callbacks = new Dictionary<string, Delegate>();
-
-    static vp_GlobalEvent()
+    private static Dictionary<string, Delegate> m_Callbacks
     {
-        vp_GlobalEvent.AddClearer(m_Callbacks.Clear);
+        get { return vp_GlobalEvent.Table(typeof(vp_GlobalCallback<T, U, V>)); }
     }
 
     public static void Register(string name, vp_GlobalCallback<T, U, V> callback)
@@ -191,11 +174,9 @@ public static class vp_GlobalEvent<T, U, V>
 /// </summary>
 public static class vp_GlobalEventReturn<R>
 {
-    private static readonly Dictionary<string, Delegate> m_Callbacks = new Dictionary<string, Delegate>();
-
-    static vp_GlobalEventReturn()
+    private static Dictionary<string, Delegate> m_Callbacks
     {
-        vp_GlobalEvent.AddClearer(m_Callbacks.Clear);
+        get { return vp_GlobalEvent.Table(typeof(vp_GlobalCallbackReturn<R>)); }
     }
 
     public static void Register(string name, vp_GlobalCallbackReturn<R> callback)

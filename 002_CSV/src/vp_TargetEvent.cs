@@ -14,29 +14,19 @@ public static class vp_TargetEvent
     private static readonly Dictionary<object, Dictionary<string, Delegate>> m_Callbacks =
         new Dictionary<object, Dictionary<string, Delegate>>(ReferenceEqualityComparer.Instance);
 
-    // 所有签名表的清空方法
-    private static readonly List<Action> m_Clearers = new List<Action>();
+    // 泛型签名的表, 按回调的委托类型
+    private static readonly Dictionary<Type, Dictionary<object, Dictionary<string, Delegate>>> m_Tables =
+        new Dictionary<Type, Dictionary<object, Dictionary<string, Delegate>>>();
 
-    static vp_TargetEvent()
+    internal static Dictionary<object, Dictionary<string, Delegate>> Table(Type signature)
     {
-        m_Clearers.Add(m_Callbacks.Clear);
-        EngineLoop.OnReset += ClearAll;
-    }
-
-    /// <summary>
-    /// 清空所有签名的全部注册 (新的引擎状态时调用)
-    /// </summary>
-    public static void ClearAll()
-    {
-        for (int i = 0; i < m_Clearers.Count; i++)
+        Dictionary<object, Dictionary<string, Delegate>> table;
+        if (!m_Tables.TryGetValue(signature, out table))
         {
-            m_Clearers[i]();
+            table = new Dictionary<object, Dictionary<string, Delegate>>(ReferenceEqualityComparer.Instance);
+            m_Tables.Add(signature, table);
         }
-    }
-
-    internal static void AddClearer(Action clear)
-    {
-        m_Clearers.Add(clear);
+        return table;
     }
 
     internal static void Add(Dictionary<object, Dictionary<string, Delegate>> table, object target, string name, Delegate callback)
@@ -123,25 +113,6 @@ public static class vp_TargetEvent
         return true;
     }
 
-    /// <summary>
-    /// Unregisters every event of the target.
-    /// </summary>
-    public static void Unregister(object target)
-    {
-        for (int i = 0; i < m_Removers.Count; i++)
-        {
-            m_Removers[i](target);
-        }
-    }
-
-    // 每个签名表的"注销目标"方法
-    private static readonly List<Action<object>> m_Removers = new List<Action<object>>() { t => m_Callbacks.Remove(t) };
-
-    internal static void AddRemover(Action<object> remove)
-    {
-        m_Removers.Add(remove);
-    }
-
     public static void Register(object target, string name, Action callback)
     {
         Add(m_Callbacks, target, name, callback);
@@ -165,13 +136,9 @@ public static class vp_TargetEvent
 /// </summary>
 public static class vp_TargetEvent<T>
 {
-    private static readonly Dictionary<object, Dictionary<string, Delegate>> m_Callbacks =
-        new Dictionary<object, Dictionary<string, Delegate>>(ReferenceEqualityComparer.Instance);
-
-    static vp_TargetEvent()
+    private static Dictionary<object, Dictionary<string, Delegate>> m_Callbacks
     {
-        vp_TargetEvent.AddClearer(m_Callbacks.Clear);
-        vp_TargetEvent.AddRemover(t => m_Callbacks.Remove(t));
+        get { return vp_TargetEvent.Table(typeof(Action<T>)); }
     }
 
     public static void Register(object target, string name, Action<T> callback)

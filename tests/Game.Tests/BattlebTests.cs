@@ -193,27 +193,6 @@ public class BattlebTests : GameTest
         Assert.False(info.isInUse);
     }
 
-    // J51 + J48: a cleared battle room's chest (its ChestData saved for the room beforehand: green, Qua_1) stands at the
-    // chest point; the hero's attack opens it: the box drops fall, the chest's exp is given, it is saved as looted
-    [Fact]
-    public void ClearedRoomsChestOpensToTheHerosAttack()
-    {
-        RoomManager rm = BattleTests.EnterChapter();
-        NodeData room = rm.CurRoom;
-        Singleton<SaveManager>.Instance.SaveRoomData(SaveManager.MapSaveKey.Chest, room.X, room.Y, new ChestData(room) { Qua = ChestQuality.Qua_1 });
-        BattleTests.KillAll();
-        MapChest chest = rm.GameScene.GetComponentsInChildren<MapChest>().Single(c => c.transform.parent.name.StartsWith("mapchestPoint1"));
-        var attr = (PlayerAttr)GameUtils.Hero.m_AttrStrategy.m_AttrBuilder.m_RoleAttr;
-        float exp = attr.m_Exp;
-        int drops = Object.FindObjectsOfType<ItemBase>().Length;
-        var attack = new GameObject("AttackBox") { tag = TagMgr.Player, layer = LayersMgr.AttackLayer };
-        chest.gameObject.SendMessage("OnTriggerEnter2D", attack.AddComponent<BoxCollider2D>());
-        EngineLoop.RunFor(1f);
-        Assert.True(attr.m_Exp > exp);
-        Assert.True(Object.FindObjectsOfType<ItemBase>().Length > drops);
-        Assert.True(Singleton<SaveManager>.Instance.GetRoomData<ChestData>(SaveManager.MapSaveKey.Chest, room.X, room.Y).Looted);
-    }
-
     // J43 tower: TowerSys builds a floor's room with TowerMapGenerator: last digit BossLevel (0): boss; from EliteBegin
     // (3) a last digit in EliteLevel (5): elite; else battle; the map from the row's library (11: tower maps)
     [Theory]

@@ -190,6 +190,20 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(Saves.GetTalentTotalPoint(1) - 2, Saves.GetTalentPoint(1));
     }
 
+    // J20: 旋风斩 (skill 10011, in slot 1 since its level 1) dragged from its talent onto skill slot 2 moves there.
+    [Fact]
+    public void ActiveSkillDroppedOnSlotIsInstalled()
+    {
+        Camp();
+        Click("BattleUI/BottomMenu/2");
+        Click("TalentUI/talentPanel/talentInfo/equipBtn");
+        UITree.Find("TalentUI/talentPanel/list/0/item0").onDragStart.Call(0);
+        UITree.Find("TalentUI/talentPanel/talentInfo/GLabel2").asCom.onDrop.Call(DragDropManager.inst.dragAgent.data);
+        EngineLoop.RunFor(1f);
+        Assert.Equal(new[] { 10001, 0, 10011 }, Perk.PerkSave.Loads().GetWeapon(1)[..3]);
+        Assert.Equal("ui://SkillIcon/10011", UITree.Find("TalentUI/talentPanel/talentInfo/GLabel2").icon);
+    }
+
     static float Atk => GameUtils.Hero.m_PlayeAttrStrategy.GetCurAttr(AttrType.Atk);
 
     /// <summary>The character screen's skin tab (the art's skin button selects typeCtrl page 2).</summary>

@@ -207,11 +207,10 @@ public class CampScreens3Tests : GameTest
         Assert.Equal(1, UITree.Find("MailUI").asCom.GetController("showCtrl").selectedIndex);
     }
 
-    // J24: doubling costs Mailconst (20) diamonds, short of them the shop opens; with ads on, a rewarded ad doubles it
+    // J24: doubling costs Mailconst (20) diamonds, short of them the shop opens (the rewarded ad: PlatformTests)
     [Theory]
     [InlineData(100, false, true)]
     [InlineData(5, false, false)]
-    [InlineData(5, true, true)]
     public void MailDoubleByDiamondsOrAd(int diamonds, bool ad, bool doubled)
     {
         Camp();

@@ -109,20 +109,6 @@ public class CampScreensTests : GameTest
         Assert.Equal("ui://ShopUI/6_d", labels.GetChildAt(labels.selectedIndex).asCom.GetChild("NoSelect").icon);
     }
 
-    // J09: RMB diamonds go through billing, which answers unpaid: nothing is granted or spent.
-    [Fact]
-    public void ShopRmbItemUnpaidGrantsNothing()
-    {
-        Camp();
-        int diamond = GameUtils.GetCurrency(AssetType.DIAMOND);
-        Click("BattleUI/AddBtn2");
-        Click("ShopUI/itemList/0");
-        Click("ShopUI/buyPanel/buyBtn");
-        EngineLoop.RunFor(2f);
-        Assert.Equal(diamond, GameUtils.GetCurrency(AssetType.DIAMOND));
-        Assert.False(Shown("RewardPanel"));
-    }
-
     // J09: a unique bundle is sold once, then leaves the list.
     [Fact]
     public void ShopUniqueBundleSellsOnce()

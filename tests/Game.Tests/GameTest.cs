@@ -58,6 +58,9 @@ public abstract class GameTest : IDisposable
         }
         foreach (Type t in types.Where(t => t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
             typeof(Singleton<>).MakeGenericType(t).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);
+        // MonoSingleton<T>.Instance: the old engine's object is gone
+        foreach (Type b in types.Select(t => t.BaseType).Where(b => b != null && b.IsGenericType && b.GetGenericTypeDefinition() == typeof(MonoSingleton<>)))
+            b.GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
     static IEnumerable<FieldInfo> StaticFields(Type t)

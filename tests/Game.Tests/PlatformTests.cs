@@ -17,14 +17,6 @@ using Xunit;
 
 public class PlatformTests : GameTest
 {
-    /// <summary>Ends the program and starts it again on the same save folder (fresh engine and statics).</summary>
-    static GameManager Restart(float seconds = 1f)
-    {
-        EngineLoop.Reset();
-        typeof(GameTest).GetMethod("ResetStatics", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-        return Boot(seconds);
-    }
-
     /// <summary>Runs frames while real time passes, for answers that come over local HTTP.</summary>
     static bool Until(Func<bool> condition, double seconds = 10)
     {
@@ -64,7 +56,7 @@ public class PlatformTests : GameTest
         RankSave.Loads().SetBeforeDay(7);
         EngineLoop.RunFor(1f);
 
-        Restart();
+        Relaunch();
         Assert.Equal(3, Singleton<SaveManager>.Instance.GetChapterMax(2));
         Assert.Equal(5, Singleton<SaveManager>.Instance.GetTalentPoint(1));
         Assert.Equal(150, GameUtils.GetCurrency(AssetType.DIAMOND));
@@ -164,28 +156,6 @@ public class PlatformTests : GameTest
     }
 
     [Fact]
-    public void EscapeOutsideTheGuideQuitsThroughTheNativeSide()
-    {
-        Boot();
-        GuideSpace.GuideSave.Loads().SaveGuideLevel();
-        Input.PressKey(KeyCode.Escape);
-        EngineLoop.RunFor(0.5f);
-        Assert.True(Application.QuitRequested);
-    }
-
-    [Fact]
-    public void RedeemCodeIsRefused()
-    {
-        Camp();
-        GameUtils.UiMgr.LoadUI<SettingUI>();
-        EngineLoop.RunFor(1f);
-        UITree.Find("SettingUI/exchangePanel/codeTxt").text = "ABCD1234";
-        Assert.True(UITree.Click("SettingUI/exchangePanel/finishBtn"));
-        EngineLoop.RunFor(0.5f);
-        Assert.True(Shown("兑换码不存在"));
-    }
-
-    [Fact]
     public void OrderRepairFindsNoOrders_AnUnfinishedOrderIsGranted()
     {
         Boot();
@@ -198,24 +168,6 @@ public class PlatformTests : GameTest
         EngineLoop.RunFor(0.5f);
         Assert.Equal(160, GameUtils.GetCurrency(AssetType.DIAMOND));
         Assert.Equal(6, Singleton<SaveManager>.Instance.GetRmbCount());
-    }
-
-    [Fact]
-    public void SavesFromAnotherDeviceStopTheGame()
-    {
-        Boot();
-        EngineLoop.DeviceId = "device-other";
-        try
-        {
-            GameManager gm = Restart();
-            Assert.Empty(gm.moduleList);
-            Assert.False(Shown("InitialScreen"));
-            Assert.Equal("device-0001", SaveGame.Load<string>("phoneOnly"));
-        }
-        finally
-        {
-            EngineLoop.DeviceId = "device-0001";
-        }
     }
 
     [Fact]

@@ -411,6 +411,27 @@ public class WorldObjectsTests : GameTest
         Assert.DoesNotContain("BossUI", UITree.Dump());
     }
 
+    // J40: the boss room's intro (GuideBossAppearance Opening) hides the battle view and BossUI and shows BOSSAppearance
+    // with the boss's name one character per slot; its end event leads to Closing, which brings BossUI back
+    [Fact]
+    public void BossAppearanceShowsTheBossNameThenGivesBackBossUI()
+    {
+        WalkTo(NodeEnum.Boss);
+        EngineLoop.RunFor(1f);
+        var open = new GuideBossAppearance { EnemId = new FsmInt { Value = 3001 }, OverEvent = FsmEvent.GetFsmEvent("Over") };
+        var close = new GuideBossAppearance { UiOperation = GuideBossAppearance.types.Closing };
+        var fsm = Rooms.GameScene.gameObject.AddComponent<PlayMakerFSM>();
+        fsm.Fsm = new Fsm { Name = "intro", States = new[] {
+            new FsmState { Name = "open", Actions = new FsmStateAction[] { open }, Transitions = new[] { new FsmTransition { FsmEvent = open.OverEvent, ToState = "close" } } },
+            new FsmState { Name = "close", Actions = new FsmStateAction[] { close } } } };
+        EngineLoop.Step(1);
+        Assert.Contains("BOSSAppearance (GComponent)\n    1 (GObject) \"恶\"\n    2 (GObject) \"魔\"\n    3 (GObject) \"领\"\n    4 (GObject) \"主\"", UITree.Dump());
+        Assert.DoesNotContain("BossUI", UITree.Dump());
+        EngineLoop.RunFor(3f);
+        Assert.DoesNotContain("BOSSAppearance", UITree.Dump());
+        Assert.Contains("Boss (GLabel) \"恶魔领主\"", UITree.Dump());
+    }
+
     // J52: the collect room's slime starts the waves (the room FSM then runs EnemyWaveSpawn): DefendUI shows each wave
     // in turn; killing every wave's monsters makes the room succeed and DefendUI close
     [Fact]

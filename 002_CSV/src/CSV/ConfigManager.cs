@@ -7,19 +7,15 @@ using System.Collections.Generic;
 public static class ConfigManager
 {
     private static readonly Dictionary<string, CSVReader> m_tables = new Dictionary<string, CSVReader>();
-    private static readonly object m_lock = new object();
 
     public static CSVReader GetCsvData(string tableName)
     {
-        lock (m_lock)
+        CSVReader reader;
+        if (!m_tables.TryGetValue(tableName, out reader))
         {
-            CSVReader reader;
-            if (!m_tables.TryGetValue(tableName, out reader))
-            {
-                reader = new CSVReader(tableName);
-                m_tables.Add(tableName, reader);
-            }
-            return reader;
+            reader = new CSVReader(tableName);
+            m_tables.Add(tableName, reader);
         }
+        return reader;
     }
 }
