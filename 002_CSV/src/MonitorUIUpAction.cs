@@ -43,7 +43,7 @@ public class MonitorUIUpAction : FsmStateAction
         base.OnExit();
 
         // Both handlers are removed on exit, matching the two Register calls in OnEnter.
-        vp_GlobalEvent<UIBase, string>.Unregister("UiUp", UiUp);
+        vp_GlobalEvent<UIBase, string, int>.Unregister("UiUp", UiUp);
 
         vp_GlobalEvent<UIBase, string>.Unregister("UiClose", UiClose);
 
@@ -54,7 +54,7 @@ public class MonitorUIUpAction : FsmStateAction
     {
         base.OnEnter();
 
-        vp_GlobalEvent<UIBase, string>.Register("UiUp", UiUp);
+        vp_GlobalEvent<UIBase, string, int>.Register("UiUp", UiUp);
 
         vp_GlobalEvent<UIBase, string>.Register("UiClose", UiClose);
     }
@@ -63,7 +63,7 @@ public class MonitorUIUpAction : FsmStateAction
     /// <summary>
     /// The name match is case-sensitive and runs over every entry, skipping those without UiName.
     /// </summary>
-    public void UiUp(UIBase ui, string name)
+    public void UiUp(UIBase ui, string name, int subPanel)
     {
 
         for (int i = 0; i < MonitorUI.Length; i++)

@@ -124,4 +124,28 @@ public class TowerGuideTests : GameTest
         EngineLoop.RunFor(5f);
         Assert.Equal("目前层数:2层", Text("NormalLayer/TowerPanel/layer"));
     }
+
+    // J07: a guide FSM's MonitorUIUpAction hears UIBase's "UiUp" and sends its entry's event when the smithy opens
+    [Fact]
+    public void GuideFsmHearsTheSmithyOpening()
+    {
+        ToCamp();
+        var watch = new MonitorUIUpAction.MonitorUIInfoAction { UiName = "WeaponUI", UpEvent = HutongGames.PlayMaker.FsmEvent.GetFsmEvent("SmithyUp") };
+        var fsm = new GameObject("guideFsm").AddComponent<PlayMakerFSM>();
+        fsm.Fsm = new HutongGames.PlayMaker.Fsm
+        {
+            Name = "guide",
+            StartState = "watch",
+            States = new[]
+            {
+                new HutongGames.PlayMaker.FsmState { Name = "watch", Actions = new HutongGames.PlayMaker.FsmStateAction[] { new MonitorUIUpAction { MonitorUI = new[] { watch } } },
+                    Transitions = new[] { new HutongGames.PlayMaker.FsmTransition { FsmEvent = watch.UpEvent, ToState = "seen" } } },
+                new HutongGames.PlayMaker.FsmState { Name = "seen" },
+            },
+        };
+        EngineLoop.Step(2);
+        GameUtils.UiMgr.LoadSubPanel(UiType.WeaponUI, 0);
+        EngineLoop.RunFor(1f);
+        Assert.Equal("seen", fsm.Fsm.ActiveStateName);
+    }
 }
