@@ -156,6 +156,33 @@ public class TowerPathsTests : GameTest
         Assert.True(GameUtils.Hero.gameObject.activeSelf);
     }
 
+    // J40: floor 100 (a saved progress of 100 floors; TowerUI selects the top one) spawns two bosses: BossUI shows one,
+    // BossTwo the other; a boss's death closes only the panel that shows it (each listens for "EnemKilled" by id)
+    [Fact]
+    public void TopFloorShowsTwoBossesInBossUIAndBossTwo()
+    {
+        BootToCamp();
+        var save = TowerSave.Loads();
+        for (int i = 1; i <= 100; i++)
+            save.allRoom[i] = new NodeData("11", i % 10 == 0 ? NodeEnum.Boss : NodeEnum.Battle, i);
+        OpenTowerUi();
+        Assert.True(UITree.Click("TowerUI/challengeBtn"));
+        Assert.True(EngineLoop.RunUntil(() => UITree.Find("BossTwo/Boss")?.visible == true, 900));
+        EngineLoop.RunFor(1f);
+        Assert.Equal(new[] { "恶魔领主", "暗影女王" }, new[] { Text("BossUI/Boss"), Text("BossTwo/Boss") }.OrderBy(n => n != "恶魔领主"));
+        Monster second = UnityEngine.Object.FindObjectsOfType<Monster>().Single(m => m.monsterData.Name == Text("BossTwo/Boss"));
+        int damage = 1000000;
+        bool crit = false, block = false;
+        var skill = ScriptableObject.CreateInstance<AttackSkill>();
+        skill.attacks = new[] { new AttackArgs { damage = damage } };
+        BattleAttack.GetDamages(ref damage, ref crit, second.battleObj, null, skill, skill.attacks[0], ref block, 0f);
+        EngineLoop.RunFor(11f);
+        Assert.Null(UITree.Find("BossTwo/Boss"));
+        Assert.NotEqual(second.monsterData.Name, Text("BossUI/Boss"));
+        Assert.Equal(2, ((GComponent)UITree.Find("BossUI")).GetController("type").selectedIndex);
+        Assert.False(Singleton<TowerSys>.Instance.m_curRoom.IsSuccess);
+    }
+
     // J07: weak guide 101 ends when the player opens the shop, and is not started again on later launches
     [Fact]
     public void OpeningTheShopEndsWeakGuide101()
