@@ -6,20 +6,7 @@ using Xunit;
 
 public class CampScreens2Tests : GameTest
 {
-    /// <summary>A new player's way to the camp; the login pop-up closed as the player does.</summary>
-    static void Camp()
-    {
-        BootToCamp();
-        if (UITree.Click("ActBaseUI/closeBtn")) EngineLoop.RunFor(1f);
-    }
-
     static string Shown(string path) { return UITree.Find(path)?.text; }
-
-    static void Click(string path)
-    {
-        Assert.True(UITree.Click(path), "nothing to click at " + path + "\n" + UITree.Dump());
-        EngineLoop.RunFor(1f);
-    }
 
     static SaveManager Saves => Singleton<SaveManager>.Instance;
 

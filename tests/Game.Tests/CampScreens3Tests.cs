@@ -13,17 +13,11 @@ using Xunit;
 public class CampScreens3Tests : GameTest
 {
     /// <summary>A new player's way to the camp; the login pop-up (activity screen) closed as the player does.</summary>
-    static void Camp()
+    static new void Camp()
     {
         BootToCamp();
         Click("ActBaseUI/closeBtn");
         Assert.NotNull(UITree.Find("BattleUI/TopMenu"));
-    }
-
-    static void Click(string path)
-    {
-        Assert.True(UITree.Click(path), path + "\n" + UITree.Dump());
-        EngineLoop.RunFor(1f);
     }
 
     /// <summary>On show: found and visible (a closed screen stays hidden in its layer for a while).</summary>

@@ -6,19 +6,6 @@ using Xunit;
 
 public class CampScreensTests : GameTest
 {
-    /// <summary>A new player's way to the camp; the login pop-up closed as the player does.</summary>
-    static void Camp()
-    {
-        BootToCamp();
-        if (UITree.Click("ActBaseUI/closeBtn")) EngineLoop.RunFor(1f);
-    }
-
-    static void Click(string path)
-    {
-        Assert.True(UITree.Click(path), "nothing to click at " + path + "\n" + UITree.Dump());
-        EngineLoop.RunFor(0.5f);
-    }
-
     static bool Shown(string path)
     {
         GObject obj = UITree.Find(path);

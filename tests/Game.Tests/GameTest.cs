@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using FairyGUI;
 using UnityEngine;
 using Xunit;
 
@@ -95,6 +96,20 @@ public abstract class GameTest : IDisposable
             GameHost.Touch("DoorRight/EnterPos");
             EngineLoop.RunFor(5f);
         }
+    }
+
+    /// <summary>BootToCamp, then the login pop-up closed as the player closes it.</summary>
+    protected static void Camp()
+    {
+        BootToCamp();
+        if (UITree.Click("ActBaseUI/closeBtn")) EngineLoop.RunFor(1f);
+    }
+
+    /// <summary>Clicks a shown object by its path (it must be there), then runs a second of frames.</summary>
+    protected static void Click(string path)
+    {
+        Assert.True(UITree.Click(path), "nothing to click at " + path + "\n" + UITree.Dump());
+        EngineLoop.RunFor(1f);
     }
 
     /// <summary>Boots the game as the start program does and runs the given seconds of frames.</summary>

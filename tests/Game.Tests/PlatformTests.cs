@@ -31,7 +31,7 @@ public class PlatformTests : GameTest
     }
 
     /// <summary>A returning player (guide done) enters the camp from the title screen.</summary>
-    static void Camp()
+    static new void Camp()
     {
         Boot(2f);
         EngineLoop.RunUntil(() => UITree.Find("InitialScreen/EnterBtn") != null, 3000);
