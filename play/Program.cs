@@ -39,6 +39,12 @@ static class Program
                         Console.WriteLine("nothing to touch at " + arg);
                     EngineLoop.RunFor(0.5f);
                     break;
+                case "type":
+                    string[] typed = arg.Split(' ', 2);
+                    if (!UITree.Type(typed[0], typed.Length > 1 ? typed[1] : ""))
+                        Console.WriteLine("nothing to type into at " + typed[0]);
+                    EngineLoop.RunFor(0.5f);
+                    break;
                 case "key":
                     Input.PressKey(Input.ToKeyCode(arg));
                     EngineLoop.RunFor(0.5f);
@@ -47,7 +53,7 @@ static class Program
                     EngineLoop.RunFor(float.Parse(arg, CultureInfo.InvariantCulture));
                     break;
                 default:
-                    Console.WriteLine("commands: show, click <path>, touch <object>, key <name>, wait <seconds>, quit");
+                    Console.WriteLine("commands: show, click <path>, touch <object>, type <path> <text>, key <name>, wait <seconds>, quit");
                     continue;
             }
             Console.WriteLine(UITree.Dump());

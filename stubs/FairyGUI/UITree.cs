@@ -1,4 +1,4 @@
-// Addition of the stand-in (not in FairyGUI): prints and clicks what GRoot shows, for the start program and the tests.
+// Addition of the stand-in (not in FairyGUI): prints and clicks what GRoot and world-space panels show, for play and the tests.
 using System.Text;
 
 namespace FairyGUI
@@ -6,6 +6,8 @@ namespace FairyGUI
     /// <summary>
     /// An object's label in a path is its name, else its gameObjectName (screens, layers), else for a Window its
     /// contentPane's label, else (outside lists) its resource name, else its index in the parent (list items).
+    /// A world-space panel (a UIPanel on an active scene object, e.g. an NPC's "Chat_Merchant") is a root labelled by
+    /// its object's name.
     /// </summary>
     public static class UITree
     {
@@ -16,6 +18,11 @@ namespace FairyGUI
             foreach (var child in GRoot.inst.GetChildren())
             {
                 DumpObject(sb, child, 0);
+            }
+            // then those on the world-space panels
+            foreach (var panel in ScenePanels())
+            {
+                DumpObject(sb, panel, 0);
             }
             return sb.ToString();
         }
@@ -104,6 +111,10 @@ namespace FairyGUI
                     {
                         next = next ?? Child(layer, parts[i]);
                     }
+                    foreach (var panel in ScenePanels())
+                    {
+                        next = next ?? (Label(panel) == parts[i] ? panel : null);
+                    }
                 }
                 if (next == null)
                 {
@@ -149,7 +160,7 @@ namespace FairyGUI
         public static bool Click(string path)
         {
             GObject obj = Find(path);
-            if (obj == null || !obj.onStage || !obj.touchable)
+            if (obj == null || !Shown(obj) || !obj.touchable)
             {
                 return false;
             }
@@ -163,6 +174,56 @@ namespace FairyGUI
             }
             obj.Bubble("onClick", new EventContext { inputEvent = input });
             return true;
+        }
+
+        /// <summary>Types text into the shown input at path: its text replaced, then onChanged. False when there is none.</summary>
+        public static bool Type(string path, string text)
+        {
+            var input = Find(path) as GTextInput;
+            if (input == null || !Shown(input) || !input.touchable)
+            {
+                return false;
+            }
+            input.text = text;
+            input.onChanged.Call();
+            return true;
+        }
+
+        /// <summary>The world-space panels' roots: UIPanels on active scene objects, labelled by the object's name.</summary>
+        private static System.Collections.Generic.IEnumerable<GObject> ScenePanels()
+        {
+            foreach (var panel in UnityEngine.Object.FindObjectsOfType<UIPanel>())
+            {
+                if (panel.enabled)
+                {
+                    panel.ui.gameObjectName = panel.gameObject.name;
+                    yield return panel.ui.core.current;
+                }
+            }
+        }
+
+        /// <summary>On the stage, or visible up to the root of a world-space panel.</summary>
+        private static bool Shown(GObject obj)
+        {
+            if (obj.onStage)
+            {
+                return true;
+            }
+            for (; obj.parent != null; obj = obj.parent)
+            {
+                if (!obj.visible)
+                {
+                    return false;
+                }
+            }
+            foreach (var panel in ScenePanels())
+            {
+                if (panel == obj)
+                {
+                    return obj.visible;
+                }
+            }
+            return false;
         }
     }
 }

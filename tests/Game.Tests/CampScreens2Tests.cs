@@ -10,13 +10,12 @@ public class CampScreens2Tests : GameTest
 
     static SaveManager Saves => Singleton<SaveManager>.Instance;
 
-    // J19: the starter sprite picked in SelectSprite is owned, fights in slot 0 and the pet follows the hero.
+    // J19: the guide offers SelectSprite on the camp's first entry; the starter sprite picked is owned, fights in slot 0
+    // and the pet follows the hero.
     [Fact]
     public void SelectStarterSpriteGrantsItAndSetsItFighting()
     {
         Camp();
-        GameUtils.UiMgr.LoadSubPanel(UiType.SelectSprite, 0);
-        EngineLoop.RunFor(1f);
         Assert.True(UITree.Click("SelectSprite/SelectBtn"));
         EngineLoop.RunFor(1f);
         Assert.True(SaveGame.Load<bool>("SpriteNum1Have"));
@@ -115,7 +114,8 @@ public class CampScreens2Tests : GameTest
         Assert.True(SaveGame.Exists("StartTime" + mission));
         Assert.True(Singleton<SaveManager>.Instance.IsSpriteAdven(1));
 
-        // speeding it up by 15 minutes costs 10 energy
+        // speeding it up by 15 minutes costs 10 energy where no ad is offered
+        CustomVars.Instance.ISAD_CONFIG.IsAd = false;
         int energy = GameUtils.GetCurrency(AssetType.ENEGY);
         Click("SpriteUI/AdvebturePanel/AlreadyAdventrueList/0/MinBtn");
         Click("ConfirmBox/yesBtn");

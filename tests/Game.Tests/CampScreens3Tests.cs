@@ -304,7 +304,7 @@ public class CampScreens3Tests : GameTest
         Camp();
         Click("BattleUI/settingBtn");
         UITree.Find("SettingUI").asCom.GetController("panel").selectedIndex = 1;
-        UITree.Find("SettingUI/exchangePanel/codeTxt").text = "ABCD1234";
+        Assert.True(UITree.Type("SettingUI/exchangePanel/codeTxt", "ABCD1234"));
         Click("SettingUI/exchangePanel/finishBtn");
         Assert.Equal("兑换码不存在", Tip());
         Click("SettingUI/extraBtn");

@@ -102,12 +102,11 @@ public class WorldObjectsTests : GameTest
         Assert.Same(n, Rooms.CurRoom);
     }
 
-    /// <summary>The player walks up to an NPC and taps one of the buttons its chat panel (world-space UI) shows.</summary>
+    /// <summary>The player walks up to an NPC and clicks one of the buttons its chat panel (world-space UI) shows.</summary>
     static void ClickNpc(string npc, int button = 0)
     {
         Assert.True(GameHost.Touch(npc));
-        Transform go = GameObject.Find(npc).transform;
-        go.Find("Chat_" + go.name).GetComponent<UIPanel>().ui.GetChildAt(button).onClick.Call();
+        Assert.True(UITree.Click($"Chat_{GameObject.Find(npc).name}/{button}"));
         EngineLoop.RunFor(1f);
     }
 
