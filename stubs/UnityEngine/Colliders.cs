@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's 2D colliders and Rigidbody2D: shapes and bounds are real, contacts and casts find nothing; own code written from the game's calls.
+// Stand-in for UnityEngine's 2D colliders and Rigidbody2D: shapes, bounds and OverlapCollider are real (trigger messages: Physics2D), other contacts and casts find nothing; own code written from the game's calls.
 using System;
 using System.Collections.Generic;
 
@@ -52,8 +52,23 @@ namespace UnityEngine
 
         public bool OverlapPoint(Vector2 point) { return bounds.Contains(new Vector3(point.x, point.y, transform.position.z)); }
 
-        /// <summary>Contacts are not simulated: finds nothing.</summary>
-        public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results) { return 0; }
+        /// <summary>The world shape the queries and triggers use: the bounds' box (CircleCollider2D: its circle).</summary>
+        internal virtual Shape2D WorldShape()
+        {
+            Bounds b = bounds;
+            return Shape2D.Box(b.min, b.max);
+        }
+
+        /// <summary>Fills results with the other live colliders this one overlaps that pass the filter's triggers and layer mask.</summary>
+        public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results)
+        {
+            List<Collider2D> found = Physics2D.Overlapping(WorldShape(), this, contactFilter.useLayerMask ? (int)contactFilter.layerMask : Physics2D.AllLayers, contactFilter.useTriggers);
+            int n = Math.Min(found.Count, results.Length);
+            found.CopyTo(0, results, 0, n);
+            return n;
+        }
+
+        /// <summary>Not called: finds nothing.</summary>
         public int OverlapCollider(ContactFilter2D contactFilter, List<Collider2D> results) { results.Clear(); return 0; }
 
         /// <summary>Casts are not simulated: finds nothing.</summary>
@@ -82,6 +97,12 @@ namespace UnityEngine
     public class CircleCollider2D : Collider2D
     {
         public float radius { get; set; } = 0.5f;
+
+        internal override Shape2D WorldShape()
+        {
+            Vector3 scale = transform.lossyScale;
+            return Shape2D.Circle(bounds.center, radius * Mathf.Max(Mathf.Abs(scale.x), Mathf.Abs(scale.y)));
+        }
 
         protected override void GetLocalBox(out Vector2 min, out Vector2 max)
         {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player's frame loop: the start program and the tests drive it.
+// Stand-in for the Unity player's frame loop (each fixed step: FixedUpdates, then the 2D trigger messages): the start program and the tests drive it.
 using System;
 using UnityEngine.SceneManagement;
 
@@ -158,6 +158,7 @@ namespace UnityEngine
                     {
                         Time.fixedTime += Time.fixedDeltaTime;
                         CallAll(ObjectRegistry.Behaviours(), "FixedUpdate");
+                        Guard(Physics2D.TriggerStep);
                     }
                 }
                 finally
