@@ -9,7 +9,8 @@ namespace Servers
     /// The one place that decides where the HTTP stand-ins (BestHTTP.HTTPRequest, UnityEngine.WWW/UnityWebRequest) may go.
     /// A URL whose host (or host:port) is mapped is rewritten to the local base URL with its path and query kept;
     /// a loopback URL passes unchanged; any other URL is refused (Rewrite returns null: the caller fails the request).
-    /// Settings GAME_TIME_SERVER / GAME_RANK_SERVER, when set, map the game's time and rank hosts at start.
+    /// Mail goes the same way (LocalSmtpClient asks for smtp://host:25).
+    /// Settings GAME_TIME_SERVER / GAME_RANK_SERVER / GAME_MAIL_SERVER, when set, map the game's time, rank and mail hosts at start.
     /// </summary>
     public static class HostMap
     {
@@ -17,6 +18,8 @@ namespace Servers
         public const string TimeHost = "time.example";
         /// <summary>Host of the rank server NestManager posts to (http://rank.example:8033/user/...).</summary>
         public const string RankHost = "rank.example";
+        /// <summary>Host of the mail server MailHelper sends through (SMTP, port 25, SSL).</summary>
+        public const string MailHost = "smtp.qq.com";
 
         private static readonly object s_lock = new object();
         private static readonly Dictionary<string, string> s_map = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -32,6 +35,11 @@ namespace Servers
             if (!string.IsNullOrEmpty(rank))
             {
                 Map(RankHost, rank);
+            }
+            string mail = Environment.GetEnvironmentVariable("GAME_MAIL_SERVER");
+            if (!string.IsNullOrEmpty(mail))
+            {
+                Map(MailHost, mail);
             }
         }
 
@@ -76,7 +84,7 @@ namespace Servers
         /// <summary>The URI to use instead, or null when the URI may not be reached.</summary>
         public static Uri Rewrite(Uri uri)
         {
-            if (uri == null || !uri.IsAbsoluteUri || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps))
+            if (uri == null || !uri.IsAbsoluteUri || (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps && uri.Scheme != "smtp"))
             {
                 return null;
             }

@@ -95,6 +95,7 @@ namespace UnityEngine
             SceneManager.ResetState();
             Application.ResetState();
             Screen.ResetState();
+            UnitySynchronizationContext.Main.Clear();
             InFrame = false;
             Raise(OnReset);
         }
@@ -132,6 +133,7 @@ namespace UnityEngine
         private static void RunFrame()
         {
             InFrame = true;
+            UnitySynchronizationContext.Install();
             try
             {
                 if (System.Threading.Volatile.Read(ref PendingRequests) > 0)
@@ -166,6 +168,7 @@ namespace UnityEngine
                 }
 
                 CallAll(ObjectRegistry.Behaviours(), "Update");
+                Guard(UnitySynchronizationContext.Main.Run);
                 Guard(CoroutineScheduler.RunUpdatePhase);
                 Guard(InvokeScheduler.Run);
                 Raise(OnUpdate);

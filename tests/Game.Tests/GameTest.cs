@@ -15,6 +15,7 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     static Dictionary<FieldInfo, object> s_launch;
+    static readonly Dictionary<FieldInfo, object[]> s_launchItems = new Dictionary<FieldInfo, object[]>();
     static string s_launchPath;
 
     protected GameTest()
@@ -45,7 +46,10 @@ public abstract class GameTest : IDisposable
             {
                 RuntimeHelpers.RunClassConstructor(t.TypeHandle);
                 foreach (FieldInfo f in StaticFields(t))
+                {
                     s_launch[f] = f.GetValue(null);
+                    if (s_launch[f] is IList items && !items.IsFixedSize) s_launchItems[f] = items.Cast<object>().ToArray();
+                }
             }
         }
         foreach (KeyValuePair<FieldInfo, object> e in s_launch)
@@ -56,6 +60,13 @@ public abstract class GameTest : IDisposable
             // a path under the first test's save folder (e.g. CollectLogs' log folder) moves to this test's folder
             object value = e.Value is string path && path.StartsWith(s_launchPath) ? EngineLoop.PersistentDataPath + path.Substring(s_launchPath.Length) : e.Value;
             if (!e.Key.IsInitOnly) e.Key.SetValue(null, value);
+            // a list filled at launch (e.g. MailHelper's receivers) gets its launch items back
+            if (s_launchItems.TryGetValue(e.Key, out object[] launchItems) && launchItems.Length > 0)
+            {
+                IList launch = (IList)e.Value;
+                launch.Clear();
+                foreach (object item in launchItems) launch.Add(item);
+            }
         }
         foreach (Type t in types.Where(t => t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
             typeof(Singleton<>).MakeGenericType(t).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic)?.SetValue(null, null);

@@ -67,7 +67,7 @@ namespace Util
                 message.Attachments.Add(Attachments[i]);
             }
             // SMTP   
-            SmtpClient smtp = new SmtpClient(mHost);
+            Servers.LocalSmtpClient smtp = new Servers.LocalSmtpClient(mHost);
             // The connection is made over SSL.
             smtp.EnableSsl = true;
             smtp.SendCompleted += new SendCompletedEventHandler((object sender, AsyncCompletedEventArgs arg) =>

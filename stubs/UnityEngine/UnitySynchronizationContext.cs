@@ -1,0 +1,56 @@
+// Stand-in for the Unity player's UnitySynchronizationContext (async callbacks run on the main thread in a frame); own code.
+using System.Collections.Concurrent;
+using System.Threading;
+
+namespace UnityEngine
+{
+    /// <summary>
+    /// The thread that runs frames has this context, as Unity's main thread has its own: callbacks posted to it (e.g.
+    /// SmtpClient.SendAsync's SendCompleted) run in the next frame. While an operation that will post is running, it
+    /// counts as a pending request, so frames last their real time until it answers.
+    /// </summary>
+    internal sealed class UnitySynchronizationContext : SynchronizationContext
+    {
+        internal static readonly UnitySynchronizationContext Main = new UnitySynchronizationContext();
+
+        private readonly ConcurrentQueue<(SendOrPostCallback, object)> m_queue = new ConcurrentQueue<(SendOrPostCallback, object)>();
+
+        public override void Post(SendOrPostCallback d, object state)
+        {
+            m_queue.Enqueue((d, state));
+        }
+
+        public override void OperationStarted()
+        {
+            Interlocked.Increment(ref EngineLoop.PendingRequests);
+        }
+
+        public override void OperationCompleted()
+        {
+            Interlocked.Decrement(ref EngineLoop.PendingRequests);
+        }
+
+        /// <summary>Makes this the running thread's context.</summary>
+        internal static void Install()
+        {
+            if (Current != Main)
+            {
+                SetSynchronizationContext(Main);
+            }
+        }
+
+        /// <summary>Runs the callbacks posted before this call.</summary>
+        internal void Run()
+        {
+            for (int n = m_queue.Count; n > 0 && m_queue.TryDequeue(out (SendOrPostCallback d, object state) item); n--)
+            {
+                item.d(item.state);
+            }
+        }
+
+        internal void Clear()
+        {
+            m_queue.Clear();
+        }
+    }
+}
