@@ -19,9 +19,13 @@ namespace FairyGUI
         public bool selected { get { return core.selected; } set { core.selected = value; } }
         public EventListener onChanged { get { return Listener("onChanged"); } }
 
-        /// <summary>What a press does to the button's own state (check/radio toggling), without onClick.</summary>
+        /// <summary>What a press does to the button's own state (check/radio toggling; a tab selects its page), without onClick.</summary>
         public void FireClick(bool downEffect)
         {
+            if (core.view != null && core.view.page >= 0)
+            {
+                parent.GetController(core.view.controller).selectedIndex = core.view.page;
+            }
             if (!changeStateOnClick)
             {
                 return;

@@ -100,9 +100,10 @@ namespace FairyGUI
 
         public GObject GetChildAt(int index)
         {
-            if (core.blank && index >= core.children.Count && index < 64)
+            if (core.blank && !(this is GList) && index >= core.children.Count && index < 64)
             {
-                // blank art: the code knows children by index; invent unnamed ones up to it
+                // blank art: the code knows children by index; invent unnamed ones up to it (a list's items are
+                // made by numItems or placed, see UIPackage: past the last one it throws, as FairyGUI does)
                 while (core.children.Count <= index)
                 {
                     AddChild(UIPackage.MakeChild(this, string.Empty));

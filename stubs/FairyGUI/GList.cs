@@ -102,6 +102,11 @@ namespace FairyGUI
                 return;
             }
             selectedIndex = index;
+            if (core.view != null && core.view.controller != null)
+            {
+                // the art's selection controller: the clicked item's index is its page
+                parent.GetController(core.view.controller).selectedIndex = index;
+            }
             var itemContext = new EventContext { data = core.children[index], inputEvent = context.inputEvent };
             Listener("onClickItem").Invoke(itemContext);
         }

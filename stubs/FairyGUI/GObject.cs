@@ -48,6 +48,8 @@ namespace FairyGUI
         public bool blank;
         public string pkgName;
         public string resName;
+        /// <summary>What the art binds to this child in its component's view (see UIPackage), or null.</summary>
+        public ChildView view;
         public readonly Dictionary<string, EventListener> listeners = new Dictionary<string, EventListener>();
         public readonly List<GObject> children = new List<GObject>();
         public readonly List<Controller> controllers = new List<Controller>();

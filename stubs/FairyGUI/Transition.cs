@@ -27,10 +27,18 @@ namespace FairyGUI
         public void Play() { Play(1, 0, null); }
         public void Play(PlayCompleteCallback onComplete) { Play(1, 0, onComplete); }
 
-        /// <summary>times &lt;= 0 (e.g. -1) loops until Stop.</summary>
+        /// <summary>times &lt;= 0 (e.g. -1) loops until Stop. The owner's children that the art binds to it are shown or hidden at once.</summary>
         public void Play(int times = 1, float delay = 0, PlayCompleteCallback onComplete = null)
         {
             Stop();
+            foreach (var child in m_owner.core.children)
+            {
+                bool shown;
+                if (child.core.view != null && child.core.view.transitions != null && child.core.view.transitions.TryGetValue(name, out shown))
+                {
+                    child.visible = shown;
+                }
+            }
             m_playing = true;
             m_paused = false;
             int run = ++m_run;

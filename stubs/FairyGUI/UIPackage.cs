@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using FairyGUI.Utils;
+using Newtonsoft.Json;
 using UnityEngine;
 
 namespace FairyGUI
@@ -50,6 +51,9 @@ namespace FairyGUI
             { "TalentUI/skills", "GGroup:GLabel,GLabel,GLabel,GLabel,GLabel" },
             { "PlayerUI/labList", "GList" },
             { "PlayerUI/labList[]", "GButton" },
+            { "PlayerUI/btnList", "GList" },
+            { "PlayerUI/btnList[]", "GButton" },
+            { "StrengthenUI/AchievementPanel/list[]", "AchievementItem" },
             { "PlayerUI/SkinPanel/list[]", "GButton" },
             { "WeaponUI/attrList", "GList" },
             { "WeaponUI/attrList[]", "GButton" },
@@ -72,6 +76,8 @@ namespace FairyGUI
             { "WeaponUI/armorList[]", "RebuildSlot" },
             { "SignInUI/SingnInlist[]", "SignInItem" },
             { "GradebagUI/list[]", "GLabel" },
+            { "GradebagUI/lists", "GList" },
+            { "WeaponUI/priceList", "GList" },
             { "DebugUI/BtnList1[]", "GButton" },
             { "DebugUI/BtnList2[]", "GButton" },
             { "DebugUI/BtnList3[]", "GButton" },
@@ -83,6 +89,9 @@ namespace FairyGUI
             { "TaskUI/list", 3 },
             { "MerchantUI/list", 4 },
             { "PlayerUI/labList", 3 },
+            { "PlayerUI/btnList", 2 },
+            { "GradebagUI/lists", 4 },
+            { "WeaponUI/priceList", 3 },
             { "WeaponUI/attrList", 4 },
             { "RebuildWindow/attrList", 4 },
             { "BattleUI/BottomMenu", 4 },
@@ -90,6 +99,9 @@ namespace FairyGUI
             { "WeaponUI/btnList", 3 },
             { "EquipGambleUI/gambleList", 8 },
         };
+
+        /// <summary>The art's bindings, read once from UIViews.json under the Resources folder: "package/resource" -> child name -> ChildView.</summary>
+        private static Dictionary<string, Dictionary<string, ChildView>> s_views;
 
         private static readonly Dictionary<string, UIPackage> s_packages = new Dictionary<string, UIPackage>(StringComparer.OrdinalIgnoreCase);
         private static string s_lastMissing;
@@ -189,14 +201,34 @@ namespace FairyGUI
             resName = slash < 0 ? rest : rest.Substring(slash + 1);
         }
 
+        /// <summary>A blank object; one that has a view (by its resource name, else its own name) is a component made with the view's children.</summary>
         internal static GObject Make(Type type, string pkgName, string resName, string name)
         {
-            GObject obj = GObject.Make(type);
+            if (s_views == null)
+            {
+                s_views = JsonConvert.DeserializeObject<Dictionary<string, Dictionary<string, ChildView>>>(
+                    System.IO.File.ReadAllText(System.IO.Path.Combine(EngineLoop.ResourcesPath, "UIViews.json")));
+            }
+            Dictionary<string, ChildView> view;
+            s_views.TryGetValue(pkgName + "/" + (resName ?? name), out view);
+            GObject obj = GObject.Make(view != null && type == typeof(GObject) ? typeof(GComponent) : type);
             obj.core.blank = true;
             obj.core.pkgName = pkgName;
             obj.core.resName = resName;
             obj.core.name = name ?? string.Empty;
             var com = obj as GComponent;
+            if (com != null && view != null)
+            {
+                foreach (var pair in view)
+                {
+                    GObject child = com.GetChild(pair.Key);
+                    child.core.view = pair.Value;
+                    if (pair.Value.page >= 0 || pair.Value.mode != ButtonMode.Common)
+                    {
+                        child.asButton.mode = pair.Value.mode;
+                    }
+                }
+            }
             if (com != null)
             {
                 com.ConstructFromXML(new XML());
@@ -278,6 +310,20 @@ namespace FairyGUI
             }
             return null;
         }
+    }
+
+    /// <summary>
+    /// One child's bindings in its component's view, as the art sets them: a check button (mode); a button that selects
+    /// page of its parent's controller; a list whose clicked item selects the page of its index (controller alone); a
+    /// child shown only on pages of that controller; a child that the parent's transitions show or hide (name -> visible).
+    /// </summary>
+    internal class ChildView
+    {
+        public ButtonMode mode;
+        public string controller;
+        public int page = -1;
+        public int[] pages;
+        public Dictionary<string, bool> transitions;
     }
 
     public static class UIObjectFactory

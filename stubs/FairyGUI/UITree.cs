@@ -9,7 +9,7 @@ namespace FairyGUI
     /// </summary>
     public static class UITree
     {
-        /// <summary>Indented tree of the visible objects under GRoot: label (kind) "text", icon/value, flags, controllers.</summary>
+        /// <summary>Indented tree of the shown objects under GRoot: label (kind) "text", icon/value, flags, controllers.</summary>
         public static string Dump()
         {
             var sb = new StringBuilder();
@@ -20,9 +20,16 @@ namespace FairyGUI
             return sb.ToString();
         }
 
+        /// <summary>Visible, and not on a page of its parent's controller that the art's view hides it on.</summary>
+        private static bool Shown(GObject obj)
+        {
+            ChildView v = obj.core.view;
+            return obj.visible && (v == null || v.pages == null || System.Array.IndexOf(v.pages, obj.parent.GetController(v.controller).selectedIndex) >= 0);
+        }
+
         private static void DumpObject(StringBuilder sb, GObject obj, int depth)
         {
-            if (!obj.visible)
+            if (!Shown(obj))
             {
                 return;
             }
@@ -126,7 +133,7 @@ namespace FairyGUI
             {
                 if (Label(child) == label)
                 {
-                    if (child.visible)
+                    if (Shown(child))
                     {
                         return child;
                     }
@@ -142,9 +149,10 @@ namespace FairyGUI
         }
 
         /// <summary>
-        /// Clicks the object at path if it is on stage and touchable: onTouchBegin, onTouchEnd, a check/radio
-        /// button's state change (onChanged), then onClick (bubbling to the parents; a list turns its item's click
-        /// into onClickItem with the item as data). False when there is nothing to click.
+        /// Clicks the object at path if it is on stage, touchable and shown (so are its parents): onTouchBegin,
+        /// onTouchEnd, a button's state change (check/radio: onChanged; a tab: its page), then onClick (bubbling to the
+        /// parents; a list turns its item's click into onClickItem with the item as data). False when there is nothing
+        /// to click.
         /// </summary>
         public static bool Click(string path)
         {
@@ -152,6 +160,13 @@ namespace FairyGUI
             if (obj == null || !obj.onStage || !obj.touchable)
             {
                 return false;
+            }
+            for (GObject o = obj; o != null; o = o.parent)
+            {
+                if (!Shown(o))
+                {
+                    return false;
+                }
             }
             var input = new InputEvent { position = obj.xy };
             obj.Bubble("onTouchBegin", new EventContext { inputEvent = input });
