@@ -180,7 +180,7 @@ public class AdventureData
     }
 }
 /// <summary>
-/// One mission card. It is bound once through SetData and shows either the idle state or a live
+/// One mission card. It is bound through SetData and shows either the idle state or a live
 /// countdown.
 /// </summary>
 public class AdventureItem : UISubPanel
@@ -305,12 +305,6 @@ public class AdventureItem : UISubPanel
 
     public void SetData(AdventurePanel adventurePanel, int missionID)
     {
-        // Only the first call binds the card. Later calls return early because adventurePanel is
-        // already set.
-        if (this.adventurePanel != null)
-        {
-            return;
-        }
         this.adventurePanel = adventurePanel;
         advenData.missionID = missionID;
         missionName.text = advenData.Name;
@@ -438,14 +432,11 @@ public class AdventureItem : UISubPanel
     {
         List<ItemInfo> itemList = new List<ItemInfo>();
         awardData = CSV.SpriteMissionAward.getline(advenData.Award1ID);
-        // Items are granted before the reward panel is shown.
-        GameUtils.ItemMgr.AddItem(advenData.Award1ID, (int)awardData.count);
         SpriteData spriteData = new SpriteData();
         itemList.Add(new ItemInfo(advenData.Award1ID, (int)awardData.count));
         if (advenData.AwardCount == 2)
         {
             awardData = CSV.SpriteMissionAward.getline(advenData.Award2ID);
-            GameUtils.ItemMgr.AddItem(advenData.Award2ID, (int)awardData.count);
             itemList.Add(new ItemInfo(advenData.Award2ID, (int)awardData.count));
         }
         GameUtils.ShowRewardPanel(itemList);

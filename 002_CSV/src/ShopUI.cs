@@ -117,7 +117,11 @@ public class ShopUI : UIBase
     return 0;
   }
 
-  private void RefreshCurType() => this.LoadData(this.m_curLabel, false);
+  private void RefreshCurType()
+  {
+    this.m_lastSelect = -1;
+    this.LoadData(this.m_curLabel, false);
+  }
 
   private void LoadData(int _label, bool _resetScroll = true)
   {

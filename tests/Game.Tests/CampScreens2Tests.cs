@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using BayatGames.SaveGamePro;
 using FairyGUI;
 using UnityEngine;
@@ -25,7 +26,8 @@ public class CampScreens2Tests : GameTest
         Assert.NotNull(GameUtils.Hero.SpriteTrans);
     }
 
-    // J21: owning a sprite completes "own 1 sprite"; its prize button grants the reward once.
+    // J21: owning a sprite completes "own 1 sprite"; on the strengthen screen's achievement tab its prize button
+    // grants the reward once, and an achievement not reached shows none.
     [Fact]
     public void AchievementFromSpriteIsClaimedFromItsRow()
     {
@@ -33,34 +35,35 @@ public class CampScreens2Tests : GameTest
         Singleton<SaveManager>.Instance.GetSprite(2, 1);
         Assert.Equal(2, AchievementSave.Loads().GetState(1));
         int diamonds = GameUtils.GetCurrency(AssetType.DIAMOND);
-        GameUtils.UiMgr.LoadSubPanel(UiType.StrengthenUI, 2);
-        EngineLoop.RunFor(1f);
-        Assert.Equal(1, UITree.Find("StrengthenUI/AchievementPanel/list/0").asCom.GetController("Ctrl").selectedIndex);
+        Click("BattleUI/BottomMenu/0");
+        Click("StrengthenUI/btnlist/2");
+        Assert.False(UITree.Click("StrengthenUI/AchievementPanel/list/1/prizebtn"));    // not reached
         Assert.True(UITree.Click("StrengthenUI/AchievementPanel/list/0/prizebtn"));
         EngineLoop.RunFor(1f);
         Assert.Equal(diamonds + 50, GameUtils.GetCurrency(AssetType.DIAMOND));
         Assert.Equal(3, AchievementSave.Loads().GetState(1));
     }
 
-    // J35: clearing chapter 1 (easy) unlocks its award; claimed once, it shows as claimed when the tab opens again.
+    // J35: clearing chapter 1 (easy) unlocks its award on the strengthen screen's award tab; claimed once, it shows as
+    // claimed, with no button, when the tab opens again.
     [Fact]
     public void ChapterClearAwardIsClaimedOnce()
     {
         Camp();
         GameUtils.GetModule<GuideManager>().m_save.SetUnlock(1, 0);
         int coins = GameUtils.GetCurrency(AssetType.COIN);
-        GameUtils.UiMgr.LoadSubPanel(UiType.StrengthenUI, 1);
-        EngineLoop.RunFor(1f);
+        Click("BattleUI/BottomMenu/0");
+        Click("StrengthenUI/btnlist/1");
         Assert.True(UITree.Click("StrengthenUI/LevelAwardPanel/list/0/item1/strengthenbtn"));
         EngineLoop.RunFor(1f);
         Assert.Equal(coins + 500, GameUtils.GetCurrency(AssetType.COIN));
         Assert.True(SaveGame.Load<bool>("920001"));
         GameUtils.UiMgr.CloseUI<StrengthenUI>();
         EngineLoop.RunFor(1f);
-        GameUtils.UiMgr.LoadSubPanel(UiType.StrengthenUI, 1);
-        EngineLoop.RunFor(1f);
+        Click("BattleUI/BottomMenu/0");
+        Click("StrengthenUI/btnlist/1");
         Assert.Equal(3, UITree.Find("StrengthenUI/LevelAwardPanel/list/0/item1").asCom.GetController("c1").selectedIndex);
-        UITree.Click("StrengthenUI/LevelAwardPanel/list/0/item1/strengthenbtn");
+        Assert.False(UITree.Click("StrengthenUI/LevelAwardPanel/list/0/item1/strengthenbtn"));
         Assert.Equal(coins + 500, GameUtils.GetCurrency(AssetType.COIN));
     }
 
@@ -96,24 +99,30 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(30, new SpriteData { SpriteNum = 1 }.Exp);
     }
 
-    // J18: a mission started with a sprite saves the time server's start time and marks the sprite as away; speeding
-    // it up costs energy; once done on the time server its award is claimed.
+    // J18: on the sprite screen's adventure tab, a mission started with a sprite saves the time server's start time and
+    // marks the sprite as away; speeding it up costs energy; once done on the time server its award is claimed, once;
+    // with a second one claimed too, the missions left to start are each listed once.
     [Fact]
     public void AdventureMissionStartsOnServerTime()
     {
         using var servers = Servers.GameServers.Start();
         Camp();
-        Singleton<SaveManager>.Instance.GetSprite(1, 1);
-        Singleton<SaveManager>.Instance.GetSprite(2, 1);
-        GameUtils.UiMgr.LoadSubPanel(UiType.SpriteUI, 2);
+        for (int i = 1; i <= 4; i++)
+            Singleton<SaveManager>.Instance.GetSprite(i, 1);
+        Click("BattleUI/BottomMenu/1");
+        Click("SpriteUI/adventureTab");
         EngineLoop.RunUntil(() => UITree.Find("SpriteUI/AdvebturePanel/AdventrueList/0/AcceptBtn") != null, 1200);
-        int mission = SaveGame.Load<int>("missionIndex0");
-        Assert.True(UITree.Click("SpriteUI/AdvebturePanel/AdventrueList/0/AcceptBtn"));
-        Assert.True(UITree.Click("SpriteUI/AdvebturePanel/Send"));
-        Assert.True(UITree.Click("SpriteUI/AdvebturePanel/StartAdven"));
-        EngineLoop.RunUntil(() => SaveGame.Exists("StartTime" + mission), 1200);
+        int mission = SaveGame.Load<int>("missionIndex0"), second = SaveGame.Load<int>("missionIndex1");
+        foreach (int m in new[] { mission, second })
+        {
+            Assert.True(UITree.Click("SpriteUI/AdvebturePanel/AdventrueList/0/AcceptBtn"));
+            Assert.True(UITree.Click("SpriteUI/AdvebturePanel/Send"));
+            Assert.True(UITree.Click("SpriteUI/AdvebturePanel/StartAdven"));
+            EngineLoop.RunUntil(() => SaveGame.Exists("StartTime" + m), 1200);
+        }
         Assert.True(SaveGame.Exists("StartTime" + mission));
         Assert.True(Singleton<SaveManager>.Instance.IsSpriteAdven(1));
+        Assert.False(UITree.Click("SpriteUI/AdvebturePanel/AlreadyAdventrueList/0/finisgBtn"));   // not done yet
 
         // speeding it up by 15 minutes costs 10 energy
         int energy = GameUtils.GetCurrency(AssetType.ENEGY);
@@ -122,17 +131,26 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(energy - 10, GameUtils.GetCurrency(AssetType.ENEGY));
         Assert.Equal(15, Singleton<SaveManager>.Instance.GetMinTime(mission));
 
-        // 13 hours later on the time server: the mission is done and its award is claimed.
+        // 13 hours later on the time server: the sprite screen fetches the time as it opens, the next opening shows the
+        // mission done (a closed screen is released after 10 s), and its award is claimed.
         servers.Time.Clock = () => DateTimeOffset.UtcNow.AddHours(13);
-        GameUtils.UiMgr.CloseUI<SpriteUI>();
-        EngineLoop.RunFor(1f);
-        GameUtils.UiMgr.LoadSubPanel(UiType.SpriteUI, 2);
-        EngineLoop.RunFor(3f);
-        int award = SaveGame.Load<int>("Award1ID" + mission);
-        int before = GameUtils.ItemMgr.GetItemCount(award);
+        for (int i = 0; i < 2; i++)
+        {
+            GameUtils.UiMgr.CloseUI<SpriteUI>();
+            EngineLoop.RunFor(11f);
+            Click("BattleUI/BottomMenu/1");
+        }
+        Click("SpriteUI/adventureTab");
+        var data = new AdventureData { missionID = mission };
+        int award = data.Award1ID, before = GameUtils.ItemMgr.GetItemCount(award);
+        int paid = (int)CSV.SpriteMissionAward.getline(award).count * (data.AwardCount == 2 && data.Award2ID == award ? 2 : 1);
         Assert.True(UITree.Click("SpriteUI/AdvebturePanel/AlreadyAdventrueList/0/finisgBtn"));
-        Assert.True(GameUtils.ItemMgr.GetItemCount(award) > before);
+        Assert.Equal(before + paid, GameUtils.ItemMgr.GetItemCount(award));                     // paid once
         Assert.False(Singleton<SaveManager>.Instance.IsSpriteAdven(1));
+        Assert.True(UITree.Click("SpriteUI/AdvebturePanel/AlreadyAdventrueList/0/finisgBtn"));
+        int[] listed = UITree.Find("SpriteUI/AdvebturePanel/AdventrueList").asList.GetChildren()
+            .Select(c => ((AdventureItem)c).advenData.missionID).ToArray();
+        Assert.Equal(listed.Length, listed.Distinct().Count());
     }
 
     // J20: the talent button; a talent (坚韧, unlocked by 旋风斩 Lv1) upgraded with the last point; reset returns all points.
@@ -166,8 +184,7 @@ public class CampScreens2Tests : GameTest
     {
         Camp();
         Click("BattleUI/BottomMenu/2");
-        UITree.Find("TalentUI").asCom.GetController("typeCtrl").selectedIndex = 1;   // the genre tab (art button)
-        EngineLoop.RunFor(1f);
+        Click("TalentUI/genreTab");
         Assert.Equal("剑士", UITree.Find("TalentUI/genrePanel/genreList/0").text);
         Saves.SaveTalentLevel("103", 1);
         Click("TalentUI/genrePanel/mapBtn");
@@ -197,8 +214,7 @@ public class CampScreens2Tests : GameTest
     static void SkinTab()
     {
         Click("BattleUI/PlayerInfo");
-        UITree.Find("PlayerUI").asCom.GetController("typeCtrl").selectedIndex = 2;
-        EngineLoop.RunFor(1f);
+        Click("PlayerUI/skinBtn");
     }
 
     // J16: 烈焰之剑 (20101) bought for 300 diamonds, worn (+10 attack from SkinInfo level 1), then levelled up for 5.

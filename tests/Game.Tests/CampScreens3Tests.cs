@@ -161,8 +161,11 @@ public class CampScreens3Tests : GameTest
         Assert.NotEqual(before, mgr.PoolTasks[1].Data.Id);
 
         Click("TaskUI/list/0/acquireBtn");
+        Assert.False(UITree.Click("TaskUI/list/0/rewardBtn"));   // not finished
         TaskItemData task = mgr.PoolTasks[0].Data;
         task.Finish();
+        Click("TaskUI/closeBtn"); // reopened, the board shows the finished task's reward button
+        TaskBoard();
         int owned = GameUtils.ItemMgr.GetItemCount(task.Reward.itemId);
         Click("TaskUI/list/0/rewardBtn");
         Assert.True(GameUtils.ItemMgr.GetItemCount(task.Reward.itemId) > owned);
@@ -173,6 +176,8 @@ public class CampScreens3Tests : GameTest
         Assert.Equal(1, pool.FinishCount);
         Click("TaskUI/list/0/acquireBtn");
         pool.Data.Finish();
+        Click("TaskUI/closeBtn");
+        TaskBoard();
         Click("TaskUI/list/0/rewardBtn");
         // the next one waits RefreshTime * (finishes + 1) = 1200 s; the speed-up takes half of it off
         Assert.Null(pool.Data);
@@ -281,20 +286,21 @@ public class CampScreens3Tests : GameTest
         }
     }
 
-    // J26: the music toggle mutes and is saved; the joystick mode follows the panel's page
+    // J26: the music toggle (a check button) mutes and is saved, so the next launch plays no music; the joystick mode
+    // follows the panel's page
     [Fact]
     public void SettingMusicAndJoystick()
     {
         Camp();
         Click("BattleUI/settingBtn");
-        var music = (GButton)UITree.Find("SettingUI/musicBtn");
-        music.mode = ButtonMode.Check; // a check button in the art
-        Assert.True(music.selected);
+        Assert.True(((GButton)UITree.Find("SettingUI/musicBtn")).selected);
         Click("SettingUI/musicBtn");
         Assert.False(SaveGame.Load<bool>("Audio_Volume"));
         Assert.Equal(0f, GameManager.Instance.audioInstance.volume);
         UITree.Find("SettingUI").asCom.GetController("joyStick").selectedIndex = 1; // the art's "flexible" tab
         Assert.True(Joystick.isFlexible);
+        Relaunch(3f);                                                               // music stays off
+        Assert.False(GameManager.Instance.audioInstance.isPlaying);
     }
 
     // J26: a redeem code is refused by the native side; the feedback box shows the device id

@@ -142,15 +142,16 @@ public class CampScreensTests : GameTest
         Assert.Contains("LV.2", Text("WeaponUI/smithyPanel/desc"));
     }
 
-    // J13: compound with diamonds always succeeds: 3 of 10006 become one 10007.
+    // J13: the smithy's compound tab; compound with diamonds always succeeds: 3 of 10006 become one 10007.
     [Fact]
     public void CompoundWithDiamondsCrafts()
     {
         Camp();
         GameUtils.ItemMgr.AddItem(10006, 4);
         int diamond = GameUtils.GetCurrency(AssetType.DIAMOND), made = GameUtils.ItemMgr.GetItemCount(10007);
-        GameUtils.UiMgr.LoadSubPanel(UiType.WeaponUI, 2);
+        GameUtils.UiMgr.LoadSubPanel(UiType.WeaponUI, 0);
         EngineLoop.RunFor(0.5f);
+        Click("WeaponUI/compoundTab");
         Click("WeaponUI/compoundPanel/list/0");
         Click("WeaponUI/compoundPanel/btnList/1");
         EngineLoop.RunFor(3f);
@@ -278,7 +279,7 @@ public class CampScreensTests : GameTest
         Assert.Contains(CSV.Items.getline(10006).name, UITree.Dump());
     }
 
-    // J14: WeaponUI's rebuild tab: an armor, its second attribute, "rebuild" (dust spent), "keep": the new value is saved.
+    // J14: the smithy's rebuild tab: an armor, its second attribute, "rebuild" (dust spent), "keep": the new value is saved.
     [Fact]
     public void WashRerollsAttributeAndKeepSavesIt()
     {
@@ -286,8 +287,9 @@ public class CampScreensTests : GameTest
         ArmorData armor = Armor(1);
         GameUtils.ItemMgr.AddItem(10005, 50);
         float before = armor.Attrs[1].value;
-        GameUtils.UiMgr.LoadSubPanel(UiType.WeaponUI, 1);
+        GameUtils.UiMgr.LoadSubPanel(UiType.WeaponUI, 0);
         EngineLoop.RunFor(0.5f);
+        Click("WeaponUI/rebuildTab");
         Click("WeaponUI/rebuildPanel/armorList/0/btn");
         Click("WeaponUI/rebuildPanel/attrList/1");
         Click("WeaponUI/rebuildPanel/rebuildBtn");
@@ -304,8 +306,9 @@ public class CampScreensTests : GameTest
     {
         Camp();
         Armor(1);
-        GameUtils.UiMgr.LoadSubPanel(UiType.WeaponUI, 1);
+        GameUtils.UiMgr.LoadSubPanel(UiType.WeaponUI, 0);
         EngineLoop.RunFor(0.5f);
+        Click("WeaponUI/rebuildTab");
         Click("WeaponUI/rebuildPanel/armorList/0/btn");
         Click("WeaponUI/rebuildPanel/rebuildBtn");
         Click("ConfirmBox/yesBtn");

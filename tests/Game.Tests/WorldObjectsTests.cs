@@ -389,11 +389,12 @@ public class WorldObjectsTests : GameTest
         }
     }
 
-    // J40: the minimap opens MapUI, the run's map with the current room marked
+    // J40: the minimap, shown once the room is cleared, opens MapUI, the run's map with the current room marked
     [Fact]
     public void MinimapOpensTheRunsMap()
     {
         EnterChapter();
+        KillAll();
         Assert.True(UITree.Click("BattleUI/miniMap"));
         EngineLoop.RunFor(0.5f);
         Assert.Contains("name (GObject) \"第1章\"", UITree.Dump());
