@@ -34,6 +34,18 @@ static class Program
                     }
                     EngineLoop.RunFor(0.5f);
                     break;
+                case "drag":
+                    string[] drag = arg.Split(' ');
+                    int n = drag.Length;
+                    if (n < 4 || !UITree.Drag(string.Join(" ", drag, 0, n - 3), new Vector2(Number(drag[n - 3]), Number(drag[n - 2])), Number(drag[n - 1])))
+                        Console.WriteLine("nothing to drag at " + arg);
+                    break;
+                case "drop":
+                    string[] ends = arg.Split(' ', 2);
+                    if (ends.Length < 2 || !UITree.Drop(ends[0], ends[1].Trim()))
+                        Console.WriteLine("nothing to drop at " + arg);
+                    EngineLoop.RunFor(0.5f);
+                    break;
                 case "touch":
                     if (!GameHost.Touch(arg))
                         Console.WriteLine("nothing to touch at " + arg);
@@ -50,14 +62,19 @@ static class Program
                     EngineLoop.RunFor(0.5f);
                     break;
                 case "wait":
-                    EngineLoop.RunFor(float.Parse(arg, CultureInfo.InvariantCulture));
+                    EngineLoop.RunFor(Number(arg));
                     break;
                 default:
-                    Console.WriteLine("commands: show, click <path>, touch <object>, type <path> <text>, key <name>, wait <seconds>, quit");
+                    Console.WriteLine("commands: show, click <path>, drag <path> <dx> <dy> <seconds>, drop <path> <path>, touch <object>, type <path> <text>, key <name>, wait <seconds>, quit");
                     continue;
             }
             Console.WriteLine(UITree.Dump());
         }
         return 0;
+    }
+
+    static float Number(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
     }
 }

@@ -223,6 +223,10 @@ namespace FairyGUI
                 {
                     GObject child = com.GetChild(pair.Key);
                     child.core.view = pair.Value;
+                    if (pair.Value.xy != null)
+                    {
+                        child.SetXY(pair.Value.xy[0], pair.Value.xy[1]);
+                    }
                     if (pair.Value.page >= 0 || pair.Value.mode != ButtonMode.Common)
                     {
                         child.asButton.mode = pair.Value.mode;
@@ -315,10 +319,12 @@ namespace FairyGUI
     /// <summary>
     /// One child's bindings in its component's view, as the art sets them: a check button (mode); a button that selects
     /// page of its parent's controller; a list whose clicked item selects the page of its index (controller alone); a
-    /// child shown only on pages of that controller; a child that the parent's transitions show or hide (name -> visible).
+    /// child shown only on pages of that controller; a child that the parent's transitions show or hide (name -> visible);
+    /// where the art places a child whose place the code reads (xy).
     /// </summary>
     internal class ChildView
     {
+        public float[] xy;
         public ButtonMode mode;
         public string controller;
         public int page = -1;

@@ -1,5 +1,6 @@
 // Addition of the stand-in (not in FairyGUI): prints and clicks what GRoot and world-space panels show, for play and the tests.
 using System.Text;
+using UnityEngine;
 
 namespace FairyGUI
 {
@@ -19,10 +20,16 @@ namespace FairyGUI
             {
                 DumpObject(sb, child, 0);
             }
-            // then those on the world-space panels
+            // then those on the world-space panels, with where their object stands in the scene
             foreach (var panel in ScenePanels())
             {
-                DumpObject(sb, panel, 0);
+                int line = sb.Length;
+                DumpObject(sb, Root(panel), 0);
+                if (sb.Length > line)
+                {
+                    Vector3 at = panel.transform.position;
+                    sb.Insert(sb.ToString().IndexOf('\n', line), string.Format(" at ({0:0.#}, {1:0.#})", Mathf.Round(at.x * 10) / 10 + 0f, Mathf.Round(at.y * 10) / 10 + 0f));
+                }
             }
             return sb.ToString();
         }
@@ -120,7 +127,7 @@ namespace FairyGUI
                     }
                     foreach (var panel in ScenePanels())
                     {
-                        next = next ?? (Label(panel) == parts[i] ? panel : null);
+                        next = next ?? (Label(Root(panel)) == parts[i] ? Root(panel) : null);
                     }
                 }
                 if (next == null)
@@ -160,6 +167,47 @@ namespace FairyGUI
         }
 
         /// <summary>
+        /// Drags the object at path, if it is on stage and touchable: a touch begins at its position, moves by offset
+        /// (screen units, y down) and holds there for the given seconds of frames, then ends. False when there is nothing to drag.
+        /// </summary>
+        public static bool Drag(string path, Vector2 offset, float seconds)
+        {
+            GObject obj = Find(path);
+            if (!Touchable(obj))
+            {
+                return false;
+            }
+            Vector2 start = obj.xy;
+            obj.Bubble("onTouchBegin", new EventContext { inputEvent = new InputEvent { position = start } });
+            int frames = Mathf.Max(1, Mathf.CeilToInt(seconds / EngineLoop.FrameSeconds));
+            for (int i = 0; i < frames; i++)
+            {
+                obj.Bubble("onTouchMove", new EventContext { inputEvent = new InputEvent { position = start + offset } });
+                EngineLoop.Step();
+            }
+            obj.Bubble("onTouchEnd", new EventContext { inputEvent = new InputEvent { position = start + offset } });
+            return true;
+        }
+
+        /// <summary>
+        /// Drags the object at source onto the object at target (both shown): the source's onDragStart, then the
+        /// target's onDrop with what the drag carries. False when either is not there.
+        /// </summary>
+        public static bool Drop(string source, string target)
+        {
+            GObject from = Find(source);
+            GObject to = Find(target);
+            if (!Touchable(from) || !Touchable(to))
+            {
+                return false;
+            }
+            from.onDragStart.Call(0);
+            to.asCom.onDrop.Call(DragDropManager.inst.dragAgent.data);
+            DragDropManager.inst.Cancel();
+            return true;
+        }
+
+        /// <summary>
         /// Clicks the object at path if it is on stage, touchable and shown (so are its parents): onTouchBegin,
         /// onTouchEnd, a button's state change (check/radio: onChanged; a tab: its page), then onClick (bubbling to the
         /// parents; a list turns its item's click into onClickItem with the item as data). False when there is nothing
@@ -168,16 +216,9 @@ namespace FairyGUI
         public static bool Click(string path)
         {
             GObject obj = Find(path);
-            if (obj == null || !Shown(obj) || !obj.touchable)
+            if (!Touchable(obj))
             {
                 return false;
-            }
-            for (GObject o = obj; o != null; o = o.parent)
-            {
-                if (!Shown(o))
-                {
-                    return false;
-                }
             }
             var input = new InputEvent { position = obj.xy };
             obj.Bubble("onTouchBegin", new EventContext { inputEvent = input });
@@ -191,11 +232,28 @@ namespace FairyGUI
             return true;
         }
 
+        /// <summary>The object is there, on stage, touchable and shown, and so are its parents.</summary>
+        private static bool Touchable(GObject obj)
+        {
+            if (obj == null || !OnStage(obj) || !obj.touchable)
+            {
+                return false;
+            }
+            for (GObject o = obj; o != null; o = o.parent)
+            {
+                if (!Shown(o))
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
         /// <summary>Types text into the shown input at path: its text replaced, then onChanged. False when there is none.</summary>
         public static bool Type(string path, string text)
         {
             var input = Find(path) as GTextInput;
-            if (input == null || !Shown(input) || !input.touchable)
+            if (input == null || !OnStage(input) || !input.touchable)
             {
                 return false;
             }
@@ -204,21 +262,26 @@ namespace FairyGUI
             return true;
         }
 
-        /// <summary>The world-space panels' roots: UIPanels on active scene objects, labelled by the object's name.</summary>
-        private static System.Collections.Generic.IEnumerable<GObject> ScenePanels()
+        /// <summary>The world-space panels: UIPanels on active scene objects, their roots labelled by the object's name.</summary>
+        private static System.Collections.Generic.IEnumerable<UIPanel> ScenePanels()
         {
             foreach (var panel in UnityEngine.Object.FindObjectsOfType<UIPanel>())
             {
                 if (panel.enabled)
                 {
                     panel.ui.gameObjectName = panel.gameObject.name;
-                    yield return panel.ui.core.current;
+                    yield return panel;
                 }
             }
         }
 
+        private static GObject Root(UIPanel panel)
+        {
+            return panel.ui.core.current;
+        }
+
         /// <summary>On the stage, or visible up to the root of a world-space panel.</summary>
-        private static bool Shown(GObject obj)
+        private static bool OnStage(GObject obj)
         {
             if (obj.onStage)
             {
@@ -233,7 +296,7 @@ namespace FairyGUI
             }
             foreach (var panel in ScenePanels())
             {
-                if (panel == obj)
+                if (Root(panel) == obj)
                 {
                     return obj.visible;
                 }

@@ -463,7 +463,8 @@ namespace HutongGames.PlayMaker
     /// <summary>
     /// What Unity's serializer and PlayMaker's loader do for action fields: public Fsm* fields left null get an
     /// instance (arrays an empty array), named ones are bound to the FSM's variable of that name, and an FsmEnum
-    /// gets its enum type from [ObjectType]. Also copies actions for template instances.
+    /// gets its enum type from [ObjectType]; actions held in an action's fields are bound too. Also copies actions
+    /// for template instances.
     /// </summary>
     internal static class FsmBinding
     {
@@ -503,6 +504,14 @@ namespace HutongGames.PlayMaker
                 else if (type == typeof(FunctionCall) && field.GetValue(action) == null)
                 {
                     field.SetValue(action, new FunctionCall());
+                }
+                else if (field.GetValue(action) is FsmStateAction nested)
+                {
+                    BindFields(fsm, nested);
+                }
+                else if (field.GetValue(action) is FsmStateAction[] nestedArray)
+                {
+                    Array.ForEach(nestedArray, a => BindFields(fsm, a));
                 }
             }
         }
@@ -557,6 +566,19 @@ namespace HutongGames.PlayMaker
                 else if (value is FsmOwnerDefault owner)
                 {
                     value = new FsmOwnerDefault(owner);
+                }
+                else if (value is FsmStateAction nested)
+                {
+                    value = CopyAction(nested);
+                }
+                else if (value is FsmStateAction[] nestedArray)
+                {
+                    FsmStateAction[] copied = (FsmStateAction[])Array.CreateInstance(field.FieldType.GetElementType(), nestedArray.Length);
+                    for (int i = 0; i < nestedArray.Length; i++)
+                    {
+                        copied[i] = CopyAction(nestedArray[i]);
+                    }
+                    value = copied;
                 }
                 field.SetValue(copy, value);
             }

@@ -87,6 +87,11 @@ public class PlayMakerFSM : MonoBehaviour
     private void Awake()
     {
         awoken = true;
+        // A copy made by Instantiate shares its original's Fsm: it gets an Fsm of its own, as Unity's serializer gives it.
+        if (fsm.Owner != null && fsm.Owner != this)
+        {
+            fsm = new Fsm(fsm);
+        }
         fsm.Init(this);
     }
 

@@ -29,9 +29,9 @@ namespace Spine
     }
 
     /// <summary>
-    /// Tracks of entries. Update(delta) advances their time; a track whose time crosses the animation's
-    /// duration raises Complete (once per loop when looping; once when not, and then stays on its last frame
-    /// until replaced or cleared, as Spine does). No keys are loaded, so Event is never raised.
+    /// Tracks of entries. Update(delta) advances their time; an event key the time passes raises Event, then a track
+    /// whose time crosses the animation's duration raises Complete (once per loop when looping; once when not, and
+    /// then stays on its last frame until replaced or cleared, as Spine does).
     /// </summary>
     public class AnimationState
     {
@@ -84,6 +84,7 @@ namespace Spine
         public void Update(float delta)
         {
             List<TrackEntry> completed = null;
+            List<KeyValuePair<TrackEntry, Event>> fired = new List<KeyValuePair<TrackEntry, Event>>();
             foreach (TrackEntry entry in tracks.ToArray())
             {
                 if (entry == null)
@@ -96,6 +97,18 @@ namespace Spine
                     entry.TrackTime += delta * TimeScale * entry.TimeScale;
                 }
                 float duration = entry.Animation.Duration;
+                float end = entry.Loop ? entry.TrackTime : System.Math.Min(entry.TrackTime, duration);
+                for (int loop = duration > 0 ? (int)(entry.trackLast / duration) : 0; duration > 0 && loop * duration <= end; loop++)
+                {
+                    foreach (Event e in entry.Animation.Events)
+                    {
+                        float at = loop * duration + e.Time;
+                        if (at > entry.trackLast && at <= end)
+                        {
+                            fired.Add(new KeyValuePair<TrackEntry, Event>(entry, e));
+                        }
+                    }
+                }
                 bool complete;
                 if (entry.Loop)
                 {
@@ -112,6 +125,13 @@ namespace Spine
                 if (complete)
                 {
                     (completed ?? (completed = new List<TrackEntry>())).Add(entry);
+                }
+            }
+            foreach (KeyValuePair<TrackEntry, Event> e in fired)
+            {
+                if (Event != null && GetCurrent(e.Key.TrackIndex) == e.Key)
+                {
+                    Event(e.Key, e.Value);
                 }
             }
             if (completed != null && Complete != null)

@@ -1,6 +1,10 @@
 // Stand-in for spine-csharp's skeleton model (Skeleton, SkeletonData, Bone, Slot, attachments, timelines); own code written from the game's calls.
+// The art's timings (animation durations, event keys, when a bounding box shows, the boxes' sizes) come from the data
+// file Resources/Spine.json.
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json.Linq;
 
 namespace Spine
 {
@@ -64,7 +68,7 @@ namespace Spine
         public string[] AttachmentNames { get; set; } = new string[0];
     }
 
-    /// <summary>An animation: no keys are loaded, only a name and a duration.</summary>
+    /// <summary>An animation: a name, a duration, its event keys and the time spans in which a slot shows its box.</summary>
     public class Animation
     {
         public Animation(string name, float duration)
@@ -76,6 +80,8 @@ namespace Spine
         public string Name { get; private set; }
         public float Duration { get; set; }
         public ExposedList<Timeline> Timelines { get; } = new ExposedList<Timeline>();
+        internal readonly List<Event> Events = new List<Event>();
+        internal readonly Dictionary<string, float[]> Shown = new Dictionary<string, float[]>();
     }
 
     public class EventData
@@ -118,6 +124,9 @@ namespace Spine
         public BoundingBoxAttachment(string name) : base(name)
         {
         }
+
+        /// <summary>Width and height of the box, centred on its bone.</summary>
+        internal float[] Size = { 1f, 1f };
     }
 
     public class Skin
@@ -178,25 +187,40 @@ namespace Spine
         public Bone Bone { get; private set; }
         public Attachment Attachment { get; set; }
         internal Dictionary<string, Attachment> attachments = new Dictionary<string, Attachment>();
+        internal Attachment setup;
     }
 
     /// <summary>
-    /// Skeleton data: no .json/.skel file is read. Every animation name exists, with DefaultAnimationDuration
-    /// (or the duration set in AnimationDurations), so completions happen.
+    /// Skeleton data: every animation name exists. Its duration (else "duration", 1 s), its event keys and the spans in
+    /// which a slot shows its bounding box come from Resources/Spine.json's "animations" entry of that name (a name
+    /// with a weapon suffix, "attack@dagger", falls back to the entry before the '@'); "boxes" sizes the boxes.
     /// </summary>
     public class SkeletonData
     {
-        /// <summary>Seconds an animation lasts unless AnimationDurations names it.</summary>
-        public static float DefaultAnimationDuration = 1f;
-        /// <summary>Per-name durations (setting for the start program and tests).</summary>
-        public static readonly Dictionary<string, float> AnimationDurations = new Dictionary<string, float>();
         /// <summary>Bones every skeleton has (the game looks up the weapon bones); other names are created on lookup.</summary>
         public static readonly string[] DefaultBones = { "root", "Weapon_", "Weapon_2" };
+
+        private static JObject s_art;
+        private static string s_artPath;
 
         private readonly Dictionary<string, Animation> animations = new Dictionary<string, Animation>();
 
         public float Width { get; set; }
         public float Height { get; set; }
+
+        internal static JObject Art
+        {
+            get
+            {
+                string path = Path.Combine(UnityEngine.EngineLoop.ResourcesPath, "Spine.json");
+                if (s_art == null || s_artPath != path)
+                {
+                    s_artPath = path;
+                    s_art = File.Exists(path) ? JObject.Parse(File.ReadAllText(path)) : new JObject();
+                }
+                return s_art;
+            }
+        }
 
         public Animation FindAnimation(string animationName)
         {
@@ -207,12 +231,16 @@ namespace Spine
             Animation animation;
             if (!animations.TryGetValue(animationName, out animation))
             {
-                float duration;
-                if (!AnimationDurations.TryGetValue(animationName, out duration))
+                JToken data = Art["animations"]?[animationName] ?? Art["animations"]?[animationName.Split('@')[0]];
+                animation = new Animation(animationName, (float?)data?["duration"] ?? (float?)Art["duration"] ?? 1f);
+                foreach (JProperty e in (data?["events"] as JObject)?.Properties() ?? new JProperty[0])
                 {
-                    duration = DefaultAnimationDuration;
+                    animation.Events.Add(new Event((float)e.Value, new EventData(e.Name)));
                 }
-                animation = new Animation(animationName, duration);
+                foreach (JProperty shown in (data?["show"] as JObject)?.Properties() ?? new JProperty[0])
+                {
+                    animation.Shown[shown.Name] = shown.Value.ToObject<float[]>();
+                }
                 animations[animationName] = animation;
             }
             return animation;
@@ -263,9 +291,28 @@ namespace Spine
         {
             Slot slot = new Slot(name, RootBone);
             BoundingBoxAttachment box = new BoundingBoxAttachment(name);
+            box.Size = SkeletonData.Art["boxes"]?[name]?.ToObject<float[]>() ?? box.Size;
             slot.attachments[name] = box;
             slot.Attachment = shown ? box : null;
+            slot.setup = slot.Attachment;
             Slots.Add(slot);
+        }
+
+        /// <summary>Shows each slot's box as the animation keys it at this time (the setup pose where it keys nothing).</summary>
+        internal void Apply(Animation animation, float time)
+        {
+            foreach (Slot slot in Slots)
+            {
+                float[] span;
+                if (animation != null && animation.Shown.TryGetValue(slot.Name, out span))
+                {
+                    slot.Attachment = time >= span[0] && time <= span[1] ? slot.attachments[slot.Name] : null;
+                }
+                else
+                {
+                    slot.Attachment = slot.setup;
+                }
+            }
         }
 
         /// <summary>Any bone name is found: a bone not yet known is added under the root.</summary>

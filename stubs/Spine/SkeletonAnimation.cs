@@ -147,6 +147,8 @@ namespace Spine.Unity
         {
             Initialize(false);
             state.Update(deltaTime * timeScale);
+            TrackEntry current = state.GetCurrent(0);
+            skeleton.Apply(current == null ? null : current.Animation, current == null ? 0f : current.AnimationLast);
             if (UpdateLocal != null)
             {
                 UpdateLocal(this);
@@ -216,7 +218,7 @@ namespace Spine.Unity
 
     public static class SkeletonUtility
     {
-        /// <summary>The game's 7-argument form: adds a PolygonCollider2D (no points: the box shape is not loaded) and, if asked, a Rigidbody2D.</summary>
+        /// <summary>The game's 7-argument form: adds a PolygonCollider2D of the box's size and, if asked, a Rigidbody2D.</summary>
         public static PolygonCollider2D AddBoundingBoxAsComponent(BoundingBoxAttachment box, Slot slot, GameObject gameObject,
             bool isTrigger = true, bool addRigidbody = true, bool isKinematic = true, float gravityScale = 0f)
         {
@@ -232,6 +234,8 @@ namespace Spine.Unity
             }
             PolygonCollider2D collider = gameObject.AddComponent<PolygonCollider2D>();
             collider.isTrigger = isTrigger;
+            float x = box.Size[0] / 2, y = box.Size[1] / 2;
+            collider.points = new[] { new Vector2(-x, -y), new Vector2(x, -y), new Vector2(x, y), new Vector2(-x, y) };
             return collider;
         }
     }

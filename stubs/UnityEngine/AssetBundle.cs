@@ -165,7 +165,7 @@ namespace UnityEngine
             {
                 return o;
             }
-            o = Resources.BundleAsset(name, t);
+            o = Resources.BundleAsset(Path.GetFileNameWithoutExtension(this.name), name, t);
             if (o)
             {
                 m_Loaded[key] = o;

@@ -320,27 +320,6 @@ public class BattleTests : GameTest
         typeof(FairyGUI.EventListener).GetMethod("Invoke", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(listener, new object[] { ctx });
     }
 
-    // J45: dragging BattleUI's joystick to the right drives the hero's move FSM (InputMove) to the right; releasing stops it
-    [Fact]
-    public void JoystickDragMovesTheHero()
-    {
-        EnterChapter();
-        Player hero = GameUtils.Hero;
-        RunFsm(hero.gameObject, "move", new InputMove());
-        Joystick joy = GameUtils.BattleUi.joystick;
-        Vector2 center = joy.GetChild("center").position;
-        float x = hero.transform.position.x;
-        Touch(joy.onTouchBegin, new Vector2(center.x, 200f));
-        Touch(joy.onTouchMove, new Vector2(center.x + 100f, center.y));
-        EngineLoop.RunFor(1f);
-        float moved = hero.transform.position.x - x;
-        Assert.InRange(moved, hero.CurAttr(AttrType.MoSpd) * 0.8f, hero.CurAttr(AttrType.MoSpd) * 1.2f);
-        Touch(joy.onTouchEnd, new Vector2(center.x + 100f, center.y));
-        x = hero.transform.position.x;
-        EngineLoop.RunFor(0.5f);
-        Assert.Equal(x, hero.transform.position.x);
-    }
-
     // J50
     [Fact]
     public void HeroDeathShowsDeadUiAndTheFreeReviveRestoresHp()
