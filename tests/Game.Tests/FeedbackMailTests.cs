@@ -9,14 +9,6 @@ public class FeedbackMailTests : GameTest
 {
     static string Tip() { return UITree.Find("TipsUI/title")?.text; }
 
-    /// <summary>Types into a shown input as the player does: its text, then its change event.</summary>
-    static void Type(string path, string text)
-    {
-        GTextInput input = UITree.Find(path).asTextInput;
-        input.text = text;
-        input.onChanged.Call();
-    }
-
     [Fact]
     public void FeedbackSendsTheMailAndTellsOfFailureWhenTheServerIsDown()
     {
@@ -25,9 +17,9 @@ public class FeedbackMailTests : GameTest
             Camp();
             Click("BattleUI/settingBtn");
             Click("SettingUI/extraBtn");
-            Type("ConfirmBox/titlele", "按钮没反应");
-            Type("ConfirmBox/Name", "小明");
-            Type("ConfirmBox/content", "音乐开关点了没有反应。");
+            Assert.True(UITree.Type("ConfirmBox/titlele", "按钮没反应"));
+            Assert.True(UITree.Type("ConfirmBox/Name", "小明"));
+            Assert.True(UITree.Type("ConfirmBox/content", "音乐开关点了没有反应。"));
             Click("ConfirmBox/sendBtn");
             Assert.True(EngineLoop.RunUntil(() => Tip() == "反馈成功"), Tip());
             Assert.Equal("From: sender@mail.example\nTo: receiver@mail.example\nSubject: 按钮没反应&&小明\n\n音乐开关点了没有反应。",
