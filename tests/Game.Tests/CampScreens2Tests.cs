@@ -201,8 +201,7 @@ public class CampScreens2Tests : GameTest
         Camp();
         Click("BattleUI/BottomMenu/2");
         Click("TalentUI/talentPanel/talentInfo/equipBtn");
-        UITree.Find("TalentUI/talentPanel/list/0/item0").onDragStart.Call(0);
-        UITree.Find("TalentUI/talentPanel/talentInfo/GLabel2").asCom.onDrop.Call(DragDropManager.inst.dragAgent.data);
+        Assert.True(UITree.Drop("TalentUI/talentPanel/list/0/item0", "TalentUI/talentPanel/talentInfo/GLabel2"));
         EngineLoop.RunFor(1f);
         Assert.Equal(new[] { 10001, 0, 10011 }, Perk.PerkSave.Loads().GetWeapon(1)[..3]);
         Assert.Equal("ui://SkillIcon/10011", UITree.Find("TalentUI/talentPanel/talentInfo/GLabel2").icon);
