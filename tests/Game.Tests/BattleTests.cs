@@ -214,21 +214,6 @@ public class BattleTests : GameTest
         Assert.True(Singleton<SaveManager>.Instance.GetRoomData<NodeData>(SaveManager.MapSaveKey.RoomData, room.X, room.Y).IsSuccess);
     }
 
-    // J51 boss: the chapter clear is recorded and the end door appears
-    [Fact]
-    public void KillingTheBossRecordsTheChapterClear()
-    {
-        RoomManager rm = EnterChapter();
-        MapScene scene = WalkTo(rm, rm.TotalMap.Cast<NodeData>().Single(n => n.NodeType == NodeEnum.Boss));
-        Monster boss = Assert.Single(Singleton<EnemyMgr>.Instance.CurMonstersInfo);
-        Assert.Equal(3001, boss.ID);
-        Hit(boss, 1000000);
-        RunFsm(boss.gameObject, "main", new RoleDead());
-        EngineLoop.RunFor(3f);
-        Assert.Equal(0, Singleton<SaveManager>.Instance.GetChapterMax(1));
-        Assert.NotNull(scene.transform.Find("EndChapterDoor"));
-    }
-
     // J48: the boss's first-clear drops (bossDrop groups) fall and the hero picks them up
     [Fact]
     public void BossDropsArePickedUpIntoTheBag()

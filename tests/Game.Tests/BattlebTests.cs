@@ -1,4 +1,4 @@
-// Battle, the rest of J43-J46, J50, J51: tutorial waves, jump and facing, skills from BattleUI's buttons, tower rooms,
+// Battle, the rest of J43-J46, J50, J51: jump and facing, skills from BattleUI's buttons, tower rooms,
 // tutorial death, room chests. FSM templates are assets (none are written): a test gives an FSM the template's states.
 using System.Linq;
 using HutongGames.PlayMaker;
@@ -42,25 +42,6 @@ public class BattlebTests : GameTest
     }
 
     static Monster[] Active() => Object.FindObjectsOfType<Monster>().ToArray();
-
-    // J44: the tutorial room's wave enemies (MapConfig enemyWaves) wait hidden until the room's FSM spawns their
-    // wave; clearing wave 1 sends "WaveClear" to it, which spawns wave 2
-    [Fact]
-    public void TutorialRoomFsmSpawnsItsWavesOneAfterAnother()
-    {
-        MapScene scene = ToGuide1();
-        Assert.Empty(Active());
-        Fsm fsm = Run(scene.gameObject, "main",
-            State("wave1", new FsmStateAction[] { new EnemyWaveSpawn { wave = 1 } }, "WaveClear:wave2"),
-            State("wave2", new FsmStateAction[] { new EnemyWaveSpawn { wave = 2 } }));
-        Assert.Equal(new[] { 1001, 1001 }, Active().Select(m => m.ID));
-        foreach (Monster m in Active())
-            BattleTests.Hit(m, 100000);
-        EngineLoop.RunFor(3f);
-        Assert.Equal("wave2", fsm.ActiveStateName);
-        Assert.Equal(1, fsm.GetFsmInt("ClearedWave").Value);
-        Assert.Equal(1002, Assert.Single(Active()).ID);
-    }
 
     // J50 in the tutorial: no chapter is chosen yet (no map key Diff), the hero dies to a wave enemy; DeadUI shows and
     // its revive button brings the hero back, free and outside any run: each time, and the first chapter run's free

@@ -93,7 +93,7 @@ public abstract class GameTest : IDisposable
 
     /// <summary>
     /// A new player's way to the camp as the start program takes it: the intro video skipped, the title's enter
-    /// button, then the exit door of each of the two tutorial rooms.
+    /// button, then in each of the two tutorial rooms its waves killed and its exit door.
     /// </summary>
     protected static void BootToCamp()
     {
@@ -103,10 +103,17 @@ public abstract class GameTest : IDisposable
         FairyGUI.UITree.Click("InitialScreen/EnterBtn");
         EngineLoop.RunFor(5f);
         for (int i = 0; i < 2; i++)
-        {
-            GameHost.Touch("DoorRight/EnterPos");
-            EngineLoop.RunFor(5f);
-        }
+            ClearTutorialRoom();
+    }
+
+    /// <summary>A tutorial room: the hero kills its waves (the room's FSM spawns them), then walks into its exit door.</summary>
+    internal static void ClearTutorialRoom()
+    {
+        Monster wave;
+        for (int n = 0; n < 10 && (wave = UnityEngine.Object.FindObjectOfType<Monster>()) != null; n++)
+            HeroFightTests.Kill(wave);
+        GameHost.Touch("DoorRight/EnterPos");
+        EngineLoop.RunFor(5f);
     }
 
     /// <summary>BootToCamp, then the login pop-up closed as the player closes it.</summary>

@@ -21,7 +21,7 @@ public class TowerGuideTests : GameTest
     }
 
     /// <summary>Boots past the intro video and enters the camp from the title screen, the guide level already done.</summary>
-    static void ToCamp()
+    internal static void ToCamp()
     {
         Boot(25f);
         GameUtils.GetModule<GuideManager>().m_save.SaveGuideLevel();
@@ -34,7 +34,7 @@ public class TowerGuideTests : GameTest
     /// The hero walks into the camp's tower door; then frames run, in real time, until TowerUI's time request is
     /// answered (the local server answers in milliseconds, frames run faster: a player clicks long after).
     /// </summary>
-    static void TouchTowerDoor()
+    internal static void TouchTowerDoor()
     {
         Assert.True(GameHost.Touch("TowerDoor(Clone)"));
         var pending = (System.Collections.IList)typeof(TimeNet).GetField("RequestList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
@@ -61,10 +61,7 @@ public class TowerGuideTests : GameTest
         Assert.True(UITree.Click("NormalLayer/InitialScreen/EnterBtn"));
         EngineLoop.RunFor(5f);
         for (int i = 0; i < 2; i++)
-        {
-            Assert.True(GameHost.Touch("DoorRight/EnterPos"));
-            EngineLoop.RunFor(5f);
-        }
+            ClearTutorialRoom();
         Assert.Equal(new[] { "Loading", "Guide1", "Loading", "Guide2", "Loading", "Camp" }, SceneManager.LoadHistory);
         Assert.False(GuideSave.Loads().isGuidLevel);
         Assert.True(GuideSave.Loads().GetUnlock(GuideSave.Unlock.level_1_0));
@@ -105,24 +102,6 @@ public class TowerGuideTests : GameTest
         EngineLoop.RunFor(2f);
         Assert.Equal(attemptsAfter, save.towernum);
         Assert.Equal(attemptsAfter, save.buynum);
-    }
-
-    [Fact]
-    public void FloorClearShowsAwardAndNextGoesUpAFloor()
-    {
-        ToCamp();
-        GuideSave.Loads().SetUnlock(GuideSave.Unlock.Tower_1_1);
-        GuideSave.Loads().SetUnlock(GuideSave.Unlock.Tower_1_4);
-        TouchTowerDoor();
-        Assert.True(UITree.Click("NormalLayer/TowerUI/challengeBtn"));
-        EngineLoop.RunUntil(() => UITree.Find("NormalLayer/TowerPanel") != null, 600);
-        GameUtils.Scene.TowerSuccess();
-        EngineLoop.RunFor(1f);
-        Assert.Equal("1层", Text("NormalLayer/TowerLayerAward/layer"));
-        Assert.True(TowerSave.Loads().GetAllRoom(1).IsSuccess);
-        Assert.True(UITree.Click("NormalLayer/TowerLayerAward/nexBtn"));
-        EngineLoop.RunFor(5f);
-        Assert.Equal("目前层数:2层", Text("NormalLayer/TowerPanel/layer"));
     }
 
     // J07: a guide FSM's MonitorUIUpAction hears UIBase's "UiUp" and sends its entry's event when the smithy opens

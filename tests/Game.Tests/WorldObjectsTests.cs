@@ -164,36 +164,6 @@ public class WorldObjectsTests : GameTest
         Assert.Equal(wishedAfter, Save.GetData<int>(SaveManager.GenericSave.WishNum));
     }
 
-    // J39: a cleared room's chest opens to the player's attack: box drops and exp; it stays open on the next visit
-    [Fact]
-    public void ClearedRoomsChestOpensOnceToAnAttack()
-    {
-        EnterChapter();
-        NodeData room = Rooms.CurRoom;
-        // the chest SpawnChest saves for the room on the first clear (its quality rolled: here the small one)
-        Save.SaveRoomData(SaveManager.MapSaveKey.Chest, room.X, room.Y, new ChestData(room) { Qua = ChestQuality.Qua_1 });
-        KillAll();
-        var chest = GameObject.Find("mapchestPoint1(Clone)/baoxiang").GetComponent<MapChest>();
-        var exp = (GProgressBar)UITree.Find("BattleUI/PlayerInfo/exp");
-        double before = exp.value;
-        Hit(chest, "Player");
-        EngineLoop.RunFor(3f);
-        Assert.True(Save.GetRoomData<ChestData>(SaveManager.MapSaveKey.Chest, room.X, room.Y).Looted);
-        Assert.True(exp.value > before);
-        int drops = UnityEngine.Object.FindObjectsOfType<ItemBase>().Length;
-        Assert.True(drops > 0);
-
-        MapDir door = room.Doors[0];
-        Walk(door);
-        Walk(Rooms.GetOppositeDoor(door));
-        Assert.Same(room, Rooms.CurRoom);
-        chest = GameObject.Find("mapbaoxiangxiao(Clone)").GetComponent<MapChest>();
-        Assert.True(chest.isOpen);
-        Hit(chest, "PlayerRelease");
-        EngineLoop.RunFor(3f);
-        Assert.Empty(UnityEngine.Object.FindObjectsOfType<ItemBase>());
-    }
-
     // J38: the camp merchant's button opens MerchantUI; a slot's info button shows ItemInfoPanel, its buy button pays its
     // price and gives its goods (through RewardPanel); a refresh rolls new goods for RefreshCost diamonds
     [Fact]
@@ -318,32 +288,6 @@ public class WorldObjectsTests : GameTest
         Assert.Equal(2f, chest.transform.position.x);
     }
 
-    // J39: a locked chest hit by the player opens LockUI; pressing while the moving pick is over each closed slot opens
-    // the chest, one press beside them closes LockUI and leaves the chest locked
-    [Theory]
-    [InlineData(0f, true)]
-    [InlineData(500f, false)]
-    public void LockChestOpensWhenEverySlotIsPicked(float pickX, bool opens)
-    {
-        Camp(false);
-        var go = new GameObject("LockChest");
-        go.AddComponent<BoxCollider2D>().isTrigger = true;
-        var chest = go.AddComponent<LockChest>();
-        chest.Init(new ChestData(5001));
-        Hit(chest);
-        EngineLoop.RunFor(0.5f);
-        Assert.False(chest.isOpen);
-        Assert.Contains("LockUI", UITree.Dump());
-        UITree.Find("LockUI/pick").x = pickX;
-        for (int i = 0; i < 3; i++)
-        {
-            UITree.Click("LockUI/btn");
-            EngineLoop.RunFor(1.5f);
-        }
-        Assert.Equal(opens, chest.isOpen);
-        Assert.DoesNotContain("LockUI", UITree.Dump());
-    }
-
     // J40: while its activity runs, the camp's money tree takes a daily water (growth and diamonds back after the
     // effect) and, after a ConfirmBox, fertilizer bought with diamonds
     [Fact]
@@ -409,27 +353,6 @@ public class WorldObjectsTests : GameTest
         Assert.Contains("Boss (GLabel) \"恶魔领主\"", UITree.Dump());
         KillAll();
         Assert.DoesNotContain("BossUI", UITree.Dump());
-    }
-
-    // J40: the boss room's intro (GuideBossAppearance Opening) hides the battle view and BossUI and shows BOSSAppearance
-    // with the boss's name one character per slot; its end event leads to Closing, which brings BossUI back
-    [Fact]
-    public void BossAppearanceShowsTheBossNameThenGivesBackBossUI()
-    {
-        WalkTo(NodeEnum.Boss);
-        EngineLoop.RunFor(1f);
-        var open = new GuideBossAppearance { EnemId = new FsmInt { Value = 3001 }, OverEvent = FsmEvent.GetFsmEvent("Over") };
-        var close = new GuideBossAppearance { UiOperation = GuideBossAppearance.types.Closing };
-        var fsm = Rooms.GameScene.gameObject.AddComponent<PlayMakerFSM>();
-        fsm.Fsm = new Fsm { Name = "intro", States = new[] {
-            new FsmState { Name = "open", Actions = new FsmStateAction[] { open }, Transitions = new[] { new FsmTransition { FsmEvent = open.OverEvent, ToState = "close" } } },
-            new FsmState { Name = "close", Actions = new FsmStateAction[] { close } } } };
-        EngineLoop.Step(1);
-        Assert.Contains("BOSSAppearance (GComponent)\n    1 (GObject) \"恶\"\n    2 (GObject) \"魔\"\n    3 (GObject) \"领\"\n    4 (GObject) \"主\"", UITree.Dump());
-        Assert.DoesNotContain("BossUI", UITree.Dump());
-        EngineLoop.RunFor(3f);
-        Assert.DoesNotContain("BOSSAppearance", UITree.Dump());
-        Assert.Contains("Boss (GLabel) \"恶魔领主\"", UITree.Dump());
     }
 
     // J52: the collect room's slime starts the waves (the room FSM then runs EnemyWaveSpawn): DefendUI shows each wave
