@@ -133,7 +133,6 @@ namespace UnityEngine
         private static void RunFrame()
         {
             InFrame = true;
-            UnitySynchronizationContext.Install();
             try
             {
                 if (System.Threading.Volatile.Read(ref PendingRequests) > 0)

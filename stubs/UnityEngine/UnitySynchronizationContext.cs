@@ -5,9 +5,10 @@ using System.Threading;
 namespace UnityEngine
 {
     /// <summary>
-    /// The thread that runs frames has this context, as Unity's main thread has its own: callbacks posted to it (e.g.
-    /// SmtpClient.SendAsync's SendCompleted) run in the next frame. While an operation that will post is running, it
-    /// counts as a pending request, so frames last their real time until it answers.
+    /// The main thread's context, as Unity's main thread has its own: callbacks posted to it (e.g. SmtpClient's
+    /// SendCompleted, through the mail stand-in) run in the next frame. While an operation that will post is running, it
+    /// counts as a pending request, so frames last their real time until it answers. (It is not installed on the thread
+    /// that drives the frames, which may have a context of its own, e.g. a test runner's.)
     /// </summary>
     internal sealed class UnitySynchronizationContext : SynchronizationContext
     {
@@ -28,15 +29,6 @@ namespace UnityEngine
         public override void OperationCompleted()
         {
             Interlocked.Decrement(ref EngineLoop.PendingRequests);
-        }
-
-        /// <summary>Makes this the running thread's context.</summary>
-        internal static void Install()
-        {
-            if (Current != Main)
-            {
-                SetSynchronizationContext(Main);
-            }
         }
 
         /// <summary>Runs the callbacks posted before this call.</summary>
