@@ -465,7 +465,6 @@ public class ItemBase : MonoBehaviour
 
         DestroyItem();
         GameUtils.Hero.ShowCurrencyLabel(id, count);
-        GameUtils.ItemMgr.AddItem(id, count);
     }
 
     #endregion

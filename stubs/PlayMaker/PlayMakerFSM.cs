@@ -87,10 +87,12 @@ public class PlayMakerFSM : MonoBehaviour
     private void Awake()
     {
         awoken = true;
-        // A copy made by Instantiate shares its original's Fsm: it gets an Fsm of its own, as Unity's serializer gives it.
+        // A copy made by Instantiate shares its original's Fsm: it gets an Fsm of its own, as Unity's serializer gives it,
+        // and starts it at its own Start.
         if (fsm.Owner != null && fsm.Owner != this)
         {
             fsm = new Fsm(fsm);
+            startedOnce = false;
         }
         fsm.Init(this);
     }

@@ -229,24 +229,23 @@ public class BattleTests : GameTest
         Assert.NotNull(scene.transform.Find("EndChapterDoor"));
     }
 
-    // J48: the boss's first-clear drops (bossDrop groups) fall and the hero picks them up
+    // J48: the boss's first-clear drops (bossDrop groups, with the armor chest 600001) fall and the hero picks them up
+    // by walking over them
     [Fact]
     public void BossDropsArePickedUpIntoTheBag()
     {
         RoomManager rm = EnterChapter();
-        MapScene scene = WalkTo(rm, rm.TotalMap.Cast<NodeData>().Single(n => n.NodeType == NodeEnum.Boss));
+        WalkTo(rm, rm.TotalMap.Cast<NodeData>().Single(n => n.NodeType == NodeEnum.Boss));
         int armors = Singleton<BagMgr>.Instance.GetBagArmorCount();
         Monster boss = Singleton<EnemyMgr>.Instance.CurMonstersInfo.Single();
         Hit(boss, 1000000);
         RunFsm(boss.gameObject, "main", new RoleDead());
         EngineLoop.RunFor(3f);
-        ItemBase[] drops = scene.GetComponentsInChildren<ItemBase>(true);
-        Assert.Contains(drops, d => d.Data.id == 600001 && d.Armor != null);
-        foreach (ItemBase d in drops)
-            d.OnTriggerEnter2D(GameUtils.Hero.GetComponent<BoxCollider2D>());
+        foreach (ItemBase d in UnityEngine.Object.FindObjectsOfType<ItemBase>())
+            HeroFightTests.WalkTo(d.transform.position);
         EngineLoop.RunFor(0.5f);
         Assert.True(Singleton<BagMgr>.Instance.GetBagArmorCount() > armors);
-        Assert.All(drops, d => Assert.False(d && d.GetComponent<Collider2D>().enabled)); // picked: taken off the floor
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<ItemBase>()); // picked: taken off the floor
     }
 
     // J48 + J47: a magic item (Items 80001, buff 1001: Str +10 for 30 s) dropped in the room is taken with the
@@ -255,6 +254,7 @@ public class BattleTests : GameTest
     public void MagicItemTakenByButtonBuffsTheHeroUntilItEnds()
     {
         EnterChapter();
+        KillAll(); // the room's monsters would kill the hero before the buff ends
         Player hero = GameUtils.Hero;
         float atk = hero.CurAttr(AttrType.Atk);
         ItemCollect.CalcDropArea(new List<ItemInfo> { new ItemInfo(80001, 1) }, hero.transform.position, hero.transform.position);
@@ -318,22 +318,5 @@ public class BattleTests : GameTest
         var ctx = new FairyGUI.EventContext();
         typeof(FairyGUI.EventContext).GetProperty("inputEvent").SetValue(ctx, new FairyGUI.InputEvent { position = pos });
         typeof(FairyGUI.EventListener).GetMethod("Invoke", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(listener, new object[] { ctx });
-    }
-
-    // J50
-    [Fact]
-    public void HeroDeathShowsDeadUiAndTheFreeReviveRestoresHp()
-    {
-        EnterChapter();
-        Player hero = GameUtils.Hero;
-        Hit(hero, 1000000);
-        RunFsm(hero.gameObject, "beaten", new RoleDead());
-        EngineLoop.RunFor(1f);
-        Assert.True(hero.isDeads);
-        Assert.True(FairyGUI.UITree.Click("NormalLayer/DeadUI/diReviveBtn"), FairyGUI.UITree.Dump());
-        EngineLoop.RunFor(2f);
-        Assert.Equal(1, Singleton<SaveManager>.Instance.GetMapData<int>(SaveManager.MapSaveKey.ReviveNum));
-        Assert.False(hero.isDeads);
-        Assert.True(hero.GetCurAttr().Hp > 0);
     }
 }

@@ -74,9 +74,7 @@ public class BattlebTests : GameTest
         int diamonds = GameUtils.GetCurrency(AssetType.DIAMOND);
         for (int i = 0; i < 2; i++)
         {
-            BattleTests.Hit(hero, 1000000);
-            BattleTests.RunFsm(hero.gameObject, "beaten", new RoleDead());
-            EngineLoop.RunFor(1f);
+            MonstersTests.DieToMonsters(hero);
             Assert.True(FairyGUI.UITree.Click("NormalLayer/DeadUI/diReviveBtn"), FairyGUI.UITree.Dump());
             EngineLoop.RunFor(2f);
             Assert.False(hero.isDeads);

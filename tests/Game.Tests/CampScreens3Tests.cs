@@ -441,9 +441,9 @@ public class CampScreens3Tests : GameTest
         Assert.Equal("累冲尚未达标，少侠还需努力哦", Tip());
     }
 
-    // J32: the event pop-up's go button points the hero's path at the boat; the dummy's death drops event items
+    // J32: the event pop-up's go button points the hero's path at the boat (the dummy's drops: MonstersTests)
     [Fact]
-    public void DragonBoatGoPointsAtTheBoatAndTheDummyDrops()
+    public void DragonBoatGoPointsAtTheBoat()
     {
         using (GameServers.Start())
         {
@@ -454,12 +454,6 @@ public class CampScreens3Tests : GameTest
             LineRenderer path = GameUtils.Hero.PathEffect.Line;
             Assert.True(path.enabled);
             Assert.Equal(2, path.positionCount);
-
-            Monster dummy = GameObject.Find("StrawPeople").GetComponentInChildren<Monster>();
-            Assert.Equal(5, DragonBoatSave.Loads().dropnum);
-            Kill(dummy);
-            EngineLoop.RunFor(4f);
-            Assert.Equal(4, DragonBoatSave.Loads().dropnum);
         }
     }
 

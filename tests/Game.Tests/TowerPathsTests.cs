@@ -168,6 +168,7 @@ public class TowerPathsTests : GameTest
         OpenTowerUi();
         Assert.True(UITree.Click("TowerUI/challengeBtn"));
         Assert.True(EngineLoop.RunUntil(() => UITree.Find("BossTwo/Boss")?.visible == true, 900));
+        GameUtils.Hero.isInvicible = true; // the top floor's bosses would end the run before BossTwo closes
         EngineLoop.RunFor(1f);
         Assert.Equal(new[] { "恶魔领主", "暗影女王" }, new[] { Text("BossUI/Boss"), Text("BossTwo/Boss") }.OrderBy(n => n != "恶魔领主"));
         Monster second = UnityEngine.Object.FindObjectsOfType<Monster>().Single(m => m.monsterData.Name == Text("BossTwo/Boss"));

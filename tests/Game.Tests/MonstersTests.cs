@@ -1,0 +1,100 @@
+// Monsters (J44-J50, J32): their AI (template MonsterAI^main) runs up to the hero and hurts him; at 0 HP DeadUI opens
+// with its revives and the way back to the camp; killed monsters drop items that the hero picks up by walking over
+// them; the camp's dummy counts the dragon-boat drops.
+using System.Linq;
+using FairyGUI;
+using Servers;
+using UnityEngine;
+using Xunit;
+
+public class MonstersTests : GameTest
+{
+    /// <summary>The hero at 1 HP stands among the monsters until one of their attacks kills him: DeadUI opens.</summary>
+    internal static void DieToMonsters(Player hero)
+    {
+        hero.m_PlayeAttrStrategy.HpChange(1 - hero.GetCurAttr().Hp);
+        Assert.True(EngineLoop.RunUntil(() => hero.isDeads, 1200));
+        EngineLoop.RunFor(0.5f);
+        Assert.NotNull(UITree.Find("DeadUI"));
+    }
+
+    static int Loot() => GameUtils.GetCurrency(AssetType.COIN) + new[] { 10006, 10007, 20001 }.Sum(id => GameUtils.ItemMgr.GetItemCount(id));
+
+    /// <summary>The room's monsters leave their spawn area for the hero at the entry and attack him; the potion button heals him, and at full HP he says so.</summary>
+    [Fact]
+    public void MonstersApproachAndHurtTheHero()
+    {
+        BattleTests.EnterChapter();
+        Player hero = GameUtils.Hero;
+        EngineLoop.RunFor(5f);
+        Assert.All(Singleton<EnemyMgr>.Instance.CurMonstersInfo, m => Assert.InRange(Vector3.Distance(m.transform.position, hero.transform.position), 0f, 2f));
+        float hp = hero.GetCurAttr().Hp;
+        Assert.True(hp < hero.GetCurAttr().MaxHp);
+        Assert.True(UITree.Click("BattleUI/AddHp"));
+        Assert.True(hero.GetCurAttr().Hp > hp);
+        hero.m_PlayeAttrStrategy.SetHp(1f);
+        Assert.True(UITree.Click("BattleUI/AddHp"));
+        Assert.Equal("我是满血的诶", UITree.Find("PlayerTagUi/Dialogue").text);
+        Assert.False(GameUtils.ItemMgr.m_itemUse.isreHp);
+    }
+
+    /// <summary>Killed by the monsters: the first revive is free, the next costs diamonds, then the return button leads to the camp.</summary>
+    [Fact]
+    public void HeroKilledByMonstersRevivesThenReturnsToTheCamp()
+    {
+        BattleTests.EnterChapter();
+        Player hero = GameUtils.Hero;
+        int diamonds = GameUtils.GetCurrency(AssetType.DIAMOND);
+        DieToMonsters(hero);
+        Click("DeadUI/diReviveBtn");
+        EngineLoop.RunFor(1f);
+        Assert.False(hero.isDeads);
+        Assert.True(hero.GetCurAttr().Hp > hero.GetCurAttr().MaxHp / 2);
+        Assert.Equal(diamonds, GameUtils.GetCurrency(AssetType.DIAMOND));
+        DieToMonsters(hero);
+        Click("DeadUI/diReviveBtn");
+        EngineLoop.RunFor(1f);
+        Assert.False(hero.isDeads);
+        Assert.Equal(diamonds - CustomVars.Instance.REVIVE_CONFIG.DiamondInitNum, GameUtils.GetCurrency(AssetType.DIAMOND));
+        Assert.Equal(2, Singleton<SaveManager>.Instance.GetMapData<int>(SaveManager.MapSaveKey.ReviveNum));
+        DieToMonsters(hero);
+        Click("DeadUI/returnBtn");
+        EngineLoop.RunFor(5f);
+        Assert.False(GameUtils.InBattle);
+        Assert.Equal("Camp", GameUtils.GetModule<RoomManager>().GameScene.name);
+    }
+
+    /// <summary>The hero kills the room's monsters; their drops (DropEnemy groups) land, and walking over them adds them to the coins and the bag.</summary>
+    [Fact]
+    public void KilledMonstersDropItemsThatTheHeroPicksUpByWalkingOverThem()
+    {
+        Random.InitState(1);
+        BattleTests.EnterChapter();
+        int loot = Loot();
+        foreach (Monster m in Singleton<EnemyMgr>.Instance.CurMonstersInfo.ToList())
+            HeroFightTests.Kill(m);
+        foreach (ItemBase drop in Object.FindObjectsOfType<ItemBase>())
+            HeroFightTests.WalkTo(drop.transform.position);
+        EngineLoop.RunFor(2f);
+        Assert.True(Loot() > loot);
+        Assert.Empty(Object.FindObjectsOfType<ItemBase>());
+        Assert.DoesNotContain("ItemEff", UITree.Dump()); // the flights to the bag button ended
+    }
+
+    /// <summary>While the dragon-boat event runs, the hero beats the camp's dummy: its drop is counted.</summary>
+    [Fact]
+    public void HeroBeatsTheCampDummyForADragonBoatDrop()
+    {
+        using (GameServers.Start())
+        {
+            Camp();
+            Monster dummy = GameObject.Find("StrawPeople").GetComponentInChildren<Monster>();
+            int dropnum = DragonBoatSave.Loads().dropnum;
+            HeroFightTests.Kill(dummy);
+            Assert.Equal(dropnum - 1, DragonBoatSave.Loads().dropnum);
+        }
+        // the frame loop left Unity's main-thread context on this thread: xunit's continuation after the test would
+        // wait in its queue
+        System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+    }
+}
