@@ -93,8 +93,5 @@ public class MonstersTests : GameTest
             HeroFightTests.Kill(dummy);
             Assert.Equal(dropnum - 1, DragonBoatSave.Loads().dropnum);
         }
-        // the frame loop left Unity's main-thread context on this thread: xunit's continuation after the test would
-        // wait in its queue
-        System.Threading.SynchronizationContext.SetSynchronizationContext(null);
     }
 }

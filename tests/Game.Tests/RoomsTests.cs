@@ -115,6 +115,7 @@ public class RoomsTests : GameTest
     public void BossClearLeadsThroughTheEndDoorBackToTheCamp()
     {
         RoomManager rm = BattleTests.EnterChapter();
+        GameUtils.Hero.isInvicible = true; // the run's monsters, the boss above all, would end it before the boss room's clear
         NodeData boss = rm.TotalMap.Cast<NodeData>().Single(n => n.NodeType == NodeEnum.Boss);
         while (rm.CurRoom != boss)
         {
