@@ -24,6 +24,7 @@ namespace HutongGames.PlayMaker
         private int transitionDepth;
         private bool exiting;
         private bool finishedSent;
+        private bool everStarted;
 
         public string Name { get; set; } = "FSM";
 
@@ -176,7 +177,7 @@ namespace HutongGames.PlayMaker
                 return;
             }
             InitStates();
-            Started = true;
+            Started = everStarted = true;
             FsmState first = ActiveState ?? GetState(StartState) ?? (States != null && States.Length > 0 ? States[0] : null);
             ActiveState = null;
             LastTransition = null;
@@ -227,6 +228,11 @@ namespace HutongGames.PlayMaker
         /// <summary>Follows the transition for this event (global ones first, then the active state's).</summary>
         public void Event(FsmEvent fsmEvent)
         {
+            // an object just made (e.g. a release object sent "DoRelease" as soon as it is loaded): its FSM starts first
+            if (!Started && !everStarted && Owner != null && Owner.isActiveAndEnabled)
+            {
+                Start();
+            }
             if (fsmEvent == null || !Started || exiting)
             {
                 return;

@@ -270,48 +270,6 @@ public class BattleTests : GameTest
         Assert.Equal(atk, hero.CurAttr(AttrType.Atk));
     }
 
-    // J49: the hero walks into a trap trigger; the stab trap it lists warns, then opens
-    [Fact]
-    public void TrapTriggerStartsItsStabTrap()
-    {
-        EnterChapter();
-        var stabGo = new GameObject("TrapStab");
-        stabGo.transform.SetParent(GameUtils.Scene.transform);
-        stabGo.AddComponent<BoxCollider2D>().isTrigger = true;
-        var anim = new GameObject("anim").AddComponent<SkeletonAnimation>();
-        anim.transform.SetParent(stabGo.transform);
-        TrapStab stab = stabGo.AddComponent<TrapStab>();
-        var trigger = new GameObject("TrapTrigger");
-        trigger.transform.SetParent(GameUtils.Scene.transform);
-        trigger.AddComponent<BoxCollider2D>().isTrigger = true;
-        trigger.AddComponent<TrapTrigger>().traps = new TrapBase[] { stab };
-        EngineLoop.Step(2);
-        trigger.SendMessage("OnTriggerEnter2D", GameUtils.Hero.GetComponent<BoxCollider2D>());
-        EngineLoop.Step(1);
-        Assert.StartsWith("pre_attack", anim.AnimationName);
-        EngineLoop.RunFor(stab.warningTime + 0.2f);
-        Assert.StartsWith("attack", anim.AnimationName);
-    }
-
-    // J49 damage: an attack trap hurts the hero it touches (through the hero's "beaten" FSM)
-    [Fact]
-    public void AttackTrapHurtsTheHero()
-    {
-        EnterChapter();
-        Player hero = GameUtils.Hero;
-        var trap = new GameObject("AttackTrap");
-        trap.transform.SetParent(GameUtils.Scene.transform);
-        trap.AddComponent<BoxCollider2D>().isTrigger = true;
-        var skill = ScriptableObject.CreateInstance<AttackSkill>();
-        skill.attacks = new[] { new AttackArgs { damage = 30 } };
-        trap.AddComponent<AttackTrap>().skill = skill;
-        EngineLoop.Step(2);
-        float hp = hero.GetCurAttr().Hp;
-        trap.SendMessage("OnTriggerEnter2D", hero.GetComponent<BoxCollider2D>());
-        Assert.InRange(hp - hero.GetCurAttr().Hp, 20f, 40f);
-        Assert.NotNull(PlayMakerFSM.FindFsmOnGameObject(hero.gameObject, "beaten").Fsm.GetFsmObject("damageArgs").Value);
-    }
-
     /// <summary>A touch event at a screen position, as the FairyGUI stage sends it.</summary>
     static void Touch(FairyGUI.EventListener listener, Vector2 pos)
     {

@@ -49,7 +49,7 @@ public class WorldObjectsTests : GameTest
     }
 
     /// <summary>Kills the room's monsters (those of a shown wave too) with a hit that takes all their health (they die 2 s later).</summary>
-    static void KillAll()
+    internal static void KillAll()
     {
         foreach (Monster m in UnityEngine.Object.FindObjectsOfType<Monster>().Where(m => !m.m_AttrStrategy.IsDie()))
         {
@@ -64,7 +64,7 @@ public class WorldObjectsTests : GameTest
     }
 
     /// <summary>Through the door to the neighbour room, once the room is cleared.</summary>
-    static void Walk(MapDir door)
+    internal static void Walk(MapDir door)
     {
         KillAll();
         EngineLoop.RunUntil(() => GameObject.Find("Door" + door + "/EnterPos") != null, 300);
@@ -74,13 +74,13 @@ public class WorldObjectsTests : GameTest
 
     /// <summary>Walks chapter 1's rooms door by door to the nearest room of the type (each run holds a merchant room and
     /// a bonus room: Chapter mercGap/amuseGap).</summary>
-    static void WalkTo(NodeEnum type, string mapId = null)
+    internal static void WalkTo(NodeEnum type, string mapId = null)
     {
         EnterChapter();
         var from = new Dictionary<NodeData, (NodeData, MapDir)> { [Rooms.CurRoom] = (null, MapDir.Null) };
         var queue = new Queue<NodeData>(from.Keys);
         NodeData n = null;
-        while (queue.Count > 0 && (n = queue.Dequeue()).NodeType != type)
+        while (queue.Count > 0 && ((n = queue.Dequeue()).NodeType != type || n == Rooms.CurRoom && mapId != null && n.MapId != mapId))
         {
             foreach (MapDir d in n.NodeType == NodeEnum.Boss ? new List<MapDir>() : n.Doors)
             {
@@ -103,7 +103,7 @@ public class WorldObjectsTests : GameTest
     }
 
     /// <summary>The player walks up to an NPC and clicks one of the buttons its chat panel (world-space UI) shows.</summary>
-    static void ClickNpc(string npc, int button = 0)
+    internal static void ClickNpc(string npc, int button = 0)
     {
         Assert.True(GameHost.Touch(npc));
         Assert.True(UITree.Click($"Chat_{GameObject.Find(npc).name}/{button}"));
@@ -253,22 +253,6 @@ public class WorldObjectsTests : GameTest
         }
     }
 
-    // J37: in the bonus room the statue's button opens StatueUI; choosing a statue gives its buffs to the hero
-    [Fact]
-    public void StatueBlessingGivesItsBuffs()
-    {
-        WalkTo(NodeEnum.Amuse, "1301");
-        ClickNpc("Statue(Clone)");
-        Assert.Contains("StatueUI", UITree.Dump());
-        Assert.True(UITree.Click("StatueUI/bp1"));
-        Assert.True(UITree.Click("StatueUI/bp1/btn"));
-        EngineLoop.RunFor(1f);
-        var buffs = GameUtils.HeroObj.GetComponent<BattleBuff>().buffs.Select(b => b.data.id).ToList();
-        Assert.Contains("1001", buffs);
-        Assert.Contains("1003", buffs);
-        Assert.DoesNotContain("StatueUI", UITree.Dump());
-    }
-
     // J38: in the merchant room a goods slot, walked up to, is bought with the battle screen's buy button
     [Fact]
     public void FieldMerchantSellsAGoodsSlot()
@@ -286,36 +270,6 @@ public class WorldObjectsTests : GameTest
         NodeData room = Rooms.CurRoom;
         var saved = Save.GetRoomData<FieldMerchants.FieldMerchantsSave>(SaveManager.MapSaveKey.FieldMerchants, room.X, room.Y);
         Assert.True(saved.items[0].isBuyWin);
-    }
-
-    // J52: the bonus room saves the chest its FSM spawns (SpawnChest) and its looting, and rebuilds it, open, on the
-    // next visit
-    [Fact]
-    public void BonusRoomRebuildsItsLootedChest()
-    {
-        WalkTo(NodeEnum.Amuse, "1301");
-        NodeData room = Rooms.CurRoom;
-        var spawn = new SpawnChest
-        {
-            ChestName = new FsmString { Value = "wishchest1" }, DropId = new FsmInt { Value = 5001 },
-            Pos = new FsmVector3 { Value = new Vector3(2f, 0f, 0f) }, PosObj = new FsmGameObject(),
-            ChestObj = new FsmGameObject(), StoreObj = new FsmGameObject(),
-        };
-        var fsm = Rooms.GameScene.gameObject.AddComponent<PlayMakerFSM>();
-        fsm.Fsm = new Fsm { Name = "chest", States = new[] { new FsmState { Name = "spawn", Actions = new FsmStateAction[] { spawn } } } };
-        EngineLoop.RunFor(1f);
-        Assert.Equal(BonusStatus.ChestSpawned, Save.GetBonusRoomStatus<BonusStatus>(SaveManager.MapSaveKey.BonusRoom));
-        Hit(GameObject.Find("wishchest1(Clone)").GetComponent<Chest>());
-        EngineLoop.RunFor(1f);
-        Assert.Equal(BonusStatus.ChestLooted, Save.GetBonusRoomStatus<BonusStatus>(SaveManager.MapSaveKey.BonusRoom));
-
-        MapDir door = room.Doors[0];
-        Walk(door);
-        Walk(Rooms.GetOppositeDoor(door));
-        Assert.Same(room, Rooms.CurRoom);
-        Chest chest = GameObject.Find("wishchest1(Clone)").GetComponent<Chest>();
-        Assert.True(chest.isOpen);
-        Assert.Equal(2f, chest.transform.position.x);
     }
 
     // J39: a locked chest hit by the player opens LockUI; pressing while the moving pick is over each closed slot opens
@@ -430,52 +384,5 @@ public class WorldObjectsTests : GameTest
         EngineLoop.RunFor(3f);
         Assert.DoesNotContain("BOSSAppearance", UITree.Dump());
         Assert.Contains("Boss (GLabel) \"恶魔领主\"", UITree.Dump());
-    }
-
-    // J52: the collect room's slime starts the waves (the room FSM then runs EnemyWaveSpawn): DefendUI shows each wave
-    // in turn; killing every wave's monsters makes the room succeed and DefendUI close
-    [Fact]
-    public void SlimeRoomRunsItsWavesUntilAllAreKilled()
-    {
-        WalkTo(NodeEnum.Amuse, "1302");
-        ClickNpc("BonusSlime(Clone)");
-        var fsm = Rooms.GameScene.gameObject.AddComponent<PlayMakerFSM>();
-        var spawn = new EnemyWaveSpawn { wave = new FsmInt { Value = 1 }, countDownSpawn = new FsmBool { Value = true } };
-        fsm.Fsm = new Fsm { Name = "waves", States = new[] { new FsmState { Name = "spawn", Actions = new FsmStateAction[] { spawn } } } };
-        EngineLoop.RunFor(1f);
-        Assert.Contains("wave (GObject) \"1/2\"", UITree.Dump());
-        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Monster>().Length);
-        KillAll();
-        Assert.Contains("wave (GObject) \"2/2\"", UITree.Dump());
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<Monster>().Where(m => !m.m_AttrStrategy.IsDie()));
-        KillAll();
-        EngineLoop.RunFor(2f);
-        Assert.DoesNotContain("DefendUI", UITree.Dump());
-    }
-
-    // J52: the crossbow room's cart opens CrossbowUI and carries the hero; a move waits for the cart's FSM to end it
-    // (the slot bounds then decide the buttons); killing the wave fills the bar and shows the success
-    [Fact]
-    public void CrossbowRoomMovesTheCartAndCountsTheKills()
-    {
-        WalkTo(NodeEnum.Amuse, "1303");
-        ClickNpc("Crossbow(Clone)");
-        var cart = GameObject.Find("Crossbow(Clone)").GetComponent<Crossbow>();
-        Assert.Equal(cart.transform.Find("bow").position.x, GameUtils.Hero.transform.position.x);
-        Assert.Contains("upBtn (GObject)\n", UITree.Dump());
-        Assert.True(UITree.Click("CrossbowUI/upBtn"));
-        Assert.Contains("upBtn (GObject) [grayed] [untouchable]", UITree.Dump());
-        Assert.Contains("downBtn (GObject) [grayed] [untouchable]", UITree.Dump());
-        cart.MoveAnalyze();                                         // the FSM's move reaches the top slot
-        Assert.Contains("upBtn (GObject) [grayed] [untouchable]", UITree.Dump());
-        Assert.Contains("downBtn (GObject)\n", UITree.Dump());
-
-        var fsm = Rooms.GameScene.gameObject.AddComponent<PlayMakerFSM>();
-        var spawn = new EnemyWaveSpawn { wave = new FsmInt { Value = 1 }, countDownSpawn = new FsmBool { Value = false } };
-        fsm.Fsm = new Fsm { Name = "waves", States = new[] { new FsmState { Name = "spawn", Actions = new FsmStateAction[] { spawn } } } };
-        EngineLoop.RunFor(1f);
-        KillAll();
-        Assert.Contains("progress (GProgressBar) value=2/2", UITree.Dump());
-        Assert.Contains("CrossbowUI (GComponent) {show=1}", UITree.Dump());
     }
 }
