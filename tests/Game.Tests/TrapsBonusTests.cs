@@ -49,15 +49,21 @@ public class TrapsBonusTests : GameTest
         Assert.Equal(trap.transform.position, hit.attackerPoint);
     }
 
-    // J49: the barrel of map_1002 breaks to the hero's attack
+    // J49: the barrel of map_1002 breaks to the hero's attack, and stays broken (the room's saved scene items)
     [Fact]
-    public void AttackBreaksTheBarrel()
+    public void AttackBreaksTheBarrelForGood()
     {
         WorldObjectsTests.WalkTo(NodeEnum.Battle, "1002");
+        NodeData room = GameUtils.GetModule<RoomManager>().CurRoom;
         WorldObjectsTests.KillAll();
         GameObject barrel = GameObject.Find("BarrelBreakable(Clone)");
         Attack(barrel);
         Assert.True(barrel == null);
+
+        WorldObjectsTests.Walk(room.Doors[0]);
+        WorldObjectsTests.Walk(GameUtils.GetModule<RoomManager>().GetOppositeDoor(room.Doors[0]));
+        Assert.Same(room, GameUtils.GetModule<RoomManager>().CurRoom);
+        Assert.Null(GameObject.Find("BarrelBreakable(Clone)"));
     }
 
     // J37, J52: the statue room's statue blesses the hero with its buffs; the room saves its success
