@@ -89,7 +89,10 @@ public class TrapsBonusTests : GameTest
         WorldObjectsTests.WalkTo(NodeEnum.Amuse, "1302");
         WorldObjectsTests.ClickNpc("BonusSlime(Clone)");
         Assert.Contains("wave (GObject) \"1/2\"", UITree.Dump());
-        KillWaves();
+        WorldObjectsTests.KillAll();                                // within the waves' time (DefendUI's countdowns)
+        Assert.Contains("wave (GObject) \"2/2\"", UITree.Dump());
+        WorldObjectsTests.KillAll();
+        EngineLoop.RunFor(1f);
         Assert.DoesNotContain("DefendUI", UITree.Dump());
         Assert.Equal(BonusStatus.ChestSpawned, Status);
         Assert.NotNull(GameObject.Find("wishchest1(Clone)"));
