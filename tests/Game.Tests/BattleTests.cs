@@ -48,26 +48,33 @@ public class BattleTests : GameTest
         return scene;
     }
 
-    /// <summary>The player clears each room on the way and walks through its door (BFS over the rooms' doors) to the target room.</summary>
+    /// <summary>The door of the current room on the way to the target room (BFS over the rooms' doors).</summary>
+    internal static MapDir DoorTowards(RoomManager rm, NodeData target)
+    {
+        var prev = new Dictionary<NodeData, (NodeData from, MapDir door)> { [rm.CurRoom] = (null, MapDir.Null) };
+        var queue = new Queue<NodeData>(new[] { rm.CurRoom });
+        while (queue.Count > 0)
+        {
+            NodeData n = queue.Dequeue();
+            foreach (MapDir d in n.Doors)
+            {
+                NodeData next = rm.GetRoomByDoor(n, d);
+                if (next != null && !prev.ContainsKey(next)) { prev[next] = (n, d); queue.Enqueue(next); }
+            }
+        }
+        NodeData step = target;
+        while (prev[step].from != rm.CurRoom) step = prev[step].from;
+        return prev[step].door;
+    }
+
+    /// <summary>The player clears each room on the way and walks through its door to the target room.</summary>
     static MapScene WalkTo(RoomManager rm, NodeData target)
     {
         while (rm.CurRoom != target)
         {
-            var prev = new Dictionary<NodeData, (NodeData from, MapDir door)> { [rm.CurRoom] = (null, MapDir.Null) };
-            var queue = new Queue<NodeData>(new[] { rm.CurRoom });
-            while (queue.Count > 0)
-            {
-                NodeData n = queue.Dequeue();
-                foreach (MapDir d in n.Doors)
-                {
-                    NodeData next = rm.GetRoomByDoor(n, d);
-                    if (next != null && !prev.ContainsKey(next)) { prev[next] = (n, d); queue.Enqueue(next); }
-                }
-            }
-            NodeData step = target;
-            while (prev[step].from != rm.CurRoom) step = prev[step].from;
+            MapDir door = DoorTowards(rm, target);
             KillAll();
-            Assert.True(GameHost.Touch("Door" + prev[step].door + "/EnterPos"));
+            Assert.True(GameHost.Touch("Door" + door + "/EnterPos"));
             EngineLoop.RunFor(5f);
             FairyGUI.UITree.Click("NormalLayer/ActBaseUI/closeBtn");
             EngineLoop.RunFor(0.5f);

@@ -119,23 +119,12 @@ public class RoomsTests : GameTest
         NodeData boss = rm.TotalMap.Cast<NodeData>().Single(n => n.NodeType == NodeEnum.Boss);
         while (rm.CurRoom != boss)
         {
-            var from = new Dictionary<NodeData, (NodeData room, MapDir door)> { [rm.CurRoom] = (null, MapDir.Null) };
-            var queue = new Queue<NodeData>(from.Keys);
-            while (queue.Count > 0)
-            {
-                NodeData n = queue.Dequeue();
-                foreach (MapDir d in n.Doors)
-                {
-                    NodeData next = rm.GetRoomByDoor(n, d);
-                    if (next != null && !from.ContainsKey(next)) { from[next] = (n, d); queue.Enqueue(next); }
-                }
-            }
-            NodeData step = boss;
-            while (from[step].room != rm.CurRoom) step = from[step].room;
+            MapDir door = BattleTests.DoorTowards(rm, boss);
+            bool last = rm.GetRoomByDoor(rm.CurRoom, door) == boss;
             foreach (Monster m in Active())
                 HeroFightTests.Kill(m);
-            Assert.True(GameHost.Touch("Door" + from[step].door + "/EnterPos"));
-            EngineLoop.RunUntil(() => UITree.Find("MiddleLayer/BOSSAppearance") != null, step == boss ? 1200 : 300);
+            Assert.True(GameHost.Touch("Door" + door + "/EnterPos"));
+            EngineLoop.RunUntil(() => UITree.Find("MiddleLayer/BOSSAppearance") != null, last ? 1200 : 300);
             UITree.Click("NormalLayer/ActBaseUI/closeBtn");
         }
         Assert.Contains("BOSSAppearance (GComponent)\n    1 (GObject) \"恶\"", UITree.Dump());
