@@ -84,7 +84,7 @@ namespace Spine
         public void Update(float delta)
         {
             List<TrackEntry> completed = null;
-            List<KeyValuePair<TrackEntry, Event>> fired = new List<KeyValuePair<TrackEntry, Event>>();
+            List<KeyValuePair<TrackEntry, Event>> fired = null;
             foreach (TrackEntry entry in tracks.ToArray())
             {
                 if (entry == null)
@@ -105,7 +105,7 @@ namespace Spine
                         float at = loop * duration + e.Time;
                         if (at > entry.trackLast && at <= end)
                         {
-                            fired.Add(new KeyValuePair<TrackEntry, Event>(entry, e));
+                            (fired ?? (fired = new List<KeyValuePair<TrackEntry, Event>>())).Add(new KeyValuePair<TrackEntry, Event>(entry, e));
                         }
                     }
                 }
@@ -127,11 +127,11 @@ namespace Spine
                     (completed ?? (completed = new List<TrackEntry>())).Add(entry);
                 }
             }
-            foreach (KeyValuePair<TrackEntry, Event> e in fired)
+            for (int i = 0; fired != null && i < fired.Count; i++)
             {
-                if (Event != null && GetCurrent(e.Key.TrackIndex) == e.Key)
+                if (Event != null && GetCurrent(fired[i].Key.TrackIndex) == fired[i].Key)
                 {
-                    Event(e.Key, e.Value);
+                    Event(fired[i].Key, fired[i].Value);
                 }
             }
             if (completed != null && Complete != null)
