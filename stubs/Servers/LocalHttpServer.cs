@@ -1,4 +1,4 @@
-// Stand-in server base: a small HTTP/1.1 loop on 127.0.0.1 for the local stand-ins of the game's servers; own code.
+// Stand-in server base: a small HTTP/1.1 server on 127.0.0.1 (over LocalServer) for the local stand-ins of the game's servers; own code.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,66 +22,18 @@ namespace Servers
     }
 
     /// <summary>Listens on 127.0.0.1 (port 0 = any free port); one request per connection, answered then closed.</summary>
-    public abstract class LocalHttpServer : IDisposable
+    public abstract class LocalHttpServer : LocalServer
     {
-        private TcpListener m_listener;
-        private CancellationTokenSource m_cts;
-
-        public int Port { get; private set; }
-
         /// <summary>"http://127.0.0.1:&lt;port&gt;" (no trailing slash).</summary>
         public string BaseUrl
         {
             get { return "http://127.0.0.1:" + Port; }
         }
 
-        protected void StartListening(int port)
-        {
-            m_listener = new TcpListener(IPAddress.Loopback, port);
-            m_listener.Start();
-            Port = ((IPEndPoint)m_listener.LocalEndpoint).Port;
-            m_cts = new CancellationTokenSource();
-            _ = AcceptLoop(m_cts.Token);
-        }
-
-        public void Stop()
-        {
-            if (m_listener == null)
-            {
-                return;
-            }
-            m_cts.Cancel();
-            m_listener.Stop();
-            m_listener = null;
-        }
-
-        public void Dispose()
-        {
-            Stop();
-        }
-
         /// <summary>Answers one request: status code, content type and body text.</summary>
         protected abstract (int status, string contentType, string body) Handle(LocalRequest request);
 
-        private async Task AcceptLoop(CancellationToken token)
-        {
-            TcpListener listener = m_listener;
-            while (!token.IsCancellationRequested)
-            {
-                TcpClient client;
-                try
-                {
-                    client = await listener.AcceptTcpClientAsync(token);
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                _ = Task.Run(() => Serve(client));
-            }
-        }
-
-        private void Serve(TcpClient client)
+        protected override void Serve(TcpClient client)
         {
             using (client)
             {

@@ -19,13 +19,9 @@ namespace Servers
     /// once per run, which this process's TLS clients accept), AUTH LOGIN (any account), MAIL FROM, RCPT TO, DATA,
     /// RSET, NOOP, QUIT. Each message it receives is kept as a text file (sender, receivers, subject, body) in Folder.
     /// </summary>
-    public sealed class MailServer
+    public sealed class MailServer : LocalServer
     {
         private static readonly Lazy<X509Certificate2> s_cert = new Lazy<X509Certificate2>(MakeCertificate);
-
-        private TcpListener m_listener;
-
-        public int Port { get; private set; }
 
         /// <summary>Where the received messages are kept: "mail" under Application.persistentDataPath.</summary>
         public static string Folder
@@ -42,17 +38,8 @@ namespace Servers
                 errors == SslPolicyErrors.None || (cert != null && cert.GetCertHashString() == s_cert.Value.Thumbprint);
 #pragma warning restore SYSLIB0014
             MailServer server = new MailServer();
-            server.m_listener = new TcpListener(IPAddress.Loopback, port);
-            server.m_listener.Start();
-            server.Port = ((IPEndPoint)server.m_listener.LocalEndpoint).Port;
-            _ = server.AcceptLoop(server.m_listener);
+            server.StartListening(port);
             return server;
-        }
-
-        public void Stop()
-        {
-            m_listener?.Stop();
-            m_listener = null;
         }
 
         private static X509Certificate2 MakeCertificate()
@@ -64,24 +51,7 @@ namespace Servers
             }
         }
 
-        private async Task AcceptLoop(TcpListener listener)
-        {
-            while (true)
-            {
-                TcpClient client;
-                try
-                {
-                    client = await listener.AcceptTcpClientAsync();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                _ = Task.Run(() => Serve(client));
-            }
-        }
-
-        private void Serve(TcpClient client)
+        protected override void Serve(TcpClient client)
         {
             using (client)
             {

@@ -36,18 +36,6 @@ public class WorldObjectsTests : GameTest
 
     static RoomManager Rooms => GameUtils.GetModule<RoomManager>();
 
-    /// <summary>From the camp through the chapter door and ChapterUI's enter button into chapter 1's entry room.</summary>
-    static void EnterChapter()
-    {
-        BootToCamp();
-        Assert.True(GameHost.Touch("ChapterDoor_1(Clone)"));
-        EngineLoop.RunFor(1f);
-        Assert.True(UITree.Click("ChapterUI/enterBtn"));
-        EngineLoop.RunFor(5f);
-        UITree.Click("ActBaseUI/closeBtn");
-        EngineLoop.RunFor(0.5f);
-    }
-
     /// <summary>Kills the room's monsters (those of a shown wave too) with a hit that takes all their health (they die 2 s later).</summary>
     internal static void KillAll()
     {
@@ -76,7 +64,7 @@ public class WorldObjectsTests : GameTest
     /// a bonus room: Chapter mercGap/amuseGap).</summary>
     internal static void WalkTo(NodeEnum type, string mapId = null)
     {
-        EnterChapter();
+        BattleTests.EnterChapter();
         var from = new Dictionary<NodeData, (NodeData, MapDir)> { [Rooms.CurRoom] = (null, MapDir.Null) };
         var queue = new Queue<NodeData>(from.Keys);
         NodeData n = null;
@@ -290,7 +278,7 @@ public class WorldObjectsTests : GameTest
     [Fact]
     public void MinimapOpensTheRunsMap()
     {
-        EnterChapter();
+        BattleTests.EnterChapter();
         KillAll();
         Assert.True(UITree.Click("BattleUI/miniMap"));
         EngineLoop.RunFor(0.5f);
