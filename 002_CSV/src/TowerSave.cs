@@ -244,6 +244,7 @@ public class TowerSave : SaveManager.SaveDate
         // Walks every stored layer and reports to the game only when all of them are cleared.
         bool allover = true;
         int ot = 0;
+        totaltime = 0;
         var AllRoomEnum = allRoom.GetEnumerator();
         while (AllRoomEnum.MoveNext())
         {

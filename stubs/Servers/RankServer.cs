@@ -1,13 +1,15 @@
 // Stand-in for the game's rank server (NestManager's http://rank.example:8033/user/...); own code.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
+using UnityEngine;
 
 namespace Servers
 {
     /// <summary>
-    /// Holds ranks in memory. POST /user/insertRank with form fields id, name, layer, time stores a player's entry
+    /// Keeps ranks in File, read when it starts and written on each change. POST /user/insertRank with form fields id, name, layer, time stores a player's entry
     /// (one per id: the better of old and new, higher layer first, then shorter time; the name is always updated).
     /// POST (or GET) /user/getTopData answers {"success":true,"message":"ok","data":[{"id","name","layer","time"},...]},
     /// best first, at most TopCount entries: the shape NestManager reads into ServerData with LitJson.
@@ -24,6 +26,12 @@ namespace Servers
 
         public int TopCount = 50;
 
+        /// <summary>Where the entries are kept: "rank/ranks.json" under Application.persistentDataPath.</summary>
+        public static string File
+        {
+            get { return Path.Combine(Application.persistentDataPath, "rank", "ranks.json"); }
+        }
+
         private readonly object m_lock = new object();
         private readonly Dictionary<string, Entry> m_entries = new Dictionary<string, Entry>();
 
@@ -31,6 +39,13 @@ namespace Servers
         public static RankServer Start(int port = 0)
         {
             RankServer server = new RankServer();
+            if (System.IO.File.Exists(File))
+            {
+                foreach (Entry e in JsonConvert.DeserializeObject<List<Entry>>(System.IO.File.ReadAllText(File)))
+                {
+                    server.m_entries[e.id] = e;
+                }
+            }
             server.StartListening(port);
             return server;
         }
@@ -41,14 +56,6 @@ namespace Servers
             lock (m_lock)
             {
                 return m_entries.Values.OrderByDescending(e => e.layer).ThenBy(e => Seconds(e.time)).Take(TopCount).ToList();
-            }
-        }
-
-        public void Clear()
-        {
-            lock (m_lock)
-            {
-                m_entries.Clear();
             }
         }
 
@@ -78,6 +85,8 @@ namespace Servers
                     {
                         m_entries[id] = entry;
                     }
+                    Directory.CreateDirectory(Path.GetDirectoryName(File));
+                    System.IO.File.WriteAllText(File, JsonConvert.SerializeObject(m_entries.Values));
                 }
                 return (200, "application/json", Answer(true, "ok", new List<Entry>()));
             }

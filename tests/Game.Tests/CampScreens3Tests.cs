@@ -255,6 +255,43 @@ public class CampScreens3Tests : GameTest
         }
     }
 
+    // J25: the floors of a tower run cleared one day upload their total time (the sum of the saved floors' times) to
+    // the rank server, which keeps it: the next day's launch shows it on the ranking
+    [Fact]
+    public void TowerRunShowsOnTheNextDaysRankingWithItsTotalTime()
+    {
+        using (GameServers servers = GameServers.Start())
+        {
+            TowerGuideTests.ToCamp();
+            GuideSave.Loads().SetUnlock(GuideSave.Unlock.Tower_1_1);
+            TowerGuideTests.TouchTowerDoor();
+            Click("TowerUI/challengeBtn");
+            foreach (string next in new[] { "TowerLayerAward/nexBtn", "TowerLayerAward/reBtn" })
+            {
+                EngineLoop.RunUntil(() => UITree.Find("TowerPanel") != null && UnityEngine.Object.FindObjectOfType<Monster>() != null, 600);
+                foreach (Monster m in UnityEngine.Object.FindObjectsOfType<Monster>())
+                    HeroFightTests.Kill(m);
+                Assert.True(EngineLoop.RunUntil(() => Shown("TowerLayerAward"), 300));
+                Click(next);
+                EngineLoop.RunFor(5f);
+            }
+        }
+        string total = TimeTool.FormatTime(TowerSave.Loads().totaltime);
+        using (GameServers servers = GameServers.Start())
+        {
+            servers.Time.Clock = () => DateTimeOffset.UtcNow.AddDays(1);
+            Relaunch(3f);
+            Click("InitialScreen/EnterBtn");
+            EngineLoop.RunFor(5f);
+            UITree.Click("ActBaseUI/closeBtn");
+            TowerGuideTests.TouchTowerDoor();
+            Assert.True(EngineLoop.RunUntil(() => RankSave.Loads().rankdata.Count == 1, 600));
+            Click("TowerUI/rankBtn");
+            Assert.Equal("00:" + total, UITree.Find("RankingUI/list/0/time").text);
+            Assert.Equal("2", UITree.Find("RankingUI/list/0/layer").text);
+        }
+    }
+
     // J25 and J26: a tower floor clear uploads the rank; a rename uploads the new name, a banned word is refused
     [Theory]
     [InlineData("Brave", "Brave")]
