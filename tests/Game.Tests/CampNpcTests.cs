@@ -15,12 +15,13 @@ public class CampNpcTests : GameTest
         Click($"Chat_{npc}/{button}");
     }
 
-    // the blacksmith's buttons open the forge and, once chapter 1 is cleared, the gamble
+    // the blacksmith's buttons (not from afar) open the forge and, once chapter 1 is cleared, the gamble
     [Fact]
     public void BlacksmithOpensWeaponAndGambleScreens()
     {
         Camp();
         GuideSave.Loads().SetUnlock(1, 0);
+        Assert.False(UITree.Click("Chat_Blacksmith/0"));
         Npc("Blacksmith", 0);
         Assert.True(Shown("WeaponUI"));
         Click("Chat_Blacksmith/1");

@@ -79,6 +79,8 @@ public class TrapsBonusTests : GameTest
         Assert.Contains("1001", buffs);
         Assert.Contains("1003", buffs);
         Assert.DoesNotContain("StatueUI", UITree.Dump());
+        Assert.True(GameHost.Touch("Statue(Clone)"));
+        Assert.False(UITree.Click("Chat_Statue(Clone)/0"));        // no second blessing
         Assert.Equal(BonusStatus.Success, Status);
     }
 
@@ -94,6 +96,8 @@ public class TrapsBonusTests : GameTest
         WorldObjectsTests.KillAll();
         EngineLoop.RunFor(1f);
         Assert.DoesNotContain("DefendUI", UITree.Dump());
+        Assert.True(GameHost.Touch("BonusSlime(Clone)"));
+        Assert.False(UITree.Click("Chat_BonusSlime(Clone)/0"));    // no restart
         Assert.Equal(BonusStatus.ChestSpawned, Status);
         Assert.NotNull(GameObject.Find("wishchest1(Clone)"));
     }

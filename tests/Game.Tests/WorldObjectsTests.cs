@@ -153,7 +153,7 @@ public class WorldObjectsTests : GameTest
     }
 
     // J38: the camp merchant's button opens MerchantUI; a slot's info button shows ItemInfoPanel, its buy button pays its
-    // price and gives its goods (through RewardPanel); a refresh rolls new goods for RefreshCost diamonds
+    // price and gives its goods (through RewardPanel) once; a refresh rolls new goods for RefreshCost diamonds
     [Fact]
     public void CampMerchantSellsItsGoodsAndRefreshes()
     {
@@ -173,6 +173,7 @@ public class WorldObjectsTests : GameTest
         Assert.True(UITree.Click("ItemInfoPanel/closeBtn"));
         Assert.True(UITree.Click($"MerchantUI/list/{slot}/content/buyBtn"));
         EngineLoop.RunFor(0.5f);
+        Assert.False(UITree.Click($"MerchantUI/list/{slot}/content/buyBtn"));  // sold out
         Assert.Contains("RewardPanel", UITree.Dump());
         Assert.Equal(have + goods.Num, Items.GetItemCount(goods.ItemId));
         Assert.Equal(money - goods.Price, GameUtils.GetCurrency(goods.Currency));
