@@ -312,9 +312,9 @@ public class NewYearTree : Villager
     public void Loot()
     {
         Looted = true;
+        m_maxCtrl.SetSelectedIndex(2);
         if (isShow) {
 
-            m_maxCtrl.SetSelectedIndex(2);
             ShowHint("意气风发，大吉大利！");
         }
 

@@ -232,7 +232,7 @@ public class WorldObjectsTests : GameTest
     }
 
     // J40: while its activity runs, the camp's money tree takes a daily water (growth and diamonds back after the
-    // effect) and, after a ConfirmBox, fertilizer bought with diamonds
+    // effect) and, after a ConfirmBox, fertilizer bought with diamonds; grown (a later launch), it is picked once
     [Fact]
     public void MoneyTreeGrowsFromWaterAndFertilizer()
     {
@@ -250,6 +250,17 @@ public class WorldObjectsTests : GameTest
         EngineLoop.RunFor(2.5f);
         Assert.Equal(40, Save.GetData<int>(SaveManager.GenericSave.TreeGrowth));
         Assert.Equal(diamonds + 5 - 20 + 10, GameUtils.GetCurrency(AssetType.DIAMOND));
+
+        Save.SaveData(SaveManager.GenericSave.TreeGrowth, 100);
+        Relaunch();
+        UITree.Click("InitialScreen/EnterBtn");
+        EngineLoop.RunFor(5f);
+        int coins = GameUtils.GetCurrency(AssetType.COIN);
+        Assert.True(GameHost.Touch("NewYearTree"));
+        Assert.True(UITree.Click("ui/maxBtn"));
+        Assert.False(UITree.Click("ui/maxBtn"));
+        EngineLoop.RunFor(1f);
+        Assert.Equal(coins + 2000, GameUtils.GetCurrency(AssetType.COIN));
     }
 
     // J38: without the price a field goods slot is not sold: coin goods show a tip, diamond goods a ConfirmBox that
