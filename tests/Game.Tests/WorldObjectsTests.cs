@@ -116,6 +116,8 @@ public class WorldObjectsTests : GameTest
         Assert.DoesNotContain("wishBtn", UITree.Dump());
         Assert.True(GameHost.Touch("WishingWell(Clone)"));
         Assert.Contains("wishBtn (GButton) \"许愿X1\"", UITree.Dump());
+        var exceptions = new List<string>();
+        Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
 
         Assert.True(UITree.Click("BattleUI/wishBtn"));
         EngineLoop.RunFor(3f);
@@ -131,6 +133,7 @@ public class WorldObjectsTests : GameTest
         EngineLoop.RunFor(3f);
         Assert.True(chest.isOpen);
         Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<ItemBase>());
+        Assert.Empty(exceptions);                                   // the flying coin is art, not a drop without data
     }
 
     // J36: a new server day gives a wish coin and empties the well only when it was full; the same day gives nothing
