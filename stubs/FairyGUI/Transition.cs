@@ -14,6 +14,7 @@ namespace FairyGUI
         private bool m_playing;
         private bool m_paused;
         private int m_run;
+        private PlayCompleteCallback m_onComplete;
 
         internal Transition(string name, GComponent owner)
         {
@@ -27,10 +28,18 @@ namespace FairyGUI
         public void Play() { Play(1, 0, null); }
         public void Play(PlayCompleteCallback onComplete) { Play(1, 0, onComplete); }
 
-        /// <summary>times &lt;= 0 (e.g. -1) loops until Stop. The owner's children that the art binds to it are shown or hidden at once.</summary>
+        /// <summary>
+        /// times &lt;= 0 (e.g. -1) loops until Stop. A play that still runs completes first, with its callback. The
+        /// owner's children that the art binds to it are shown or hidden at once.
+        /// </summary>
         public void Play(int times = 1, float delay = 0, PlayCompleteCallback onComplete = null)
         {
+            PlayCompleteCallback running = m_playing ? m_onComplete : null;
             Stop();
+            if (running != null)
+            {
+                running();
+            }
             foreach (var child in m_owner.core.children)
             {
                 bool shown;
@@ -41,6 +50,7 @@ namespace FairyGUI
             }
             m_playing = true;
             m_paused = false;
+            m_onComplete = onComplete;
             int run = ++m_run;
             float left = delay + (times > 0 ? times * PlaySeconds : float.PositiveInfinity);
             FguiLoop.Add(dt =>

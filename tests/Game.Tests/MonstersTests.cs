@@ -81,6 +81,21 @@ public class MonstersTests : GameTest
         Assert.DoesNotContain("ItemEff", UITree.Dump()); // the flights to the bag button ended
     }
 
+    /// <summary>Two coin heaps picked up within the name plate's show transition both pay (the second play completes the
+    /// first with its callback, which pays the amount last shown).</summary>
+    [Fact]
+    public void TwoCoinHeapsPickedUpAtOnceBothPay()
+    {
+        Camp();
+        int coins = GameUtils.GetCurrency(AssetType.COIN);
+        Vector3 at = GameUtils.Hero.transform.position + Vector3.right * 3f;
+        for (int i = 0; i < 2; i++)
+            ItemCollect.DoDrop(new ItemInfo(40001, 1), at, at, false);
+        HeroFightTests.WalkTo(at);
+        EngineLoop.RunFor(1f);
+        Assert.Equal(coins + 2 * int.Parse(UITree.Find("PlayerTagUi").text), GameUtils.GetCurrency(AssetType.COIN));
+    }
+
     /// <summary>While the dragon-boat event runs, the hero beats the camp's dummy: its drop is counted.</summary>
     [Fact]
     public void HeroBeatsTheCampDummyForADragonBoatDrop()
