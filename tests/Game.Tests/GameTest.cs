@@ -1,4 +1,5 @@
-// Each test: its own save folder, a fresh engine and the game's static state as at launch.
+// Each test: its own save folder, a fresh engine (its random rolls seeded, the same each run) and the game's static state
+// as at launch.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,6 +23,7 @@ public abstract class GameTest : IDisposable
     {
         EngineLoop.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         EngineLoop.Reset();
+        UnityEngine.Random.InitState(1);
         ResetStatics();
         // the host's prefabs and scenes are installed by Boot (after a test's own provider, if any)
         Resources.Provider = null;
@@ -85,6 +87,7 @@ public abstract class GameTest : IDisposable
     protected static GameManager Relaunch(float seconds = 1f)
     {
         EngineLoop.Reset();
+        UnityEngine.Random.InitState(1);
         ResetStatics();
         Resources.Provider = null;
         UnityEngine.SceneManagement.SceneManager.SceneBuilder = null;

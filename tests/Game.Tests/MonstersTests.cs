@@ -68,7 +68,6 @@ public class MonstersTests : GameTest
     [Fact]
     public void KilledMonstersDropItemsThatTheHeroPicksUpByWalkingOverThem()
     {
-        Random.InitState(1);
         BattleTests.EnterChapter();
         int loot = Loot();
         foreach (Monster m in Singleton<EnemyMgr>.Instance.CurMonstersInfo.ToList())

@@ -119,17 +119,8 @@ public class TrapsBonusTests : GameTest
         Assert.True(GameUtils.Hero.transform.position.x > at.x + 2f);
     }
 
-    // J52: the defend room sends its waves one after the other on entry; the last one killed, it ends with a chest
-    [Fact]
-    public void DefendRoomEndsWithAChestAfterItsWaves()
-    {
-        WorldObjectsTests.WalkTo(NodeEnum.Amuse, "1304");
-        Assert.Equal(2, Object.FindObjectsOfType<Monster>().Length);
-        KillWaves();
-        Assert.Equal(BonusStatus.ChestSpawned, Status);
-    }
-
-    // J52: the chest a bonus room's end spawns is saved, and so is its looting; the next visit rebuilds it open
+    // J52: the defend room sends its waves one after the other on entry and ends with a chest once they are killed; the
+    // chest is saved, and so is its looting: the next visit rebuilds it open
     [Fact]
     public void BonusRoomRebuildsItsLootedChest()
     {
