@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using HutongGames.PlayMaker;
 using Spine.Unity;
 using UnityEngine;
 using Xunit;
@@ -99,14 +98,6 @@ public class BattleTests : GameTest
         foreach (Monster m in Singleton<EnemyMgr>.Instance.CurMonstersInfo.ToList())
             Assert.True(Hit(m, 100000) > 0);
         EngineLoop.RunFor(3f);
-    }
-
-    /// <summary>An FSM on the object whose only state runs the given actions (FSM templates are assets: none are written).</summary>
-    internal static void RunFsm(GameObject go, string name, params FsmStateAction[] actions)
-    {
-        var fsm = go.AddComponent<PlayMakerFSM>();
-        fsm.Fsm = new Fsm { Name = name, States = new[] { new FsmState { Name = "run", Actions = actions } } };
-        EngineLoop.Step(1);
     }
 
     // J43
@@ -230,9 +221,9 @@ public class BattleTests : GameTest
         WalkTo(rm, rm.TotalMap.Cast<NodeData>().Single(n => n.NodeType == NodeEnum.Boss));
         int armors = Singleton<BagMgr>.Instance.GetBagArmorCount();
         Monster boss = Singleton<EnemyMgr>.Instance.CurMonstersInfo.Single();
-        Hit(boss, 1000000);
-        RunFsm(boss.gameObject, "main", new RoleDead());
-        EngineLoop.RunFor(3f);
+        GameUtils.Hero.isInvicible = true; // the boss would end the run before its death
+        for (int i = 0; i < 10 && !boss.isDeads; i++)
+            HeroFightTests.Kill(boss); // the hero's attacks: its beaten FSM (BossAI^beaten) decides its death
         foreach (ItemBase d in UnityEngine.Object.FindObjectsOfType<ItemBase>())
             HeroFightTests.WalkTo(d.transform.position);
         EngineLoop.RunFor(0.5f);
