@@ -80,7 +80,10 @@ public class MonstersTests : GameTest
         Assert.DoesNotContain("ItemEff", UITree.Dump()); // the flights to the bag button ended
     }
 
-    /// <summary>While the dragon-boat event runs, the hero beats the camp's dummy: its drop is counted.</summary>
+    /// <summary>
+    /// While the dragon-boat event runs, the hero beats the camp's dummy (200000 HP): his first hit shows its taunt, and
+    /// once the hits it takes have brought it down, its drop is counted.
+    /// </summary>
     [Fact]
     public void HeroBeatsTheCampDummyForADragonBoatDrop()
     {
@@ -89,7 +92,13 @@ public class MonstersTests : GameTest
             Camp();
             Monster dummy = GameObject.Find("StrawPeople").GetComponentInChildren<Monster>();
             int dropnum = DragonBoatSave.Loads().dropnum;
-            HeroFightTests.Kill(dummy);
+            HeroFightTests.WalkTo(dummy.transform.position + new Vector3(1f, 0f, 0f));
+            Assert.True(UITree.Click("BattleUI/attckBtn0"));
+            EngineLoop.RunFor(1f);
+            Assert.Equal("你太弱了，你就不能再加强一点吗，再来挑战我粽多拉", UITree.Find("EnemyTagUi(Clone)/Dialogue").text);
+            while (dummy.GetCurAttr().Hp > 0)
+                Assert.True(BattleTests.Hit(dummy, 50000) > 0);
+            EngineLoop.RunFor(2.5f);
             Assert.Equal(dropnum - 1, DragonBoatSave.Loads().dropnum);
         }
     }
