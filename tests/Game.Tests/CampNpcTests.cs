@@ -34,6 +34,7 @@ public class CampNpcTests : GameTest
     public void NoticeBoardOpensTasksAndMail()
     {
         Camp();
+        CampScreens3Tests.TasksDue();
         Npc("NoticeBoard", 0);
         Click("TaskUI/list/0/acquireBtn");
         Click("TaskUI/list/0/trackBtn");

@@ -115,6 +115,16 @@ public class CampScreens3Tests : GameTest
     }
 
     /// <summary>The task board (the notice-board NPC's task button opens it with LoadSubPanel(TaskUI, 0)).</summary>
+    /// <summary>
+    /// The board's slots draw their first quests one refresh interval after the 06:00 reset, so a new save opened
+    /// just after 06:00 shows them empty; the last refresh is set back an hour so the test does not rest on the clock.
+    /// </summary>
+    internal static void TasksDue()
+    {
+        foreach (TaskPool pool in GameUtils.GetModule<TaskManager>().PoolTasks)
+            pool.LastSaveTime = DateTime.Now.AddHours(-1);
+    }
+
     static TaskManager TaskBoard()
     {
         GameUtils.UiMgr.LoadSubPanel(UiType.TaskUI, 0);
@@ -127,6 +137,7 @@ public class CampScreens3Tests : GameTest
     public void TaskAcquiredAndTrackedCountsKillsInALevel()
     {
         Camp();
+        TasksDue();
         TaskManager mgr = TaskBoard();
         // task 3001: defeat 5 monsters of spawn group 1 with any weapon
         int slot = mgr.PoolTasks.FindIndex(p => p.Data?.Id == "3001");
@@ -155,6 +166,7 @@ public class CampScreens3Tests : GameTest
     public void TaskRewardCountdownAccelerateAndRefresh()
     {
         Camp();
+        TasksDue();
         TaskManager mgr = TaskBoard();
         string before = mgr.PoolTasks[1].Data.Id;
         Click("TaskUI/list/1/refreshBtn");
