@@ -96,6 +96,7 @@ namespace Util
             tex.Apply();
             yield return tex;
             byte[] bytes = tex.EncodeToPNG();
+            Destroy(tex);
 
             string path = Paths(name);
             File.WriteAllBytes(path, bytes);
@@ -114,6 +115,7 @@ namespace Util
             tex.Apply();
             yield return tex;
             byte[] bytes = tex.EncodeToPNG();
+            Destroy(tex);
 
             string AllPtah = Paths(name);
             File.WriteAllBytes(AllPtah, bytes);
