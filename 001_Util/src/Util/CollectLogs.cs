@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 namespace Util
 {
@@ -29,6 +30,8 @@ namespace Util
         /// 收集日志字符串
         /// </summary>
         static StringBuilder Sb = new StringBuilder();
+        static readonly object syncRoot = new object();
+        static int mainThreadId;
         static string tempLog;
         static string tineName;
         /// <summary>
@@ -42,6 +45,7 @@ namespace Util
             bIsShowStackTrace = _bIsShowStackTrace;
             bIsCaptureScreenshot = _bIsCaptureScreenshot;
             bIsFile = _bIsFile;
+            mainThreadId = Thread.CurrentThread.ManagedThreadId;
             // Set to empty before subscribing so the Equals calls in HandleMessage never run on
             // null.
             lastLogString = string.Empty;
@@ -66,44 +70,50 @@ namespace Util
         private static void OnUncaughtExceptionHandler(object sender, System.UnhandledExceptionEventArgs args)
         {
             var exception = (System.Exception)args.ExceptionObject;
-            tempLog = string.Format(" C# Error  \n Caught :{0}\n Runtime terminating: {1} \n {2}", exception.Message, args.IsTerminating, args.ToString());
-            debug.log(tempLog);
-            tineName = TimesUtil.GetCurTime();
-            Build();
+            lock (syncRoot)
+            {
+                tempLog = string.Format(" C# Error  \n Caught :{0}\n Runtime terminating: {1} \n {2}", exception.Message, args.IsTerminating, args.ToString());
+                debug.log(tempLog);
+                tineName = TimesUtil.GetCurTime();
+                Build();
+            }
         }
 
         static void HandleMessage(string logString, string logStackTrace, LogType logType)
         {
             if (!bIsCollcetLog) return;
             if (string.IsNullOrEmpty(logString) && string.IsNullOrEmpty(logStackTrace)) return;
-            if (lastLogString.Equals(logString) && lastLogStackTrace.Equals(logStackTrace) && lastLogType == logType) return;
-            lastLogString = logString;
-            lastLogStackTrace = logStackTrace;
-            lastLogType = logType;
-            // Cleared only after the full trace is stored, so the repeat check still compares
-            // complete traces.
-            if (!bIsShowStackTrace) logStackTrace = string.Empty;      //是否显示堆栈调用
-            tineName = TimesUtil.GetCurTime();
-            switch (logType)
+            lock (syncRoot)
             {
-                case LogType.Assert:
-                    tempLog = string.Format(" Assert: {0}\nstack trace: {1}{2}\n", lastLogString, logStackTrace, tineName);
-                    break;
-                case LogType.Error:
-                    tempLog = string.Format(" Error: {0}\nstack trace: {1}{2}\n", lastLogString, logStackTrace, tineName);
-                    break;
-                case LogType.Exception:
-                    tempLog = string.Format(" Exception: {0}\nstack trace: {1}{2}\n", lastLogString, logStackTrace, tineName);
-                    break;
-                default:
-                    tempLog = string.Format(" Default: {0}\nstack trace: {1}{2}\n", lastLogString, logStackTrace, tineName);
-                    break;
-            }
-            // Only Error writes anything. Assert, Exception and other types just overwrite
-            // tempLog.
-            if (logType == LogType.Error)
-            {
-                Build();
+                if (lastLogString.Equals(logString) && lastLogStackTrace.Equals(logStackTrace) && lastLogType == logType) return;
+                lastLogString = logString;
+                lastLogStackTrace = logStackTrace;
+                lastLogType = logType;
+                // Cleared only after the full trace is stored, so the repeat check still compares
+                // complete traces.
+                if (!bIsShowStackTrace) logStackTrace = string.Empty;      //是否显示堆栈调用
+                tineName = TimesUtil.GetCurTime();
+                switch (logType)
+                {
+                    case LogType.Assert:
+                        tempLog = string.Format(" Assert: {0}\nstack trace: {1}{2}\n", lastLogString, logStackTrace, tineName);
+                        break;
+                    case LogType.Error:
+                        tempLog = string.Format(" Error: {0}\nstack trace: {1}{2}\n", lastLogString, logStackTrace, tineName);
+                        break;
+                    case LogType.Exception:
+                        tempLog = string.Format(" Exception: {0}\nstack trace: {1}{2}\n", lastLogString, logStackTrace, tineName);
+                        break;
+                    default:
+                        tempLog = string.Format(" Default: {0}\nstack trace: {1}{2}\n", lastLogString, logStackTrace, tineName);
+                        break;
+                }
+                // Only Error writes anything. Assert, Exception and other types just overwrite
+                // tempLog.
+                if (logType == LogType.Error)
+                {
+                    Build();
+                }
             }
         }
 
@@ -112,9 +122,9 @@ namespace Util
         /// </summary>
         static void Build()
         {
-            if (Sb.Length > 4) Sb.Remove(0, 1);
+            Sb.Length = 0;
             Sb.Append(tempLog);
-            if (bIsCaptureScreenshot) CaptureScreenshot.ins.CaptureScreenshots(string.Empty);
+            if (bIsCaptureScreenshot && Thread.CurrentThread.ManagedThreadId == mainThreadId) CaptureScreenshot.ins.CaptureScreenshots(string.Empty);
             if (bIsFile)
             {
                 string name = string.Format("{0}.txt", tineName);
@@ -132,7 +142,10 @@ namespace Util
         /// <returns></returns>
         public static string GetAllLogs()
         {
-            return Sb.ToString();
+            lock (syncRoot)
+            {
+                return Sb.ToString();
+            }
         }
     }
 }
