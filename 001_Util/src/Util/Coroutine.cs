@@ -36,7 +36,6 @@ namespace Util
             catch (Exception e)
             {
                 UnityEngine.Debug.Log(e);
-                m_id++;
                 Next();
             }
         }
