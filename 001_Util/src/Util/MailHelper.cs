@@ -76,6 +76,8 @@ namespace Util
                 // error log.
                 bool success = arg.Error == null;
                 if (!success) Debug.LogError(arg.Error);
+                message.Dispose();
+                smtp.Dispose();
                 if (onSend != null) onSend(success);
             });
             // Credentials must be set before SendAsync. The account address also serves as the
@@ -83,7 +85,16 @@ namespace Util
             smtp.Credentials = new System.Net.NetworkCredential(mEmailAcount, mEmailPassword) as ICredentialsByHost;
 
             //回调函数获取,收发结果
-            smtp.SendAsync(message, null);
+            try
+            {
+                smtp.SendAsync(message, null);
+            }
+            catch
+            {
+                message.Dispose();
+                smtp.Dispose();
+                throw;
+            }
         }
     }
 }
