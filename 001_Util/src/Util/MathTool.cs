@@ -298,7 +298,7 @@ namespace Util
         #region 碰撞盒随机生成点
         public static Vector3 toRandomInPos(this BoxCollider2D box)
         {
-            Vector3 v1 = (box.size.toRandom() + box.offset).toVector3() + box.transform.position;
+            Vector3 v1 = (box.size.toRandom() - box.size / 2 + box.offset).toVector3() + box.transform.position;
             return v1;
         }
         #endregion
@@ -362,20 +362,20 @@ namespace Util
             float returnValue;
             if (m < v)
             {
-                returnValue = v - speed;
-                if (m > returnValue)
+                returnValue = m + speed;
+                if (returnValue > v)
                 {
-                    returnValue = m;
+                    returnValue = v;
                 }
 
             }
             else
             {
-                returnValue = v + speed;
-                if (m < returnValue)
+                returnValue = m - speed;
+                if (returnValue < v)
                 {
 
-                    returnValue = m;
+                    returnValue = v;
                 }
             }
             return returnValue;
