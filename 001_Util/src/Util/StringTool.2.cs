@@ -409,15 +409,15 @@ public static class StringTool
                 }
                 else
                 {
-                    // On a mismatch the state falls back one step only; the current character is
-                    // not compared again against the fallback position, so some overlapping
-                    // matches can be missed.
+                    // On a mismatch the state falls back until the current character matches at
+                    // the fallback position or no prefix is left.
                     path[j] = keyNexts[j][path[j]];
-
-                    if (path[j] == -1)
+                    while (path[j] != -1 && source[k] != keywords[j][path[j]])
                     {
-                        path[j] += 1;
+                        path[j] = keyNexts[j][path[j]];
                     }
+
+                    path[j] += 1;
                 }
 				
 				if(path[j]>=keywords[j].Length)
