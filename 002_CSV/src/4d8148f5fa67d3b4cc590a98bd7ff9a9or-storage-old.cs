@@ -641,7 +641,7 @@ public class ItemManager : IGameModule
             foreach (var item in m_Bag)
             {
                 itype = ObscuredTool.toEnum<ItemType>(item.Value.Data.type);
-                if (itype == _type)
+                if (itype == _type && item.Value.Count > 0)
                 {
                     num++;
                 }
