@@ -86,12 +86,11 @@ public class ActivityDrop
             if (m_ActDropSvae.m_ActDropAstrictDic.ContainsKey(info.id))
             {
                 ActDropSvae.ActDropAstrict _Info = m_ActDropSvae.m_ActDropAstrictDic[info.id];
-                // A negative cap means no limit. The check is <=, so a count that already equals
-                // the cap still passes once more and can overshoot it: with levelMax 5 and
-                // LevelCurNum 5, a roll of 3 makes it 8.
-                if ((int)info.levelMax < 0 || _Info.LevelCurNum <= info.levelMax)
+                // A negative cap means no limit. The check is <, so a count that has already
+                // reached the cap gets no further roll.
+                if ((int)info.levelMax < 0 || _Info.LevelCurNum < info.levelMax)
                 {
-                    if ((int)info.dailyMax < 0 || _Info.DailyCurNum <= info.dailyMax)
+                    if ((int)info.dailyMax < 0 || _Info.DailyCurNum < info.dailyMax)
                     {
                         IsDrop = true;
                     }
