@@ -816,8 +816,8 @@ public class AdventurePanel : UISubPanel
     {
         ad.missionID = curMissionID;
 
-        // Stops when the mission's AwardCount asks for more creatures than were picked.
-        if ((ad.AwardCount == 2 && finalSelect.Count < 2) || (ad.AwardCount == 1 && finalSelect.Count < 1))
+        // Stops when fewer creatures were picked than the mission needs; every mission needs at least one.
+        if ((ad.AwardCount == 2 && finalSelect.Count < 2) || finalSelect.Count < 1)
         {
             GameUtils.ShowTips("没有足够的精灵，无法进行寻宝活动");
             return;
