@@ -96,11 +96,11 @@ public class ArmorBagSlot : UISubPanel
   }
 
   /// <summary>
-  /// This overload leaves m_itemData unchanged, so a later click in Mat mode shows the previously
-  /// bound item, and the count goes into m_new instead of m_txt.
+  /// This overload also records the index, and the count goes into m_new instead of m_txt.
   /// </summary>
   public void SetData(ItemEntity _item, int _index)
   {
+    m_itemData        = _item;
     m_index           = _index;
     m_inResolve       = false;
     m_icon.icon       = IconManager.GetUrlByFairyAtals(_item.Data.atlas, _item.Data.icon);
