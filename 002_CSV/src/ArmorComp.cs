@@ -241,6 +241,7 @@ public class ArmorComp : UISubPanel {
                 m_showCtrl.SetSelectedIndex(1);
                 m_addCtrl.SetSelectedIndex(0);
 
+                m_curCouponNum = 0;
                 m_curDiscount = 0;
                 m_gambleCost = m_gambleData.Cost;
                 m_cost.text = GameUtils.uiToColor(StringTool.toString(m_gambleData.Cost),
@@ -350,13 +351,16 @@ public class ArmorComp : UISubPanel {
 					}
 
                     // Coupons are consumed even when they cover more than the price.
-                    GameUtils.ItemMgr.CostItem(63001, m_curCouponNum);
+                    if (m_curCouponNum > 0)
+                    {
+                        GameUtils.ItemMgr.CostItem(63001, m_curCouponNum);
 
-                    // Keeps a saved running counter under key "63001"; it goes up by one per
-                    // coupon craft, however many coupons were used.
-                    int value = SaveGame.Load<int>(StringTool.toString(63001));
-                    SaveGame.Save<int>(string.Format("{0}", 63001), ++value);
-                    Singleton<AchievementSys>.Instance.PropAchieve(AchievementSys.PropTyp.PropUse, ItemType.Special, 63001);
+                        // Keeps a saved running counter under key "63001"; it goes up by one per
+                        // coupon craft, however many coupons were used.
+                        int value = SaveGame.Load<int>(StringTool.toString(63001));
+                        SaveGame.Save<int>(string.Format("{0}", 63001), ++value);
+                        Singleton<AchievementSys>.Instance.PropAchieve(AchievementSys.PropTyp.PropUse, ItemType.Special, 63001);
+                    }
 
                     m_gambleData.AddSlotCount();
                 }
