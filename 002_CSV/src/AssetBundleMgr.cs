@@ -359,14 +359,15 @@ public static class AssetBundleMgr
         // GetAllDependencies gives the full transitive dependency list from the manifest.
         var dependencies = mainfest.GetAllDependencies(assetBundleName);
         var list = new List<IObservable<AssetBundleCreateRequest>>();
+        var pending = new List<IObservable<GameAssetBundle>>();
         if (dependencies != null && dependencies.Length > 0)
         {
             for (int i = 0, length = dependencies.Length; i < length; i++)
             {
                 var dependName = GetAssetBundleName(dependencies[i]);
                 GameAssetBundle dependAsset = null;
-                // Dependencies already in the map are skipped even if they are still loading, so
-                // completion does not wait for a dependency that another request is loading.
+                // Dependencies already in the map are not loaded again; ones that another request is
+                // still loading are waited on before completion.
                 if (!_ASSET_MAP.TryGetValue(dependName, out dependAsset))
                 {
 
@@ -374,6 +375,10 @@ public static class AssetBundleMgr
                     _ASSET_MAP.Add(dependName, dependAsset);
 
                     list.Add(AssetBundle.LoadFromFileAsync(PathTools.GetAssetPath(dependName)).AsAsyncOperationObservable());
+                }
+                else if (!dependAsset.loadEnd)
+                {
+                    pending.Add(dependAsset.Getsubject());
                 }
 
             }
@@ -385,7 +390,8 @@ public static class AssetBundleMgr
 
 
 
-        return Observable.WhenAll(list.ToArray());
+        return Observable.WhenAll(list.ToArray())
+            .SelectMany(requests => Observable.WhenAll(pending.ToArray()).Select(_ => requests));
     }
 
     private static GameAssetBundle SetAssetBundle(string assetBundleName, AssetBundleCreateRequest[] requests)

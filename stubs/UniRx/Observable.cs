@@ -209,6 +209,11 @@ namespace UniRx
                 o.OnCompleted)));
         }
 
+        public static IObservable<TR> SelectMany<T, TR>(this IObservable<T> source, Func<T, IObservable<TR>> selector)
+        {
+            return source.SelectMany(selector, (v, r) => r);
+        }
+
         /// <summary>For each source value subscribes to the collection it selects and emits resultSelector(value, item) per item; completes when the source and every collection have.</summary>
         public static IObservable<TR> SelectMany<T, TC, TR>(this IObservable<T> source, Func<T, IObservable<TC>> collectionSelector, Func<T, TC, TR> resultSelector)
         {
