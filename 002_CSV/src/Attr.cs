@@ -1108,12 +1108,12 @@ public class Attr
     public void Copy(ref Attr ToValue)
     {
         ToValue.Str = Str; ToValue.Agi = Agi; ToValue.Sta = Sta; ToValue.Elem = Elem;
-        // Hp is set before MaxHp, so its clamping uses the old MaxHp already on ToValue. The CurHp
+        // MaxHp is set before Hp, so its clamping uses the copied MaxHp. The CurHp
         // copy that follows then overwrites whatever ratio that setter computed.
-        ToValue.Hp = Hp;ToValue.MaxHp = MaxHp;ToValue.CurHp = CurHp;ToValue.Shield = Shield;ToValue.MaxShield = MaxShield;
-        // Mp follows the same order: the clamp uses ToValue's old MaxMp, and CurMp is copied last,
+        ToValue.MaxHp = MaxHp;ToValue.Hp = Hp;ToValue.CurHp = CurHp;ToValue.Shield = Shield;ToValue.MaxShield = MaxShield;
+        // Mp follows the same order: the clamp uses the copied MaxMp, and CurMp is copied last,
         // so this holder's ratio is the one that stays.
-        ToValue.Mp = Mp; ToValue.MaxMp = MaxMp;ToValue.CurMp = CurMp;
+        ToValue.MaxMp = MaxMp; ToValue.Mp = Mp;ToValue.CurMp = CurMp;
         ToValue.Atk = Atk; ToValue.Def = Def; ToValue.Acc = Acc;
         ToValue.Dod = Dod;
         ToValue.ElemAdd = ElemAdd; ToValue.AtkSpd = AtkSpd; ToValue.Cthr = Cthr; ToValue.Cthd = Cthd; ToValue.MoSpd = MoSpd;
