@@ -427,6 +427,7 @@ public class Avatar : MonoBehaviour
     private List<BoundingBoxFollow> boundingBoxes = new List<BoundingBoxFollow>();
     private List<Event> firedEvents = new List<Event>();
     private bool isInitialize = false;
+    private static readonly HashSet<BoneData> flippedBoneData = new HashSet<BoneData>();
 
     public bool applyRootMotion = true; // 是否生效根骨骼上的动作
 
@@ -630,9 +631,12 @@ public class Avatar : MonoBehaviour
         //只有在角色中
         if (GetComponent<Role>() is Player)
         {
-            // This changes shared BoneData, so every skeleton using this data is affected, each
-            // time a new box is built.
-            slot.Bone.Data.ScaleX *= -1;
+            // This changes shared BoneData, so every skeleton using this data is affected. Each
+            // BoneData is flipped only once.
+            if (flippedBoneData.Add(slot.Bone.Data))
+            {
+                slot.Bone.Data.ScaleX *= -1;
+            }
         }
         go.transform.SetParent(attachPoint, false);
 
@@ -691,8 +695,9 @@ public class Avatar : MonoBehaviour
         {
             // Setting AnimationLast together with TrackTime keeps events before jumpTime from
             // firing.
-            this.current.AnimationLast = jumpTime;
-            this.current.TrackTime = jumpTime;
+            current = skel.state.GetCurrent(layer);
+            current.AnimationLast = jumpTime;
+            current.TrackTime = jumpTime;
             if (onStart != null)
             {
                 onStart(name, true);
