@@ -28,6 +28,7 @@ public class AvatarAreaRelease : ComponentAction<Avatar>
     public FsmEvent OverEvent;
 
     GameObject go;
+    int runId;
     public override void OnEnter()
     {
         base.OnEnter();
@@ -49,8 +50,13 @@ public class AvatarAreaRelease : ComponentAction<Avatar>
         // fires once per point.
         var PosList = MathTool.toRandomInPos(Area, distance,Num.Value);
         int cid = 0;
+        int run = ++runId;
         Timer.Instance.Add(IntervalTime.Value, PosList.Count, () =>
         {
+            if (run != runId)
+            {
+                return;
+            }
             // Ticks after the avatar is gone are skipped, so cid stops advancing and OverEvent is
             // never sent.
             if (avatar)
@@ -79,6 +85,7 @@ public class AvatarAreaRelease : ComponentAction<Avatar>
     }
     public override void OnExit()
     {
+        runId++;
         base.OnExit();
     }
 }
