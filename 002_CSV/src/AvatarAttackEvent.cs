@@ -157,7 +157,7 @@ public class AvatarAttackEvent : ComponentAction<Avatar>
         // Only "attack" events advance the stage and deal damage.
         if (StringTool.StringSame(evt.name, "attack"))
         {
-            if (avatar.role.roleCamp == CampType.PLAYER)
+            if (avatar.role != null && avatar.role.roleCamp == CampType.PLAYER)
             {
                 // Player avatars take the stage from the skill's stage tracker; others simply
                 // count events.
@@ -210,7 +210,10 @@ public class AvatarAttackEvent : ComponentAction<Avatar>
                     GameUtils.Times(scale);
                 });
             }
-            BattleAttack.AttackStageMove(skill, attackIdx, avatar.role);
+            if (avatar.role != null)
+            {
+                BattleAttack.AttackStageMove(skill, attackIdx, avatar.role);
+            }
         }
     }
 }
