@@ -80,6 +80,7 @@ public class AvatarBreakEvent : ComponentAction<Avatar>
             {
                 Fsm.GetFsmBool("isContinuousAttack").Value = false;
                 Fsm.GetFsmBool("isHoldAttack").Value = false;
+                avatar.onComplete -= OnComplete;
                 avatar.onComplete += OnComplete;
                 return;
             }
