@@ -271,15 +271,15 @@ public class BaseBuffData
     /// </summary>
     public virtual void Remove()
     {
-        // Stats are reverted only for pile type 0, and HP and MP changes are never reverted. Mode
-        // 3 is applied as a ratio but removed as flat, so the two do not balance.
+        // Stats are reverted only for pile type 0, and HP and MP changes are never reverted. Modes
+        // 1 and 3 are removed as ratios, matching how they are applied.
         if (Data.pileType == 0)
         {
             for (int i = 0; i < listBag.Count; i++)
             {
                 if (listBag[i].id != 5 && listBag[i].id != 6)
                 {
-                    role.m_AttrStrategy.AddAttr(listBag[i].id, -listBag[i].v, listBag[i].isRatio == 1);
+                    role.m_AttrStrategy.AddAttr(listBag[i].id, -listBag[i].v, listBag[i].isRatio == 1 || listBag[i].isRatio == 3);
                 }
             }
         }
