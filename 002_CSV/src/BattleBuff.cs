@@ -50,6 +50,11 @@ public class BattleBuff : MonoBehaviour
         var dad = transform;
         debug.log(isdebug, "添加Buff", dad.name);
 
+        if (!CheckAndProcessBuffSign(BaseBuffData.GetBuffData(StringTool.toString(id), role)))
+        {
+            return;
+        }
+
         BaseBuffLogic bf = CreateBuff(id);
         buffs.Add(bf);
 
@@ -90,9 +95,8 @@ public class BattleBuff : MonoBehaviour
     {
         for (int i = 0; i < buffs.Count; i++)
         {
-            // Matches only an exact equal mask, not any shared bit, so a buff carrying extra tags
-            // is not found.
-            if (buffs[i].data.buffSign == id)
+            // Matches any shared bit, so a buff carrying extra tags is still found.
+            if ((buffs[i].data.buffSign & id) != 0)
             {
                 return buffs[i];
             }
