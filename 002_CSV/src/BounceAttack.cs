@@ -76,6 +76,8 @@ public class BounceAttack : FsmStateAction
         camArea = GameUtils.Scene.camFollow;
         // countTime is the lifetime; the action ends once it runs out.
         countTime = totalTime;
+        movable = true;
+        inArea = true;
 
         // Arena edges are cached once on enter; moving the arena afterwards has no effect on this
         // ball.
