@@ -109,12 +109,15 @@ public class BuyPanel : Window
         m_addBtn.onTouchBegin.Clear();
         m_minusBtn.onTouchEnd.Clear();
         m_addBtn.onTouchEnd.Clear();
+
+        OnReleased();
     }
 
     private void OnPressed(bool _add)
     {
         // Starting timer equal to addTimer makes the first step happen on the next frame, then one
         // step every half second while held.
+        OnReleased();
         m_dispose = new CompositeDisposable();
 
         var timer = 0.5f;
@@ -216,6 +219,7 @@ public class BuyPanel : Window
 
         m_data.Buy();
 
+        OnReleased();
         Dispose();
     }
 }
