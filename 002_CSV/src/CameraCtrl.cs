@@ -39,6 +39,7 @@ public class CameraFocus : FsmStateAction
     public override void OnExit()
     {
         base.OnExit();
+        isOnExit = true;
     }
 }
 [ActionCategory("MyAction/Camera")]
@@ -84,9 +85,11 @@ public class SetCameraFollow : FsmStateAction
     public FsmOwnerDefault target;
     public FsmEvent OverEvent;
     public FsmFloat moveSpeed = 0.2f;
+    private bool isOnExit;
 
     public override void OnEnter()
     {
+        isOnExit = false;
         // To needs a live target and camera; if either is missing OverEvent is never sent.
         if (type == CameraFocus.CameraFocusType.To)
         {
@@ -98,7 +101,7 @@ public class SetCameraFollow : FsmStateAction
                 {
                     camFol.AdjustCamera(type, ownergo, moveSpeed.Value, () =>
                     {
-                        if (OverEvent != null)
+                        if (OverEvent != null && !isOnExit)
                         {
                             Fsm.Event(OverEvent);
                         }
@@ -117,5 +120,11 @@ public class SetCameraFollow : FsmStateAction
             }
         }
         Finish();
+    }
+
+    public override void OnExit()
+    {
+        base.OnExit();
+        isOnExit = true;
     }
 }
