@@ -46,9 +46,10 @@ using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
             Fsm.GetFsmBool("isBuffAttack").Value = false;
             if (damage.blocking)
             {
-                // Blocking sends MissEvent, but execution continues into the status checks below.
+                // Blocking sends MissEvent and skips the status checks below.
                 Fsm.Event(MissEvent);
                 Finish();
+                return;
             }
 
             BeatenStatus beatenStatus = (BeatenStatus)curBeatenStatus.Value;
@@ -123,8 +124,8 @@ using Tooltip = HutongGames.PlayMaker.TooltipAttribute;
                 }
             }
             {
-                // This block always runs: facing and a move target 2 units along the hit direction
-                // are set for every outcome.
+                // This block runs for every unblocked hit: facing and a move target 2 units along
+                // the hit direction are set for every such outcome.
                 Fsm.GetFsmEnum("beatenDirection").Value = damage.dorcedDirection;
                 Vector3 target = new Vector3(Owner.transform.position.x, Owner.transform.position.y, 0);
 
