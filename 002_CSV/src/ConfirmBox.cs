@@ -35,7 +35,7 @@ public class ConfirmBox : UIBase
         option2Btn.title = _option2Txt;
 
         // Each handler clears itself before closing so one click cannot run the callback twice.
-        option1Btn.onClick.Add(() =>
+        option1Btn.onClick.Set(() =>
         {
             option1Btn.onClick.Clear();
             
@@ -43,7 +43,7 @@ public class ConfirmBox : UIBase
             _cb.Invoke(true);
         });
 
-        option2Btn.onClick.Add(() =>
+        option2Btn.onClick.Set(() =>
         {
             option2Btn.onClick.Clear();
             
@@ -72,7 +72,7 @@ public class ConfirmBox : UIBase
             optionBtn.icon = string.Empty;
         }
 
-        optionBtn.onClick.Add(() =>
+        optionBtn.onClick.Set(() =>
         {
             optionBtn.onClick.Clear();
             
@@ -80,7 +80,7 @@ public class ConfirmBox : UIBase
             Close(10f);
         });
 
-        cancelBtn.onClick.Add(() =>
+        cancelBtn.onClick.Set(() =>
         {
             cancelBtn.onClick.Clear();
             
@@ -101,7 +101,7 @@ public class ConfirmBox : UIBase
         option1Btn.title = _option1Txt;
         option2Btn.title = _option2Txt;
 
-        option1Btn.onClick.Add(() =>
+        option1Btn.onClick.Set(() =>
         {
             option1Btn.onClick.Clear();
             
@@ -109,7 +109,7 @@ public class ConfirmBox : UIBase
             _cb1.Invoke();
         });
 
-        option2Btn.onClick.Add(() =>
+        option2Btn.onClick.Set(() =>
         {
             option2Btn.onClick.Clear();
             
@@ -117,7 +117,7 @@ public class ConfirmBox : UIBase
             _cb2.Invoke();
         });
 
-        cancelBtn.onClick.Add(() =>
+        cancelBtn.onClick.Set(() =>
         {
             cancelBtn.onClick.Clear();
 
@@ -143,7 +143,7 @@ public class ConfirmBox : UIBase
         // scale back to 1.
         GameUtils.Times(0f);
 
-        sendBtn.onClick.Add(() =>
+        sendBtn.onClick.Set(() =>
         {
             // The send button stays disabled until the reply arrives, which stops duplicate
             // submissions.
@@ -164,14 +164,14 @@ public class ConfirmBox : UIBase
             });
         });
 
-        back.onClick.Add(() =>
+        back.onClick.Set(() =>
         {
             ReturnCom();
             GameUtils.Times(1f);
             Close(0f);            
         });
 
-        cancelBtn.onClick.Add(() =>
+        cancelBtn.onClick.Set(() =>
         {
             cancelBtn.onClick.Clear();
             
