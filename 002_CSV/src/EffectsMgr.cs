@@ -55,7 +55,7 @@ public class EffectsMgr : MonoBehaviour
 
 	public int height;
 
-	private EffectsMgr.AllEfflevel curLevel = EffectsMgr.AllEfflevel.level_2;
+	private EffectsMgr.AllEfflevel curLevel = (EffectsMgr.AllEfflevel)(-1);
 
 	private EffectsMgr.RenderLevel upreL;
 
@@ -126,8 +126,8 @@ public class EffectsMgr : MonoBehaviour
 
 	public void SetAllEfflevel(EffectsMgr.AllEfflevel level)
 	{
-		// curLevel starts at level_2, so a first call with level_2 returns here without saving,
-		// logging or applying any settings.
+		// curLevel starts outside the valid tiers, so only a repeat call with the current tier
+		// returns here without saving, logging or applying any settings.
 		if (this.curLevel == level)
 		{
 			return;
