@@ -49,10 +49,11 @@ public class EllipticalOrbit : MonoBehaviour {
             m_angle += Time.deltaTime * speed;
             y = yRadius * Mathf.Cos(m_angle);
             x = xRadius * Mathf.Sin(m_angle);
-            // Within 0.5 of x = +xRadius the effect switches to layer entry 0, and within 0.5 of x
-            // = -xRadius to entry 1. m_justSet makes each switch fire once and is cleared only
-            // when x is outside both bands.
-            if (Mathf.Abs(x - xRadius) < 0.5f)
+            // Within 0.5 (or half of xRadius, if smaller) of x = +xRadius the effect switches to
+            // layer entry 0, and within the same distance of x = -xRadius to entry 1. m_justSet
+            // makes each switch fire once and is cleared only when x is outside both bands.
+            float band = Mathf.Min(0.5f, Mathf.Abs(xRadius) * 0.5f);
+            if (Mathf.Abs(x - xRadius) < band)
             {
                 if (!m_justSet)
                 {
@@ -64,7 +65,7 @@ public class EllipticalOrbit : MonoBehaviour {
                     m_justSet = true;
                 }
             }
-            else if(Mathf.Abs(x + xRadius)<0.5f)
+            else if(Mathf.Abs(x + xRadius)<band)
             {
                 if (!m_justSet)
                 {
