@@ -147,9 +147,9 @@ public class EnemyMgr : Singleton<EnemyMgr>
             }
 
             // The last type takes whatever remains, so the counts always add up to the non-elite
-            // slots. Example: 5 slots, weights 1,1,1 → 1.67 rounds to 2, 2 again, last gets 1. The
-            // remainder can go negative when roundings exceed the total, and then the last type
-            // spawns none.
+            // slots. Example: 5 slots, weights 1,1,1 → 1.67 rounds to 2, 2 again, last gets 1. A
+            // count is capped at the remaining slots when roundings would exceed the total, and
+            // then the last type spawns none.
             var spawnNum = randomList.Count - elite;
             for (var i = 0; i < spawnType.Count; i++)
             {
@@ -157,7 +157,7 @@ public class EnemyMgr : Singleton<EnemyMgr>
                 {
                     curWeight = spawnWeight[i] / allWeights * (randomList.Count - elite);
                     // Mathf.RoundToInt rounds halves to even, so 2.5 becomes 2 and 3.5 becomes 4.
-                    curSpawnNum = Mathf.RoundToInt(curWeight);
+                    curSpawnNum = Mathf.Min(Mathf.RoundToInt(curWeight), spawnNum);
                     // Per-type counts are keyed by type id, so a type listed twice keeps only its
                     // last count.
                     typeWeights.AddOrSet(spawnType[i], curSpawnNum);
@@ -177,9 +177,9 @@ public class EnemyMgr : Singleton<EnemyMgr>
 
         if (needCalculation)
         {
-            // The index starts at 0, so weighted enemies fill positions from the front of the
-            // list. The elite loop below also uses positions 0 to elite-1.
-            var index = 0;
+            // The index starts at elite, so weighted enemies fill positions after the elite
+            // slots. The elite loop below uses positions 0 to elite-1.
+            var index = elite;
             var typeEnum = typeWeights.GetEnumerator();
             DoSpawnList.Clear();
             while (typeEnum.MoveNext())
@@ -219,13 +219,7 @@ public class EnemyMgr : Singleton<EnemyMgr>
             }
         }
 
-        // The completion callback runs here, before DoSpawnAll has placed any enemy, so listeners
-        // must not expect the monsters to exist yet.
-        if (OnSpawnEnemies != null)
-        {
-            OnSpawnEnemies();
-        }
-
+        // DoSpawnAll runs the completion callback once the last enemy has been placed.
         DoSpawnAll(_scene);
     }
     #region 爬塔相关
@@ -314,7 +308,7 @@ public class EnemyMgr : Singleton<EnemyMgr>
                 if (i < spawnType.Count - 1)
                 {
                     curWeight = spawnWeight[i] / allWeights * (randomList.Count - elite);
-                    curSpawnNum = Mathf.RoundToInt(curWeight);
+                    curSpawnNum = Mathf.Min(Mathf.RoundToInt(curWeight), spawnNum);
                     typeWeights.AddOrSet(spawnType[i], curSpawnNum);
                     spawnNum -= curSpawnNum;
                 }
@@ -332,7 +326,7 @@ public class EnemyMgr : Singleton<EnemyMgr>
 
         if (needCalculation)
         {
-            var index = 0;
+            var index = elite;
             var typeEnum = typeWeights.GetEnumerator();
             DoSpawnList.Clear();
             while (typeEnum.MoveNext())
@@ -373,11 +367,6 @@ public class EnemyMgr : Singleton<EnemyMgr>
         }
 
         #endregion
-
-        if (OnSpawnEnemies != null)
-        {
-            OnSpawnEnemies();
-        }
 
         DoSpawnAll(_scene);
     }
@@ -428,6 +417,11 @@ public class EnemyMgr : Singleton<EnemyMgr>
                 // DoInit is delayed 0.05 s after the last spawn instead of running in the same
                 // frame.
                 Timer.Instance.Add(0.05f, 1, DoInit);
+
+                if (OnSpawnEnemies != null)
+                {
+                    OnSpawnEnemies();
+                }
             }
         }).AddTo(cd);
     }
