@@ -134,7 +134,7 @@ public class RebuildPanel : UISubPanel
     //选择备选装备
     private void SwitchInfo(int _index)
     {
-        var _slot = (RebuildSlot)m_armorList.GetChildAt(_index);
+        var _slot = (RebuildSlot)m_armorList.GetChildAt(m_armorList.ItemIndexToChildIndex(_index));
         m_data = _slot.Data;
         SwitchSlotIconState();
         ShowInfo();
@@ -306,7 +306,12 @@ public class RebuildPanel : UISubPanel
         {
             return;
         }
-        var _slot = (RebuildSlot) m_armorList.GetChildAt(m_lastSelect);
+        int _childIndex = m_armorList.ItemIndexToChildIndex(m_lastSelect);
+        if (_childIndex < 0)
+        {
+            return;
+        }
+        var _slot = (RebuildSlot) m_armorList.GetChildAt(_childIndex);
         _slot.SetUnSelect();
     }
 

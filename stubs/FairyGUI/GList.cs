@@ -29,6 +29,8 @@ namespace FairyGUI
 
         public void SetVirtual() { m_virtual = true; }
         public void ScrollToView(int index) { }
+        /// <summary>Every item is a child here (nothing scrolls out of view), so an item's index is its child's.</summary>
+        public int ItemIndexToChildIndex(int index) { return index < numItems ? index : -1; }
         public void ResizeToFit(int itemCount) { }
 
         public int numItems
