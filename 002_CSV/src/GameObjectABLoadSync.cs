@@ -26,8 +26,8 @@ public class GameObjectABLoadSync : FsmStateAction
 
     public override void OnEnter()
     {
-        // With needRelease, loading waits for the avatar event named eventName. The subscription
-        // lasts until the state exits, even though Finish runs now.
+        // With needRelease, loading waits for the avatar event named eventName and the action
+        // finishes then; the handler is removed when the state exits.
         if (needRelease)
         {
             var go = Fsm.GetOwnerDefaultTarget(releaseAvatar);
@@ -40,6 +40,7 @@ public class GameObjectABLoadSync : FsmStateAction
             if (m_avatar != null)
             {
                 m_avatar.onEvent += OnEvent;
+                return;
             }
         }
         else
@@ -73,7 +74,7 @@ public class GameObjectABLoadSync : FsmStateAction
                     }
                     else if (loadPointObj.Length > i)
                     {
-                        if (loadPointObj[i] != null)
+                        if (loadPointObj[i] != null && loadPointObj[i].Value != null)
                         {
                             go.transform.position = loadPointObj[i].Value.transform.position;
                         }
@@ -85,7 +86,7 @@ public class GameObjectABLoadSync : FsmStateAction
                 }
                 else if (loadPointObj.Length > i)
                 {
-                    if (loadPointObj[i] != null)
+                    if (loadPointObj[i] != null && loadPointObj[i].Value != null)
                     {
                         go.transform.position = loadPointObj[i].Value.transform.position;
                     }
