@@ -60,6 +60,10 @@ public class GameObjectSpawn : FsmStateAction
 
     private void DoSpawn(FsmGameObject _posObj)
     {
+        if (_posObj.Value == null)
+        {
+            return;
+        }
         var go = ObjLoadManager.LoadObj(m_self.name, _posObj.Value.transform.position, GameUtils.Scene.transform, "releaseobjs", PoolType.Null);
         if (go == null)
         {
