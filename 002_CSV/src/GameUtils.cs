@@ -256,13 +256,13 @@ public static class GameUtils {
     }
 
     public static void setActive(this UnityEngine.GameObject go, bool isactive) {
-        if (go && go.activeInHierarchy != isactive) {
+        if (go && go.activeSelf != isactive) {
             go.SetActive(isactive);
         }
     }
 
     public static void setActive(this UnityEngine.Transform go, bool isactive) {
-        if (go && go.gameObject.activeInHierarchy != isactive)
+        if (go && go.gameObject.activeSelf != isactive)
             setActive(go.gameObject, isactive);
     }
 
@@ -384,12 +384,12 @@ public static class GameUtils {
     }
 
     public static void setActivest(this UnityEngine.Transform go, bool act) {
-        if (go && go.gameObject.activeInHierarchy != act)
+        if (go && go.gameObject.activeSelf != act)
             go.gameObject.SetActive(act);
     }
 
     public static void setActivest(this UnityEngine.GameObject go, bool act) {
-        if (go && go.activeInHierarchy != act)
+        if (go && go.activeSelf != act)
             go.SetActive(act);
     }
 
@@ -1936,7 +1936,7 @@ public static class GameUtils {
                 UIBase uiBase = GameUtils.GetModule<UIManager>().GetUI(key);
                 if (uiBase == null) {
                     debug.log(key + "这个ui是空的！");
-                    continue;
+                    return null;
                 }
 
                 tmp = uiBase.mainComp;
@@ -1955,7 +1955,7 @@ public static class GameUtils {
 
                 if (a != null) tmp = a;
                 else
-                    tmp = null;
+                    return null;
             }
         }
 
@@ -2191,9 +2191,9 @@ public static class GameUtils {
             _weightTmp.Add(_max);
         }
 
-        var _randNum = UnityEngine.Random.Range(0, _max + 1);
+        var _randNum = UnityEngine.Random.Range(0, _max);
         for (int i = 0; i < _weightTmp.Count; i++) {
-            if (_randNum <= _weightTmp[i]) {
+            if (_randNum < _weightTmp[i]) {
                 return i;
             }
         }
