@@ -38,6 +38,10 @@ public class AvatarSeeDirection : FsmStateAction
             return;
         }
         UpdateDirection();
+        if (!isUpdate.Value)
+        {
+            Finish();
+        }
     }
 
     public override void OnUpdate()

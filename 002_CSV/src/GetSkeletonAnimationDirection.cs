@@ -33,6 +33,10 @@ public class GetSkeletonAnimationDirection : ComponentAction<Avatar>
 
         // Direction is read once on entry; later frames update it only when isUpdate is set.
         UpdateDirection();
+        if (!isUpdate.Value)
+        {
+            Finish();
+        }
     }
 
     public override void OnUpdate()

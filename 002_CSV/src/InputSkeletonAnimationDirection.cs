@@ -37,6 +37,10 @@ public class InputSkeletonAnimationDirection : ComponentAction<Avatar>
         //火宝转身特殊处理
         role = avatar.GetComponent<Role>();
         UpdateDirection();
+        if (!isUpdate.Value)
+        {
+            Finish();
+        }
     }
 
     public override void OnUpdate()

@@ -34,6 +34,10 @@ public class SetAvatarDirection : ComponentAction<Avatar>
         role = avatar.GetComponent<Role>();
 
         UpdateDirection();
+        if (!isUpdate.Value)
+        {
+            Finish();
+        }
     }
 
     public override void OnUpdate()
