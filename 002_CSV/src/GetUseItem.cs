@@ -58,6 +58,11 @@ public class GetUseItem : ComponentAction<Player>
 
 	public override void OnExit()
     {
+        if (isUsing)
+        {
+            player.avatar.Play(0, _entry.Animation.Name, _entry.Loop, true, 0f);
+            player.avatar.skel.state.TimeScale = 1;
+        }
         isUsing = false;
 		// Leaving the state mid-use reports false exactly once, because a callback still pending
 		// never saw OnComplete.
