@@ -27,12 +27,11 @@ namespace GuideSpace
         }
 
         /// <summary>
-        /// Returns the camera with a From move that reuses this callback, so Over may run again
-        /// when that move completes.
+        /// Returns the camera with a From move that has no callback, then calls Over once.
         /// </summary>
         void OnComplete(){
             debug.log(isdebug, m_steps.m_id, "摄像机结束", m_parameter);
-            GameUtils.Scene.camFollow.AdjustCamera(CameraFocus.CameraFocusType.From, null, 0.2f, OnComplete);
+            GameUtils.Scene.camFollow.AdjustCamera(CameraFocus.CameraFocusType.From, null, 0.2f);
             this.Over();
         }
     }
