@@ -39,5 +39,10 @@ namespace GuideSpace
                 Over();
             }
         }
+
+        public override void Dispose()
+        {
+            vp_GlobalEvent<ArmorData>.Unregister("GetArmor", AddArmor);
+        }
     }
 }

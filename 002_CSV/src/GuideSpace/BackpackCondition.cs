@@ -66,5 +66,10 @@ namespace GuideSpace
                 Over();
             }
         }
+
+        public override void Dispose()
+        {
+            vp_GlobalEvent<int, int>.Unregister("GetItem", AddItem);
+        }
     }
 }

@@ -113,5 +113,10 @@ namespace GuideSpace
             }
 
         }
+
+        public override void Dispose()
+        {
+            vp_GlobalEvent<string>.Unregister("EnterRoom", Checkpoint);
+        }
     }
 }

@@ -10,6 +10,7 @@ namespace GuideSpace
         int WeaponType;
         int wpnLevel;
         int LevelQv;
+        bool registered;
         /// <summary>
         /// Parameter "type|weaponType[|level|cmp]": 1 waits until that weapon type is equipped, 2
         /// until it is shown, 3 compares the owned weapon's level.
@@ -29,11 +30,13 @@ namespace GuideSpace
                 else
                 {
                     vp_GlobalEvent<int>.Register("ResetWpnEquip", Equip);
+                    registered = true;
                 }
             }
             else if(type==2)
             {
                 vp_GlobalEvent<int>.Register("ResetWpnShow", AddItem);
+                registered = true;
             }
             else if(type==3)
             {
@@ -51,6 +54,7 @@ namespace GuideSpace
                     else
                     {
                         vp_GlobalEvent.Register("RefreshWpnForge", Uplevel);
+                        registered = true;
                     }
                 }
                 else if(LevelQv==2)
@@ -62,6 +66,7 @@ namespace GuideSpace
                     else
                     {
                         vp_GlobalEvent.Register("RefreshWpnForge", Uplevel);
+                        registered = true;
                     }
                 }
                 
@@ -69,11 +74,14 @@ namespace GuideSpace
             
         }
         /// <summary>
-        /// Listeners are removed only when their own check passes; this does not unregister them.
+        /// Listeners are removed when their own check passes; this also unregisters them.
         /// </summary>
         public override void Dispose()
         {
-            
+            if (!registered) return;
+            if (type == 1) vp_GlobalEvent<int>.Unregister("ResetWpnEquip", Equip);
+            else if (type == 2) vp_GlobalEvent<int>.Unregister("ResetWpnShow", AddItem);
+            else if (type == 3) vp_GlobalEvent.Unregister("RefreshWpnForge", Uplevel);
         }
         /// <summary>
         /// The event argument is ignored; the equipped weapon is read again.

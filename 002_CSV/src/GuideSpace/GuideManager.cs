@@ -734,6 +734,7 @@ namespace GuideSpace
         {
             Execute.Dispose();
             Condition.Dispose();
+            ConditionEnd.Dispose();
         }
     }
 }

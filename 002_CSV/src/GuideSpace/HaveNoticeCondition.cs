@@ -79,12 +79,16 @@ namespace GuideSpace
         }
 
         /// <summary>
-        /// Each handler unregisters itself on success; nothing is removed here if the step is
-        /// abandoned.
+        /// Each handler unregisters itself on success; Dispose removes any still registered.
         /// </summary>
         public override void Dispose()
         {
-
+            if (vs == null) return;
+            vp_GlobalEvent.Unregister(vs[0], ReachCondition);
+            vp_GlobalEvent<bool>.Unregister(vs[0], ReachCondition4);
+            vp_GlobalEvent<bool>.Unregister(vs[0], ReachCondition5);
+            vp_GlobalEvent<string>.Unregister(vs[0], ReachCondition2);
+            vp_GlobalEvent<string, string>.Unregister(vs[0], ReachCondition3);
         }
     }
 }

@@ -116,5 +116,12 @@ namespace GuideSpace
                 vp_GlobalEvent<UIBase, string>.Unregister("UiBigUp", UiBigUp);
             }
         }
+
+        public override void Dispose()
+        {
+            vp_GlobalEvent<UIBase, string, int>.Unregister("UiUp", UiUp);
+            vp_GlobalEvent<UIBase, string>.Unregister("UiClose", UiClose);
+            vp_GlobalEvent<UIBase, string>.Unregister("UiBigUp", UiBigUp);
+        }
     }
 }
