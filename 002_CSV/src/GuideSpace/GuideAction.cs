@@ -182,13 +182,13 @@ namespace GuideSpace
             if (m_steps.IsUse && !isOver)
             {
                 SelectId = exId;
-                // Skip ends the cluster with branch 0. The switch below still runs afterwards, so
-                // it may end the cluster a second time.
+                // Skip ends the cluster with branch 0 and returns before the switch below.
                 if (m_steps.IsSkip)
                 {
                     debug.log(m_steps.isdebug, m_steps.m_id, "当前引导步,直接进入跳跃步");
                     SelectId = 0;
                     ActionClusterOver();
+                    return;
                 }
                 switch (exType)
                 {
