@@ -21,7 +21,15 @@ namespace GuideSpace
 
         public override void Dispose()
         {
-            
+            int data = StringTool.toInt(m_parameter);
+            if (data == 1)
+            {
+                vp_GlobalEvent.Unregister("OnPlayerDie", Die);
+            }
+            else if (data == 2)
+            {
+                vp_GlobalEvent.Unregister("OnPlayerRelive", Relive);
+            }
         }
 
         private void Die()
