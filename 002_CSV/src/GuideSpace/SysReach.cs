@@ -14,6 +14,7 @@ namespace GuideSpace
 
         GuideSave.Unlock unlock;
         bool expected;
+        bool listening;
         /// <summary>
         /// Parameter "kind|unlock|expected": kind 1 waits until the unlock flag equals expected (1
         /// true, else false).
@@ -35,6 +36,7 @@ namespace GuideSpace
                     else
                     {
                         vp_GlobalEvent<GuideSave.Unlock>.Register("GuidUnlock", OnUnUnlock);
+                        listening = true;
                     }
                     break;
                 default:
@@ -51,6 +53,7 @@ namespace GuideSpace
             if (GuideSave.Loads().GetUnlock(unlock)== expected)
             {
                 vp_GlobalEvent<GuideSave.Unlock>.Unregister("GuidUnlock", OnUnUnlock);
+                listening = false;
                 Over();
             }
                 
@@ -58,7 +61,11 @@ namespace GuideSpace
 
         public override void Dispose()
         {
-            
+            if (listening)
+            {
+                vp_GlobalEvent<GuideSave.Unlock>.Unregister("GuidUnlock", OnUnUnlock);
+                listening = false;
+            }
         }
     }
 }
