@@ -282,11 +282,13 @@ public class GuideUI : UIBase
                 m_UiAside.icon = "FairyGUI/Portrait/" + info.leftName;
                 break;
             case ShowType.GradientVanish_5:
-                // This callback runs OverDialogue without a null check. Callers must set it,
-                // through Dialogue's overDialogue argument, before a fade line plays.
+                // This callback runs OverDialogue only if it is still set when the fade ends.
                 m_bg_vanish.Play(() =>
                 {
-                    OverDialogue();
+                    if (OverDialogue != null)
+                    {
+                        OverDialogue();
+                    }
                 });
                 break;
         }
@@ -956,7 +958,10 @@ public class GuideUI : UIBase
             dis *= dis;
             // Any earlier guide is disposed before the new subscription starts, so only one runs
             // at a time.
+            DirectionCallBack = null;
             CloseDirection();
+            DirectionCallBack = callBack;
+            Player.PathEffect.Activate();
             m_DirectionArrowsCD = new CompositeDisposable();
             Player.transform.UpdateAsObservable().Subscribe(_ =>
              {
