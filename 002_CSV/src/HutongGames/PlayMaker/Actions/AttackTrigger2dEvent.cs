@@ -73,7 +73,7 @@ namespace HutongGames.PlayMaker.Actions
                     disposable = go.OnTriggerExit2DAsObservable().Subscribe(TryDoAttack);
             }
             // Each enter starts again from the first attack entry of the skill.
-            skillDataIndex = 0;
+            skillDataIndex.Value = 0;
         }
 
         void TryDoAttack(Collider2D collider2D)

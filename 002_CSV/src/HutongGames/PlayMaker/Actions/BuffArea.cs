@@ -61,7 +61,7 @@ namespace HutongGames.PlayMaker.Actions
                     disposable = go.OnTriggerExit2DAsObservable().Subscribe(TryDoAttack);
                 }
             }
-            skillDataIndex = 0;
+            skillDataIndex.Value = 0;
         }
         private void TryDoAttack(Collider2D collider2D)
         {
