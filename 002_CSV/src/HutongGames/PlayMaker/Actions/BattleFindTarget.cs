@@ -27,8 +27,8 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnEnter()
         {
             go = Fsm.GetOwnerDefaultTarget(gameObject);
-            // A missing owner only finishes; the Find below still runs and dereferences go.
-            if (go == null) { Finish(); }
+            // A missing owner only finishes, without searching.
+            if (go == null) { Finish(); return; }
             m_scope = Scope.Value;
 			isExit = false;
             Find();
