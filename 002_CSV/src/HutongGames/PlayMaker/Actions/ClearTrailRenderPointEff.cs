@@ -15,9 +15,9 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnEnter()
         {
             base.OnEnter();
-            // The object comes straight from the field's GameObject value, and the action finishes
+            // The object is resolved from the owner-default field, and the action finishes
             // in the same frame.
-            GameUtils.ClearTrailRenderPoint(gameObject.GameObject.Value);
+            GameUtils.ClearTrailRenderPoint(Fsm.GetOwnerDefaultTarget(gameObject));
             Finish();
         }
     }
