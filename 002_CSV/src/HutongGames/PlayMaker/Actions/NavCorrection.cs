@@ -31,13 +31,12 @@ namespace HutongGames.PlayMaker.Actions
             Vector3 fightPos = go.transform.position;
             {
 
-                Vector3 pos = fightPos;
-                // pos is copied from the current position, so this comparison is always false and
-                // the clamp never runs.
+                bool isPathEffect = false;
+                Vector3 pos = GameUtils.toScenePosRational(fightPos, out isPathEffect);
+                // pos is the clamped position; it is written back only when the clamp moved it.
                 if (go.transform.position != pos)
                 {
-                    bool isPathEffect = false;
-                    go.transform.position = GameUtils.toScenePosRational(pos, out isPathEffect);
+                    go.transform.position = pos;
                 }
 
             }
