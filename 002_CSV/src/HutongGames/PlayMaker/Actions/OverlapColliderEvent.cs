@@ -181,6 +181,10 @@ namespace HutongGames.PlayMaker.Actions
 					// processed.
 					if (rrr <= 0)
 					{
+						if (forcedOpenCollider2D)
+						{
+							collider2D.enabled = false;
+						}
 						return;
 					}
 				}
