@@ -21,7 +21,7 @@ namespace HutongGames.PlayMaker.Actions
         {
 
             // This copies the referenced object into Set once and then finishes.
-            Set.Value = Get.GameObject.Value;
+            Set.Value = Fsm.GetOwnerDefaultTarget(Get);
 
             Finish();
         }
