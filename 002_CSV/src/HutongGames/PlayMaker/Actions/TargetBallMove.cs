@@ -36,6 +36,11 @@ namespace HutongGames.PlayMaker.Actions
 			}
 
 			goTarget = Target.Value;
+			if (!goTarget)
+			{
+				Fsm.Event(finishEvent);
+				return;
+			}
 
 
 			// Sideways start offset is OffsetValue * (random int from -4 to 3 + distance to
@@ -76,9 +81,9 @@ namespace HutongGames.PlayMaker.Actions
 			var curPos = go.transform.position;
 			var dir = Vector3.zero;
 			dir = targetPos - curPos;
-			// Each step is MoveSpeed * deltaTime long whatever the distance, so a large step can
-			// pass the target between frames.
-			dir = dir.normalized * MoveSpeed.Value * Time.deltaTime;
+			// Each step is at most MoveSpeed * deltaTime long and never goes past the target
+			// point.
+			dir = Vector3.ClampMagnitude(dir, MoveSpeed.Value * Time.deltaTime);
 			var newPos = curPos + dir;
 
 			go.transform.position = newPos;
