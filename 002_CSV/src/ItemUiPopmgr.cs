@@ -81,7 +81,8 @@ public class ItemUiPopmgr : Singleton<ItemUiPopmgr>
         // another item leaves the current panel open.
         if (type == curNode.type && id == curNode.id)
         {
-            curUi.Close();
+            if (curUi != null)
+                curUi.Close();
             isshowUi = false;
         }
 
