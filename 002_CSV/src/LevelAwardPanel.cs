@@ -43,6 +43,7 @@ public class LevelAwardPanel : UISubPanel
 
     private void Refreshdata()
     {
+        flagNum = 0;
         m_list.itemRenderer = RenderListItem;
         // Fixed at three rows: index 0, 1 and 2 map to the three dungeons handled in
         // RenderListItem.
@@ -92,14 +93,13 @@ public class LevelAwardPanel : UISubPanel
                         else
                         {
                             ctrl1.SetSelectedIndex(2);
-                            // Every render of a claimable slot increments the counter and adds
-                            // another click handler, so re-rendering the same row raises the count
-                            // and stacks handlers.
+                            // Every render of a claimable slot increments the counter, which is
+                            // reset before each full refresh, and replaces the click handler.
                             flagNum++;
                             // Each slot has its own notify id (911-919), unregistered again once
                             // that reward is claimed.
                             Singleton<NotifyMgr>.Instance.Notify(911, true);
-                            child1.GetChild("strengthenbtn").onClick.Add(() =>
+                            child1.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GetReward(920001, ctrl1, 911);
                             });
@@ -117,7 +117,7 @@ public class LevelAwardPanel : UISubPanel
                             ctrl2.SetSelectedIndex(2);
                             flagNum++;
                             Singleton<NotifyMgr>.Instance.Notify(912, true);
-                            child2.GetChild("strengthenbtn").onClick.Add(() =>
+                            child2.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GetReward(920002, ctrl2, 912);
                             });
@@ -142,7 +142,7 @@ public class LevelAwardPanel : UISubPanel
                             ctrl3.SetSelectedIndex(2);
                             flagNum++;
                             Singleton<NotifyMgr>.Instance.Notify(913, true);
-                            child3.GetChild("strengthenbtn").onClick.Add(() =>
+                            child3.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 // Reward ids are not in slot order: this slot pays 920005 while
                                 // row 1 slot 1 pays 920003.
@@ -164,7 +164,7 @@ public class LevelAwardPanel : UISubPanel
                     {
                         difficulty1.SetSelectedIndex(0);
                         ctrl1.SetSelectedIndex(1);
-                        child1.GetChild("strengthenbtn").onClick.Add(() =>
+                        child1.GetChild("strengthenbtn").onClick.Set(() =>
                         {
                             GameUtils.ShowTips("通关后领取");
                         });
@@ -175,7 +175,7 @@ public class LevelAwardPanel : UISubPanel
                         if (m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i - 1)])
                         {
                             ctrl2.SetSelectedIndex(1);
-                            child2.GetChild("strengthenbtn").onClick.Add(() =>
+                            child2.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GameUtils.ShowTips("通关后领取");
                             });
@@ -193,7 +193,7 @@ public class LevelAwardPanel : UISubPanel
                         if (m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i + 1)] &&m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i-1)])
                         {
                             ctrl3.SetSelectedIndex(1);
-                            child3.GetChild("strengthenbtn").onClick.Add(() =>
+                            child3.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GameUtils.ShowTips("通关后领取");
                             });
@@ -227,7 +227,7 @@ public class LevelAwardPanel : UISubPanel
                             ctrl1.SetSelectedIndex(2);
                             flagNum++;
                             Singleton<NotifyMgr>.Instance.Notify(914, true);
-                            child1.GetChild("strengthenbtn").onClick.Add(() =>
+                            child1.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GetReward(920003, ctrl1, 914);
                             });
@@ -250,7 +250,7 @@ public class LevelAwardPanel : UISubPanel
                             ctrl2.SetSelectedIndex(2);
                             flagNum++;
                             Singleton<NotifyMgr>.Instance.Notify(915, true);
-                            child2.GetChild("strengthenbtn").onClick.Add(() =>
+                            child2.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GetReward(920004, ctrl2, 915);
                             });
@@ -273,7 +273,7 @@ public class LevelAwardPanel : UISubPanel
                             ctrl3.SetSelectedIndex(2);
                             flagNum++;
                             Singleton<NotifyMgr>.Instance.Notify(916, true);
-                            child3.GetChild("strengthenbtn").onClick.Add(() =>
+                            child3.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GetReward(920008, ctrl3, 916);
                             });
@@ -295,7 +295,7 @@ public class LevelAwardPanel : UISubPanel
                         if (m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i - 2)] && m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i - 3)])
                         {
                             ctrl1.SetSelectedIndex(1);
-                            child1.GetChild("strengthenbtn").onClick.Add(() =>
+                            child1.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GameUtils.ShowTips("通关后领取");
                             });
@@ -312,7 +312,7 @@ public class LevelAwardPanel : UISubPanel
                         if (m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i - 2)] && m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i - 1)])
                         {
                             ctrl2.SetSelectedIndex(1);
-                            child2.GetChild("strengthenbtn").onClick.Add(() =>
+                            child2.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GameUtils.ShowTips("通关后领取");
                             });
@@ -329,7 +329,7 @@ public class LevelAwardPanel : UISubPanel
                         if (m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i + 1)] && m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i - 1)])
                         {
                             ctrl3.SetSelectedIndex(1);
-                            child3.GetChild("strengthenbtn").onClick.Add(() =>
+                            child3.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GameUtils.ShowTips("通关后领取");
                             });
@@ -363,7 +363,7 @@ public class LevelAwardPanel : UISubPanel
                             ctrl1.SetSelectedIndex(2);
                             flagNum++;
                             Singleton<NotifyMgr>.Instance.Notify(917, true);
-                            child1.GetChild("strengthenbtn").onClick.Add(() =>
+                            child1.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GetReward(920006, ctrl1, 917);
                             });
@@ -386,7 +386,7 @@ public class LevelAwardPanel : UISubPanel
                             ctrl2.SetSelectedIndex(2);
                             flagNum++;
                             Singleton<NotifyMgr>.Instance.Notify(918, true);
-                            child2.GetChild("strengthenbtn").onClick.Add(() =>
+                            child2.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GetReward(920007, ctrl2, 918);
                             });
@@ -409,7 +409,7 @@ public class LevelAwardPanel : UISubPanel
                             ctrl3.SetSelectedIndex(2);
                             flagNum++;
                             Singleton<NotifyMgr>.Instance.Notify(919, true);
-                            child3.GetChild("strengthenbtn").onClick.Add(() =>
+                            child3.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GetReward(920009, ctrl3, 919);
                             });
@@ -429,7 +429,7 @@ public class LevelAwardPanel : UISubPanel
                         if (m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i - 2)] && m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i - 4)])
                         {
                             ctrl1.SetSelectedIndex(1);
-                            child1.GetChild("strengthenbtn").onClick.Add(() =>
+                            child1.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GameUtils.ShowTips("通关后领取");
                             });
@@ -446,7 +446,7 @@ public class LevelAwardPanel : UISubPanel
                         if (m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i - 2)] && m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i - 1)])
                         {
                             ctrl2.SetSelectedIndex(1);
-                            child2.GetChild("strengthenbtn").onClick.Add(() =>
+                            child2.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GameUtils.ShowTips("通关后领取");
                             });
@@ -463,7 +463,7 @@ public class LevelAwardPanel : UISubPanel
                         if (m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i - 1)] && m_level.UnlockList[MathTool.toEnum<GuideSave.Unlock>(i - 3)])
                         {
                             ctrl3.SetSelectedIndex(1);
-                            child3.GetChild("strengthenbtn").onClick.Add(() =>
+                            child3.GetChild("strengthenbtn").onClick.Set(() =>
                             {
                                 GameUtils.ShowTips("通关后领取");
                             });
@@ -498,8 +498,8 @@ public class LevelAwardPanel : UISubPanel
             // claimed state.
             BayatGames.SaveGamePro.SaveGame.Save<bool>(string.Format("{0}", ID), true);
             flagNum--;
-            // Both red-dot flags are hidden only once no claimable reward remains; a count that
-            // went negative from repeated renders also hides them.
+            // Both red-dot flags are hidden only once no claimable reward remains; a count at or
+            // below zero also hides them.
             if (flagNum <= 0)
             {
                 GameUtils.BattleUi.m_strengthenflag.visible = false;
