@@ -232,7 +232,7 @@ public partial class MapGenerator
         // 权重计算结果
         MapDir resultDir = CalcGroupWeight(weightDic);
 
-        if (DirAvailable(_fillX, _fillY, resultDir))
+        if (weightDic.Count > 0 && DirAvailable(_fillX, _fillY, resultDir))
         {
             int posX = _fillX;
             int posY = _fillY;
