@@ -380,6 +380,7 @@ public class MapManager : IGameModule
      
         if (NeedEnemySpawn())
         {
+            _cb();
         }
         else
         {
