@@ -408,8 +408,8 @@ public class MapScene : MonoBehaviour
     private List<Vector3> RandAllPos;
 
     /// <summary>
-    /// Builds spawn candidates for the layout rule in the map's CSV row. Vertical appends to
-    /// m_spawnAreaData, so every call adds more areas on top of the ones already there.
+    /// Builds spawn candidates for the layout rule in the map's CSV row. Every call rebuilds the
+    /// areas from scratch (Vertical clears m_spawnAreaData first).
     /// </summary>
     private void CountEnemInitPos()
     {
@@ -419,6 +419,7 @@ public class MapScene : MonoBehaviour
         //根据区域分布初始化所有位置数据
         if (curDivisionType == DivisionType.Vertical)  //垂直分布
         {
+            m_spawnAreaData.Clear();
             for (int i = 0; i < spawnAreas.Length; i++)
             {
                 m_spawnAreaData.Add(new SpawnArea(spawnAreas[i], CSV.Maps.getline(m_curRoom.MapId)));
@@ -450,8 +451,9 @@ public class MapScene : MonoBehaviour
             return;
 
         //第一扇门要播动画 其余门，当第一扇门动画播完之后才播动画
-        if (m_enterDoor != MapDir.Null)
-            m_doorDic[(int)m_enterDoor].PlayCloseAnim();
+        MapDoor enterDoor;
+        if (m_enterDoor != MapDir.Null && m_doorDic.TryGetValue((int)m_enterDoor, out enterDoor))
+            enterDoor.PlayCloseAnim();
 
     }
 
@@ -504,7 +506,9 @@ public class MapScene : MonoBehaviour
 
             for (int i = 0; i < m_curRoom.Doors.Count; i++)
             {
-                m_doorDic[(int) m_curRoom.Doors[i]].PlayOpenAnim();
+                MapDoor openDoor;
+                if (m_doorDic.TryGetValue((int) m_curRoom.Doors[i], out openDoor))
+                    openDoor.PlayOpenAnim();
             }
         }
     }
@@ -762,10 +766,13 @@ public class MapScene : MonoBehaviour
         {
             for (int i = 0; i < m_curRoom.Doors.Count; i++)
             {
+                MapDoor roomDoor;
+                if (!m_doorDic.TryGetValue((int)m_curRoom.Doors[i], out roomDoor))
+                    continue;
                 if(_open)
-                    m_doorDic[(int)m_curRoom.Doors[i]].PlayOpenAnim();
+                    roomDoor.PlayOpenAnim();
                 else
-                    m_doorDic[(int)m_curRoom.Doors[i]].PlayCloseAnim();
+                    roomDoor.PlayCloseAnim();
             }
         }
         else
