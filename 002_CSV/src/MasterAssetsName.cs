@@ -112,8 +112,11 @@ public class BattleAttack
                     Singleton<WpnTriggerMgr>.Instance.DirectTrigger(new TrigArg(WpnTrigCon.Kill,
                             new object[] { _AttackBattle.m_AttrStrategy, HitAttr, attackDamage }));
 
-                    m_acSave.enemDamage += attackDamage;
-                    Singleton<AchievementSys>.Instance.HarmAchieve(AchievementSys.HarmTyp.TotalHarm);
+                    if (!IsHitSkill)
+                    {
+                        m_acSave.enemDamage += attackDamage;
+                        Singleton<AchievementSys>.Instance.HarmAchieve(AchievementSys.HarmTyp.TotalHarm);
+                    }
 
                 }
                 else if (IsHitPlay && IsKill)
