@@ -327,7 +327,7 @@ public static class MathTool
     /// <returns></returns>
     public static Vector3 toRandomInPos(this BoxCollider2D box)
     {
-        Vector3 pos = (box.size.toRandom() + box.offset).toVector3() + box.transform.position;
+        Vector3 pos = (box.size.toRandom() + box.offset - box.size / 2).toVector3() + box.transform.position;
         return pos;
     }
 
