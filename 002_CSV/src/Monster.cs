@@ -110,13 +110,14 @@ public class Monster : Role
        
         debug.log(isdebug, "4,", _id, "改变颜色 完成");
 
+        immueSign = (BuffSignType)0;
         if (GameUtils.CsvFieldNotEmpty(monsterData.immue_sign))
         {
             string[] immueSigns = monsterData.immue_sign.Split('|');
             for (int i = 0; i < immueSigns.Length; i++)
             {
                 // Each entry is a bit index, so "0|3" sets bits 0 and 3; the result is OR-ed into
-                // immueSign and nothing here clears it first, so a reused pooled instance keeps
+                // immueSign, which is cleared above so a reused pooled instance does not keep
                 // the bits from an earlier Init.
                 immueSign |= (BuffSignType)(1 << int.Parse(immueSigns[i]));
             }
@@ -204,8 +205,9 @@ public class Monster : Role
     /// </summary>
     void OnDeads()
     {
-        // Outside battle, ID 70000 only gives an item drop and returns early, skipping statistics,
-        // experience, the EnemKilled event and unregistering from EnemyMgr.
+        // Outside battle, ID 70000 only gives an item drop and then removes its nameplate,
+        // skipping statistics, experience, the EnemKilled event and unregistering from EnemyMgr
+        // (whose last-monster check would clear the camp as a room).
         if (ID == 70000 && !GameUtils.InBattle)    //祈愿饰品祈愿人偶/只要不在冒险中,肯定是祈愿饰品ue
         {
             List<ItemInfo> listItem = new List<ItemInfo>();
@@ -234,7 +236,7 @@ public class Monster : Role
                     debug.log(dataLine.id);
                     DragonBoatSave.Loads().SetNum(1);
                     ItemCollect.CalcDropArea(listItem, transform.position,transform.position);
-                    return;
+                    goto RemoveNameplate;
                 }
             }
             List<int> list1 = new List<int>{ 111, 121, 131 ,70001};
@@ -243,7 +245,7 @@ public class Monster : Role
             // an equal chance.
             listItem.Add(new ItemInfo(list1[UnityEngine.Random.Range(0, 4)], 1));
             ItemCollect.CalcDropArea(listItem, transform.position, transform.position);
-            return;
+            goto RemoveNameplate;
         }
         // An exception in rewards is only logged, so unregistering and removing the nameplate
         // below still happen.
@@ -302,6 +304,7 @@ public class Monster : Role
             }
         }
 
+        RemoveNameplate:
         if (Nameplate && Nameplate.gameObject)
         {
             Nameplate.UnInit();
