@@ -1692,7 +1692,7 @@ public static class GameUtils {
                 var _three = CustomVars.Instance.TOWER_CONFIG.ThreeDefLayer;
                 var _two = CustomVars.Instance.TOWER_CONFIG.TwoDefLayer;
                 var _types = new System.Collections.Generic.List<int>() { 33, 11, 22 };
-                if (curLay >= _three[0] && _three[1] == 0) {
+                if (curLay >= _three[0] && (_three[1] == 0 || curLay <= _three[1])) {
                     for (int i = 0; i < _types.Count; i++) {
                         GameUtils.curDef.Add(_types[i].toString(), 1);
                     }

@@ -150,7 +150,7 @@ public class MonsterAttrFactory : AttrFactory
         List<int> defListAll = new List<int>() { 1, 1, 1 };
         // A second entry of 0 marks the three-defence range as open-ended. This branch is tested
         // first, so it wins over the two-defence range.
-        if (curLay >= threeLay[0] && threeLay[1] == 0)
+        if (curLay >= threeLay[0] && (threeLay[1] == 0 || curLay <= threeLay[1]))
         {
             return defListAll;
         }
