@@ -44,16 +44,15 @@ public class MonsterCreate : ComponentAction<Avatar>
 
 		if (needRelease)
 		{
-			// The action finishes right away even in event mode, and the handler stays registered
+			// In event mode the action waits for the event, and the handler stays registered
 			// until OnExit removes it.
 			avatar.onEvent += OnEvent;
 		}
 		else
 		{
 			DoSpawn();
+			Finish();
 		}
-
-		Finish();
 	}
 
 	void OnEvent(Avatar.Event evt)
@@ -73,9 +72,9 @@ public class MonsterCreate : ComponentAction<Avatar>
         {
             obj.GetComponent<Monster>().Init(id, false);
 
-            // An FSM variable field is usually non-null, so this branch uses pos even when it is
-            // unset; Reset nulls it to enable the fallback.
-            if (pos != null)
+            // An FSM variable field is usually non-null, so the check also tests IsNone; Reset
+            // marks it as None to enable the fallback.
+            if (pos != null && !pos.IsNone)
             {
                 obj.transform.localPosition = pos.Value;
             }
@@ -83,7 +82,7 @@ public class MonsterCreate : ComponentAction<Avatar>
             {
                 // The fallback uses a world position but assigns it as a local position; the two
                 // agree only when the monster has no parent.
-                obj.transform.localPosition = loadPointObj != null ? loadPointObj.Value.transform.position : Owner.transform.position;
+                obj.transform.localPosition = loadPointObj != null && loadPointObj.Value != null ? loadPointObj.Value.transform.position : Owner.transform.position;
             }
         }
     }
@@ -100,7 +99,7 @@ public class MonsterCreate : ComponentAction<Avatar>
 
 	public override void Reset()
 	{
-		pos = null;
+		pos = new FsmVector3 { UseVariable = true };
 		loadPointObj = null;
 		eventName = null;
 	}
