@@ -53,9 +53,8 @@ public class MonsterCreateTower : ComponentAction<Avatar>
         else
         {
             DoSpawn();
+            Finish();
         }
-
-        Finish();
     }
 
     void OnEvent(Avatar.Event evt)
@@ -86,13 +85,13 @@ public class MonsterCreateTower : ComponentAction<Avatar>
                 }
             }
 
-            if (pos != null)
+            if (pos != null && !pos.IsNone)
             {
                 obj.transform.localPosition = pos.Value;
             }
             else
             {
-                obj.transform.localPosition = loadPointObj != null ? loadPointObj.Value.transform.position : Owner.transform.position;
+                obj.transform.localPosition = loadPointObj != null && loadPointObj.Value != null ? loadPointObj.Value.transform.position : Owner.transform.position;
             }
         }
     }
@@ -109,7 +108,7 @@ public class MonsterCreateTower : ComponentAction<Avatar>
 
     public override void Reset()
     {
-        pos = null;
+        pos = new FsmVector3 { UseVariable = true };
         loadPointObj = null;
         eventName = null;
     }
