@@ -90,6 +90,8 @@ public class MorrowAwardUI : UIBase
             }
             else
             {
+                m_save.LoginNum--;
+                m_save.Save();
                 GameUtils.ShowTips("背包不足，领取失败");
             }
         }
@@ -110,6 +112,8 @@ public class MorrowAwardUI : UIBase
             }
             else
             {
+                m_save.LoginNum--;
+                m_save.Save();
                 GameUtils.ShowTips("背包不足，领取失败");
             }
         }
