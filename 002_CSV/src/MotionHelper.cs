@@ -47,7 +47,7 @@ public static class MotionHelper {
             // Order matters: once time passes duration plus wait, the target snap wins over the
             // wait flags.
             if (time > totalTime) {
-                p1 = p2;
+                p1 = new Vector3(p2.x, p2.y, trans.position.z);
                 succ = true;
             } else if (time > waitTime) {
                 waiting = false;
