@@ -323,9 +323,14 @@ public class NewYearTree : Villager
 
     private void ShowFx(Npc.BtnID _type, Action _cb)
     {
-        // While an effect is already playing the call is dropped, callback included, though the
-        // cost has already been paid.
-        if (m_showing) { return; }
+        // While an effect is already playing no new effect starts; the callback runs at once,
+        // since the cost has already been paid.
+        if (m_showing) {
+            if (_cb != null) {
+                _cb();
+            }
+            return;
+        }
 
         bool canShow = false;
         float time = 0f;
