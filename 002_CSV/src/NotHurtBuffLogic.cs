@@ -75,5 +75,10 @@ public class NotHurtBuffLogic : BaseBuffLogic
     {
         base.Close();
         vp_GlobalEvent.Unregister("Beaten", Beaten);
+        if (tp != null)
+        {
+            Timer.Instance.Remove(tp);
+            tp = null;
+        }
     }
 }
