@@ -248,6 +248,10 @@ public class NotifyMgr : Singleton<NotifyMgr>{
     /// <param name="id"></param>
     public void UnRegist(int id) {
         if (NodeDic.ContainsKey(id)) {
+            int upId = NodeDic[id].UpId;
+            if (NodeDic.ContainsKey(upId)) {
+                NodeDic[upId].LeafList.RemoveAll(x => x == id);
+            }
             NodeDic.Remove(id);
         }
     }
@@ -292,6 +296,7 @@ public class NotifyMgr : Singleton<NotifyMgr>{
         else {//消失传播
             while (true) {
                 Node node = GetNode(newid);
+                node.IsShow = false;
                 newid = node.UpId;
                 if (newid < 1) {
                     break;
