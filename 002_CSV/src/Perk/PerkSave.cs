@@ -105,7 +105,7 @@ namespace Perk {
                     }
                 }
                 if (ishave) {
-                    break;
+                    ishave = false;
                 }
             }
             PerkManager.isSave = true;
