@@ -130,6 +130,7 @@ public class PlaySkeletonMultistageAnimations : ComponentAction<Role>
         role.SkillAinOver(skill.id, animInfo[StarId].WaitingTime.Value);
 
         role.avatar.skel.state.Complete -= OnplayComplete;
+        role.avatar.skel.state.Complete -= MultistageOver;
 
         // This stops input checking, though a pending ButtonInTime timer can still set the flag
         // again later.
