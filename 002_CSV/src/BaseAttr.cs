@@ -108,9 +108,9 @@ public class PlayerAttr : BaseAttr
         {
             if (m_maxExp < 0f)
             {
-                // The table is read by zero-based row, so the cap level's row is at m_MaxLv minus
-                // one; with 50 rows that is row 49.
-                m_maxExp = CSV.RoleAttrs.getline(m_MaxLv - 1).Exp;
+                // Rows are keyed by Level, so the cap level's own row holds the experience that
+                // reaches it; with 50 levels that is row 50.
+                m_maxExp = CSV.RoleAttrs.getline(m_MaxLv).Exp;
             }
 
             return m_maxExp;

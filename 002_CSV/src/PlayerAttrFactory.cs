@@ -300,6 +300,7 @@ public class PlayerAttrFactory : AttrFactory
         int type, id;
         AnalysisBag(key, out type, out id);
         Attr attr = GetTypeAttr(type, id);
+        if (type == (char)BagCode.WpnAdd && id > 30) id %= 30;
         debug.log(isdebug, "添加AddAttr", attr.GetName(MathTool.toEnum<AttrType>(id)), key, v, isRatio);
 
         // A ratio bonus multiplies the target by (1 + v), so v = 0.2 turns 50 into 60.
@@ -340,6 +341,7 @@ public class PlayerAttrFactory : AttrFactory
         int type, id;
         AnalysisBag(key, out type, out id);
         Attr attr = GetTypeAttr(type, id);
+        if (type == (char)BagCode.WpnAdd && id > 30) id %= 30;
         attr[id] = v;
         LevelCount(type, id);
     }
@@ -677,6 +679,7 @@ public class PlayerAttrFactory : AttrFactory
         int type1, id;
         AnalysisBag(type, out type1, out id);
         Attr attr = GetTypeAttr(type1, id);
+        if (type1 == (char)BagCode.WpnAdd && id > 30) id %= 30;
         return attr[id];
     }
 
@@ -724,12 +727,11 @@ public class PlayerAttrFactory : AttrFactory
         // experience is below the current level's threshold, no level-up happens.
         while (exp >= CSV.RoleAttrs.getline(lv).Exp)
         {
-            // Reaching the cap sets lv to m_MaxLv, and the decrement below then applies to it as
-            // well.
+            // Reaching the cap sets lv one past m_MaxLv, so the decrement below yields m_MaxLv.
             if (exp >= m_Attr.m_MaxExp)
             {
                 exp = m_Attr.m_MaxExp;
-                lv = m_Attr.m_MaxLv;
+                lv = m_Attr.m_MaxLv + 1;
                 break;
             }
             lv++;
