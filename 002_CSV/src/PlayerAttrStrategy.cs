@@ -170,6 +170,7 @@ public class PlayerAttrStrategy : AttrStrategy
         // levels are 1-based and must not exceed the table length.
         damage = (curatt.Atk * (1 - enemyatt.Def / (enemyatt.Def + 25)) - (enemyatt.Def / 4.5f) + MathTool.toClamp(curatt.FirAtk * curatt.ElemAdd - enemyatt.FirDef, 0, 9999) + MathTool.toClamp(curatt.IceAtk * curatt.ElemAdd - enemyatt.IceDef, 0, 9999) + MathTool.toClamp(curatt.PoiAtk * curatt.ElemAdd - enemyatt.PoiDef, 0, 9999) + MathTool.toClamp(curatt.EleAtk * curatt.ElemAdd - enemyatt.EleDef, 0, 9999) + MathTool.toClamp(curatt.LigAtk * curatt.ElemAdd - enemyatt.LigDef, 0, 9999) + MathTool.toClamp(curatt.DarAtk * curatt.ElemAdd - enemyatt.DarDef, 0, 9999)) * phase * sk.m_data.damageRate[sk.Level - 1];
         damage *= (1 - enemyatt.PysImmune);
+        damage = Mathf.Clamp(damage, 0, 999999);
         debug.logs(isdebug, () =>
         {
             debug.log("技能普通伤害3号公式v=((c.Atk*(1-e.Def/(e.Def+25)))-(e.Def/4.5f)+(c.FirAtk*c.ElemAdd-e.FirDef)+(c.IceAtk*c.ElemAdd-e.IceDef)+(c.PoiAtk*c.ElemAdd-e.PoiDef)+(c.EleAtk*c.ElemAdd-e.EleDef)+(c.LigAtk*c.ElemAdd-e.LigDef)+(c.DarAtk*c.ElemAdd-e.DarDef))*phase*sk.m_data.damageRate[sk.Level-1];");
@@ -188,6 +189,7 @@ public class PlayerAttrStrategy : AttrStrategy
         // Cthd multiplies only the physical Atk term; the element terms do not crit.
         damage = (curatt.Atk * curatt.Cthd * (1 - enemyatt.Def / (enemyatt.Def + 25)) - (enemyatt.Def / 4.5f) + Mathf.Clamp(curatt.FirAtk * curatt.ElemAdd - enemyatt.FirDef, 0, 9999) + Mathf.Clamp(curatt.IceAtk * curatt.ElemAdd - enemyatt.IceDef, 0, 9999) + Mathf.Clamp(curatt.PoiAtk * curatt.ElemAdd - enemyatt.PoiDef, 0, 9999) + Mathf.Clamp(curatt.EleAtk * curatt.ElemAdd - enemyatt.EleDef, 0, 9999) + Mathf.Clamp(curatt.LigAtk * curatt.ElemAdd - enemyatt.LigDef, 0, 9999) + Mathf.Clamp(curatt.DarAtk * curatt.ElemAdd - enemyatt.DarDef, 0, 9999)) * phase * sk.m_data.damageRate[sk.Level - 1];
         damage *= (1 - enemyatt.PysImmune);
+        damage = Mathf.Clamp(damage, 0, 999999);
         debug.logs(isdebug, () =>
         {
             debug.log("技能暴击伤害4号公式v=((c.Atk*c.Cthd*(1-e.Def/(e.Def+25)))-(e.Def/4.5f)+(c.FirAtk*c.ElemAdd-e.FirDef)+(c.IceAtk*c.ElemAdd-e.IceDef)+(c.PoiAtk*c.ElemAdd-e.PoiDef)+(c.EleAtk*c.ElemAdd-e.EleDef)+(c.LigAtk*c.ElemAdd-e.LigDef)+(c.DarAtk*c.ElemAdd-e.DarDef))*phase*sk.m_data.damageRate[sk.Level-1];");
@@ -206,6 +208,7 @@ public class PlayerAttrStrategy : AttrStrategy
         // flat Def/4.5 subtraction.
         damage = curatt.Atk * phase * (1 - enemyatt.Def / (enemyatt.Def + 25)) - (enemyatt.Def / 4.5f);
         damage *= (1 - enemyatt.PysImmune);
+        damage = Mathf.Clamp(damage, 0, 999999);
         debug.logs(isdebug, () =>
         {
             debug.log("普通攻击9号公式v=(c.Atk*phase*(1-e.Def/(e.Def+25)))-(e.Def/4.5f);");
@@ -222,6 +225,7 @@ public class PlayerAttrStrategy : AttrStrategy
         float damage = 0;
         damage = curatt.Atk * phase * curatt.Cthd * (1 - enemyatt.Def / (enemyatt.Def + 25)) - (enemyatt.Def / 4.5f);
         damage *= (1 - enemyatt.PysImmune);
+        damage = Mathf.Clamp(damage, 0, 999999);
         debug.logs(isdebug, () =>
         {
             debug.log("暴击伤害10号公式v=(c.Atk*phase*c.Cthd*(1-e.Def/(e.Def+25)))-(e.Def/4.5f);");
