@@ -436,7 +436,7 @@ public class PlayerInteract : MonoBehaviour
             float minDic = 999;
             float dic = 0;
             // The loop runs backwards so RemoveAt does not shift indexes still to be visited;
-            // showlist stores indexes taken after any removals.
+            // indexes already stored in reID and showlist are shifted down on each removal.
             for (int i = showUi.Count - 1; i >= 0; i--)
             {
                 ItemInteract tmp = showUi[i];
@@ -444,6 +444,8 @@ public class PlayerInteract : MonoBehaviour
                 if (!tmp)
                 {
                     showUi.RemoveAt(i);
+                    if (reID > i) reID--;
+                    for (int j = 0; j < showlist.Count; j++) showlist[j]--;
                     Stop();
                     continue;
                 }
