@@ -63,6 +63,7 @@ public class PlayerJump : ComponentAction<Role>
                         Finish();
                         Fsm.Event(finishEvent);
                         disposable.Clear();
+                        return;
                     }
 
                     // The attack fires only after the role reaches attackMinHeight; the flag is
@@ -78,6 +79,7 @@ public class PlayerJump : ComponentAction<Role>
                         // Clearing the disposable stops the subscription, so each outcome sends
                         // its event only once.
                         disposable.Clear();
+                        return;
                     }
                 }
                 // The ground check runs even when not jumping, so a role already on the ground
