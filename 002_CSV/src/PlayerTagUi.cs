@@ -46,7 +46,7 @@ public class PlayerTagUi : MonoBehaviour
         mainCom.asLabel.icon = IconManager.GetUrlByFairyAtals(data.atlas, data.icon);
 
         mainCom.asLabel.title = StringTool.toUIString(Num);
-        m_ShowTf.Play(PlayCallBack);
+        m_ShowTf.Play(() => { m_itemId = itemId; m_Num = Num; PlayCallBack(); });
     }
 
     void PlayCallBack()
