@@ -337,9 +337,9 @@ public class PlayerUI : UIBase
         item.GetChild("time").text = $"剩余时间 {(tt > 999 ? "永久" : tt + "天")}";
         var ctype = item.GetController("btnCtrl");
         ctype.SetSelectedIndex(Singleton<PlayerEquipMgr>.Instance.IsWpnTypeSkin((int)data.WpnType, data.ID) ? 1 : 0);
-        // Add stacks handlers, so a list item that is rendered again can run the equip action more
-        // than once per click.
-        item.GetChild("btn").onClick.Add(() =>
+        // Set replaces any earlier handler, so a list item that is rendered again runs the equip
+        // action once per click.
+        item.GetChild("btn").onClick.Set(() =>
         {
             // Equipping is put off to the next frame, so the state change runs after the current
             // click event has finished.
