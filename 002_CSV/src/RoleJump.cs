@@ -77,9 +77,10 @@ public class RoleJump : FsmStateAction
 
         if(jumpType == JumpType.Up)
         {
-            // curJumpSpeed is the lerp factor, clamped to 0..1. Going up, speed falls from
-            // jumpSpeed to 0. With speedUpValue 0.1 it reaches 0 after 10 frames.
-            _speedY = Mathf.Lerp(jumpSpeed.Value, 0, curJumpSpeed);
+            // curJumpSpeed is the lerp factor, capped at 0.9. Going up, speed falls from
+            // jumpSpeed to a tenth of it, so jumpHigh is always reached. With speedUpValue 0.1
+            // it reaches that floor after 9 frames.
+            _speedY = Mathf.Lerp(jumpSpeed.Value, 0, Mathf.Min(curJumpSpeed, 0.9f));
 
             curJumpSpeed += speedUpValue.Value;
         }
