@@ -22,6 +22,8 @@ public class SetPathObjStateAction : FsmStateAction
     public FsmFloat tiem;
     public FsmEvent finishedEvent;
 
+    private int enterToken;
+
     public override void Reset()
     {
 
@@ -29,6 +31,11 @@ public class SetPathObjStateAction : FsmStateAction
 
         finishedEvent = null;
         TagObjArr = null;
+    }
+
+    public override void OnExit()
+    {
+        enterToken++;
     }
 
     public override void OnEnter()
@@ -41,9 +48,13 @@ public class SetPathObjStateAction : FsmStateAction
         }
         else
         {
-            // The repeat count of 1 makes the timer fire once; it is not removed on exit.
+            // The repeat count of 1 makes the timer fire once; after the state exits it still
+            // fires but sends nothing.
+            int token = ++enterToken;
             Timer.Instance.Add(tiem.Value, 1, () =>
             {
+                if (token != enterToken)
+                    return;
                 if (finishedEvent != null)
                     Fsm.Event(finishedEvent);
             });
