@@ -32,6 +32,11 @@ public class SetSkeletonAnimationDirection : ComponentAction<SkeletonAnimation>
         }
 
         UpdateDirection();
+
+        if (!isUpdate.Value)
+        {
+            Finish();
+        }
     }
 
     public override void OnUpdate()
