@@ -59,7 +59,8 @@ public class SignInItem : UISubPanel
         this.m_GetBtn.visible = false;
         break;
       case SignInItem.GetStat.CanGet:
-        // CanGet only starts the glow and keeps the button visible.
+        // CanGet starts the glow and shows the button.
+        this.m_GetBtn.visible = true;
         GameUtils.PlayUiEffect(ref this.m_signinWrapper);
         break;
       case SignInItem.GetStat.AlreadyGet:
