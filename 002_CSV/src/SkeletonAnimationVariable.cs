@@ -122,13 +122,15 @@ public class PlaySkeletonAnimations : FsmStateAction
 
     void Play()
     {
+        lastSkeletonAnimation = null;
         for (int i = 0; i < gameObjects.Length; i++)
         {
             // Only the last object in the array that has a SkeletonAnimation is kept. The finish
             // event listens on that one alone.
-            lastSkeletonAnimation = gameObjects[i].Value.GetComponent<SkeletonAnimation>();
-            if (lastSkeletonAnimation != null)
+            SkeletonAnimation skeletonAnimation = gameObjects[i].Value.GetComponent<SkeletonAnimation>();
+            if (skeletonAnimation != null)
             {
+                lastSkeletonAnimation = skeletonAnimation;
                 // This always plays on track 0, and the name is used as given, without weapon-type
                 // lookup.
                 lastSkeletonAnimation.state.SetAnimation(0, animName.Value, loop.Value);
