@@ -520,6 +520,10 @@ public class SkinPanel : UISubPanel
 
 	private void DefaultSkin()
 	{
+		if (data == null || txt == null)
+		{
+			return;
+		}
 		switch (m_btnTyp)
 		{
 		case BtnType.TryBtn:
