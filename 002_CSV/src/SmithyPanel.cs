@@ -75,20 +75,21 @@ public class SmithyPanel : UISubPanel
     void OnUplevel()
     {
         GameUtils.ShowConfirmBox(
-            $"是否消耗{m_curWpn.CsvData.Diamond}{IconManager.GetCurrencyRichTextUrl(AssetType.DIAMOND)}将{m_curWpn.CsvData.Name}强化为更高级别", Uplevel, "强化", "再想想");
+            $"是否消耗{GenericDataHolder.WpnDic[m_curWpn.Type][m_curWpn.Level].Diamond}{IconManager.GetCurrencyRichTextUrl(AssetType.DIAMOND)}将{m_curWpn.CsvData.Name}强化为更高级别", Uplevel, "强化", "再想想");
     }
     private void Uplevel(bool IsUp)
     {
         if (IsUp)
         {
-            // Item id 2 is the currency spent here; the check comes first so a failed upgrade
-            // spends nothing.
-            if (GameUtils.ItemMgr.IsCostItem(2, (int) m_curWpn.CsvData.Diamond))
+            // Item id 2 is the currency spent here, priced by the next level's row as the
+            // materials are; the check comes first so a failed upgrade spends nothing.
+            if (GameUtils.ItemMgr.IsCostItem(2, (int) GenericDataHolder.WpnDic[m_curWpn.Type][m_curWpn.Level].Diamond))
             {
-                GameUtils.ItemMgr.CostItem(2, (int) m_curWpn.CsvData.Diamond);
-                AndroidPlatformGateway.OnPurchase("WeaponUp" + m_curWpn.CsvData.ID, 1, (int) m_curWpn.CsvData.Diamond);
-                // OnForge also spends the listed materials, so the diamond upgrade costs diamonds
-                // plus materials.
+                GameUtils.ItemMgr.CostItem(2, (int) GenericDataHolder.WpnDic[m_curWpn.Type][m_curWpn.Level].Diamond);
+                AndroidPlatformGateway.OnPurchase("WeaponUp" + m_curWpn.CsvData.ID, 1, (int) GenericDataHolder.WpnDic[m_curWpn.Type][m_curWpn.Level].Diamond);
+                // The material list is emptied first, so OnForge spends no materials and the
+                // diamond upgrade costs diamonds only.
+                m_mats.Clear();
                 OnForge(true);
             }
             else
@@ -254,7 +255,8 @@ public class SmithyPanel : UISubPanel
         m_propList.numItems = m_curProp.Count;
         m_propList.ScrollToView(0);
 
-        // The preview starts at the weapon's current level, or 0 for an unowned weapon.
+        // The preview starts at the weapon's current level, or level 1 (the first row) for an
+        // unowned weapon.
         SetPreview(m_curWpn.Level);
     }
 
