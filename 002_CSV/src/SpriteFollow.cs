@@ -72,7 +72,7 @@ public class SpriteFollow : MonoBehaviour
 		// the one-time work there is guarded by isCarryItem or by switching followType.
 		if (Vector2.Distance(tarPos, selfPos) > StopDistance)
 		{
-			if (actionState != ActionState.idle)
+			if (actionState != ActionState.moving)
 			{
 				actionState = ActionState.moving;
 				DoRun();
