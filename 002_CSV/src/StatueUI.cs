@@ -137,6 +137,10 @@ public class StatueUI : UIBase
 
         protected void ClickBtn()
         {
+            if (m_interacted)
+                return;
+            for (int i = 0; i < m_mgr.StatueItemArr.Length; i++)
+                m_mgr.StatueItemArr[i].m_interacted = true;
             m_mgr.Decide(m_id, m_buffs);
         }
 
