@@ -197,7 +197,7 @@ public class CSVReader
 		{
 				
 				string value = get (dataIdx, typeName);
-				return float.Parse (value);
+				return float.Parse (value, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
@@ -315,7 +315,7 @@ public class CSVReader
 		// fails to parse is logged.
 		float value = -1;
 		try {
-			value = float.Parse (valuestr);
+			value = float.Parse (valuestr, System.Globalization.CultureInfo.InvariantCulture);
 			
 		} catch {
 			debug.log ("格式问题 转化float错误 ", m_fileName, id, typeName, value);
@@ -335,7 +335,7 @@ public class CSVReader
 		string[] values = getArrayById (id, typeName);
 		if( values.Length== 3)
 		{
-			Vector3 value = new Vector3(float.Parse (values [0]), float.Parse (values [1]), float.Parse (values [2]));
+			Vector3 value = new Vector3(float.Parse (values [0], System.Globalization.CultureInfo.InvariantCulture), float.Parse (values [1], System.Globalization.CultureInfo.InvariantCulture), float.Parse (values [2], System.Globalization.CultureInfo.InvariantCulture));
 			return value;
 		}
 
@@ -353,7 +353,7 @@ public class CSVReader
 		string[] values = getArrayById (id, typeName);
 		if( values.Length== 2)
 		{
-			Vector2 value = new Vector2(float.Parse (values [0]), float.Parse (values [1]));
+			Vector2 value = new Vector2(float.Parse (values [0], System.Globalization.CultureInfo.InvariantCulture), float.Parse (values [1], System.Globalization.CultureInfo.InvariantCulture));
 			return value;
 		}
 		

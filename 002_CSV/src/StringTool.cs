@@ -253,7 +253,7 @@ public static class StringTool
 		float result = -1f;
 		try
 		{
-			result = float.Parse(s);
+			result = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 			return result;
 		}
 		catch (Exception e)
@@ -774,12 +774,13 @@ public static class StringTool
 				{
 					// On mismatch, fall back to the longest proper prefix that is still a suffix;
 					// -1 means no prefix survives, so the state restarts at 0. The current
-					// character is not re-tested after falling back, so an overlap can be missed.
+					// character is re-tested after each fall back.
 					array2[i] = array[i][array2[i]];
-					if (array2[i] == -1)
+					while (array2[i] != -1 && source[num3] != keywords[i][array2[i]])
 					{
-						array2[i]++;
+						array2[i] = array[i][array2[i]];
 					}
+					array2[i]++;
 				}
 				if (array2[i] >= keywords[i].Length)
 				{

@@ -475,7 +475,7 @@ public class WeaponManager : IGameModule
                 {
                     AttDic.Add(arg5[0], 0);
                 }
-                AttDic[arg5[0]] += float.Parse(arg5[1]);
+                AttDic[arg5[0]] += float.Parse(arg5[1], System.Globalization.CultureInfo.InvariantCulture);
                 break;
             case WpnTrigEff.SkillFsmValue:
                 var arg6 = StringTool.toSplit(_eff.EffectArg, '^');

@@ -649,15 +649,15 @@ public static class StringTool
         return string.Empty+s.x+ StringTool.Split1 + s.y + StringTool.Split1+ s.z;
     }
     /// <summary>
-    /// Returns -1 on any parse failure; parsing uses the current culture, so a decimal comma
-    /// culture can misread "2.5".
+    /// Returns -1 on any parse failure; parsing uses the invariant culture, so "2.5" reads the
+    /// same in every locale.
     /// </summary>
     public static float toFloat(this string s)
     {
         float r = -1f;
         try
         {
-            r = float.Parse(s);
+            r = float.Parse(s, CultureInfo.InvariantCulture);
         }
         catch (Exception)
         {
