@@ -239,7 +239,7 @@ public class TalentInfo : UISubPanel
         m_infoList.Add(string.Format("- - - - - - -  {0}  - - - - - - - ", GameUtils.uiToColor("下一级", "#14eef6")));
         m_infoList.Add(string.Empty);
 
-        // isLevelMax guards the levelIndex + 1 lookup; without it the last level would read past
+        // isLevelMax guards the CurLevel lookup; without it the last level would read past
         // LevelData.
         if (isLevelMax)
         {
@@ -247,7 +247,7 @@ public class TalentInfo : UISubPanel
         }
         else
         {
-            var nextData = _data.LevelData[levelIndex + 1];
+            var nextData = _data.LevelData[_data.CurLevel];
 
             for (int i = 0; i < nextData.Desc.Count; i++)
             {
