@@ -58,10 +58,7 @@ public class TalentUI:UIBase
 
         m_typeCtrl.onChanged.Add(OnPanelRefresh);
 
-        vp_GlobalEvent.Register("ResetTalent", () =>
-        {
-            RefreshPanel(ShowType.Talent);
-        });
+        vp_GlobalEvent.Register("ResetTalent", OnResetTalent);
     }
 
     public override void UnregisterAllMessages()
@@ -70,10 +67,7 @@ public class TalentUI:UIBase
 
         m_typeCtrl.onChanged.Clear();
 
-        vp_GlobalEvent.Unregister("ResetTalent", () =>
-        {
-            RefreshPanel(ShowType.Talent);
-        });
+        vp_GlobalEvent.Unregister("ResetTalent", OnResetTalent);
     }
 
     public override void Init()
@@ -115,6 +109,11 @@ public class TalentUI:UIBase
     void OnPanelRefresh()
     {
         DoRefresh(m_typeCtrl.selectedIndex);
+    }
+
+    private void OnResetTalent()
+    {
+        RefreshPanel(ShowType.Talent);
     }
 
     /// <summary>
