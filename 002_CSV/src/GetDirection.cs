@@ -51,12 +51,12 @@ public class GetDirection : FsmStateAction
 
     void UpdateDirection()
     {
-        // If the target is missing during an update, the comparison is against the origin.
+        // Without a target or a position the comparison is against the origin.
         Vector2 _target = Vector2.zero;
 
         if (!pos.IsNone)
         {
-            pos = pos.Value;
+            _target = pos.Value;
         }
         
         if (target.Value != null)

@@ -31,6 +31,10 @@ public class TargetSkeletonAnimationDirection : ComponentAction<Avatar>
         role = avatar.GetComponent<Role>();
 
         UpdateDirection();
+        if (!isUpdate.Value)
+        {
+            Finish();
+        }
     }
 
     public override void OnUpdate()
@@ -43,12 +47,11 @@ public class TargetSkeletonAnimationDirection : ComponentAction<Avatar>
 
     private void UpdateDirection()
     {
-        // Without a target the facing compares against the world origin, because pos is reassigned
-        // to itself and never read.
+        // Without a target or a position the facing compares against the world origin.
         Vector2 _targetPos = Vector2.zero;
         if (!pos.IsNone)
         {
-            pos = pos.Value;
+            _targetPos = pos.Value;
         }
         if (target.Value != null)
         {
