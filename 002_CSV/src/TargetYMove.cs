@@ -59,11 +59,11 @@ public class TargetYMove : FsmStateAction
 	}
 	private void UpdatePos()
 	{
-		if (targetObject == null)
+		if (targetObject.Value == null)
 		{
-			// This writes to the FSM variable "target", not to targetObject, which is read on the
+			// This writes to targetObject, which is read on the
 			// next line.
-			Fsm.GetFsmGameObject("target").Value = GameUtils.Hero.gameObject;
+			targetObject.Value = GameUtils.Hero.gameObject;
 		}
 		targetPos.y = targetObject.Value.transform.position.y;
 		targetPos.x = targetObject.Value.transform.position.x;
