@@ -445,28 +445,32 @@ public class TaskManager : IGameModule
     {
         switch (_data.SelfType)
         {
-            // ObserveEveryValueChanged polls each frame, and the handler reads only the newest
-            // entry. If several items arrive in one frame, only the last one is analysed.
+            // ObserveEveryValueChanged polls each frame, and the handler analyses every entry
+            // added since the previous change, so several items in one frame all count.
             case TaskType.Loot:
+                int lastItem = 0;
                 Singleton<StatisticsMgr>.Instance
                     .ObserveEveryValueChanged(s => s.Items.Count)
                     .Subscribe(i =>
                     {
-                        if (i > 0)
+                        for (int n = lastItem; n < i; n++)
                         {
-                            DoTaskAnalyses(_data, Singleton<StatisticsMgr>.Instance.Items[i - 1]);
+                            DoTaskAnalyses(_data, Singleton<StatisticsMgr>.Instance.Items[n]);
                         }
+                        lastItem = i;
                     }).AddTo(m_dispose);
                 break;
             case TaskType.Kill:
+                int lastKill = 0;
                 Singleton<StatisticsMgr>.Instance
                     .ObserveEveryValueChanged(s => s.Kills.Count)
                     .Subscribe(k =>
                     {
-                        if (k > 0)
+                        for (int n = lastKill; n < k; n++)
                         {
-                            DoTaskAnalyses(_data, Singleton<StatisticsMgr>.Instance.Kills[k - 1]);
+                            DoTaskAnalyses(_data, Singleton<StatisticsMgr>.Instance.Kills[n]);
                         }
+                        lastKill = k;
                     }).AddTo(m_dispose);
                 break;
             case TaskType.Success:
