@@ -55,7 +55,7 @@ public class TaskPool
                     DateTime yes = now.AddDays(-1);
                     FinishCount = 0;
                     LastSaveTime = new DateTime(yes.Year, yes.Month, yes.Day, 6, 0, 0);
-                    Singleton<SaveManager>.Instance.SaveTaskData(SaveManager.TaskSaveKey.LastDay, Slot, now);
+                    Singleton<SaveManager>.Instance.SaveTaskData(SaveManager.TaskSaveKey.LastDay, Slot, yes);
                 }
             }
             else
