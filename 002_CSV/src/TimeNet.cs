@@ -143,14 +143,15 @@ public class TimeNet : MonoBehaviour
     /// </summary>
     private void DisposeComeBackData()
     {
-        for (int i = 0; i < RequestList.Count; i++)
+        List<Action<NetTimeBag>> pending = new List<Action<NetTimeBag>>(RequestList);
+        RequestList.Clear();
+        for (int i = 0; i < pending.Count; i++)
         {
-            if (RequestList[i] != null)
+            if (pending[i] != null)
             {
-                RequestList[i](m_NetTimeBag);
+                pending[i](m_NetTimeBag);
             }
         }
-        RequestList.Clear();
     }
 
     public void NetTime(Action<NetTimeBag> CallBack)
