@@ -110,7 +110,7 @@ public class Timer
         proc.beScale = beScale;
         // If the proc is already running, only its fields change. Otherwise it is queued to join
         // on the next Update.
-        if (!list.Contains(proc))
+        if (!list.Contains(proc) && !addList.Contains(proc))
         {
             addList.Add(proc);
         }
@@ -123,7 +123,7 @@ public class Timer
         proc.time = duration;
         proc.loop = loop;
 
-        if (!list.Contains(proc))
+        if (!list.Contains(proc) && !addList.Contains(proc))
         {
             addList.Add(proc);
         }
@@ -252,7 +252,7 @@ public class Timer
         proc.loop = loop;
         proc.Call = call;
         proc.beScale = beScale;
-        if (!Fixedlist.Contains(proc))
+        if (!Fixedlist.Contains(proc) && !FixedaddList.Contains(proc))
         {
             FixedaddList.Add(proc);
         }
@@ -265,7 +265,7 @@ public class Timer
         proc.time = duration;
         proc.loop = loop;
 
-        if (!Fixedlist.Contains(proc))
+        if (!Fixedlist.Contains(proc) && !FixedaddList.Contains(proc))
         {
             FixedaddList.Add(proc);
         }
