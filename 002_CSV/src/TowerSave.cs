@@ -155,14 +155,13 @@ public class TowerSave : SaveManager.SaveDate
     public void SetAllRoom(int id, NodeData data)
     {
         // Keeps the best result per layer: an unfinished record is always replaced, a finished one
-        // only by an equal or shorter time.
+        // only by a finished attempt with an equal or shorter time.
         if (allRoom.ContainsKey(id))
         {
             if (allRoom[id].IsSuccess)
             {
-                // The incoming data's success flag is not checked here, so a failed attempt with a
-                // time no greater than a cleared record still replaces it.
-                if (allRoom[id].Time >= data.Time)
+                // Only a cleared attempt with a time no greater than the cleared record replaces it.
+                if (data.IsSuccess && allRoom[id].Time >= data.Time)
                     allRoom[id] = data;
             }
             else
