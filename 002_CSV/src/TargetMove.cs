@@ -177,7 +177,7 @@ public class TargetMove : FsmStateAction
 		dir.y = targetPos.y - curPos.y;
 
 
-		dir = dir.normalized * speed.Value * Scale.Value * Time.deltaTime;
+		dir = Vector3.ClampMagnitude(dir.normalized * speed.Value * Scale.Value * Time.deltaTime, dir.magnitude);
 
 		// The per-axis scale is applied after normalizing. For example, (1, 0.5) halves the
 		// vertical step.

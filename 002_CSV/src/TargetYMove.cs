@@ -102,7 +102,7 @@ public class TargetYMove : FsmStateAction
 			speed.Value = battleObject.CurAttr(AttrType.MoSpd);
 		}
 
-		dir = dir.normalized * speed.Value * Time.deltaTime;
+		dir = Vector3.ClampMagnitude(dir.normalized * speed.Value * Time.deltaTime, dir.magnitude);
 		var newPos = curPos + dir;
 
 		if (isNav.Value)

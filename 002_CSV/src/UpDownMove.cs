@@ -83,7 +83,7 @@ public class UpDownMove : FsmStateAction
 			speed.Value = battleObject.CurAttr(AttrType.MoSpd);
 		}
 
-		dir = dir.normalized * speed.Value * Time.deltaTime;
+		dir = Vector3.ClampMagnitude(dir.normalized * speed.Value * Time.deltaTime, dir.magnitude);
 		var newPos = curPos + dir;
 
 		if (isNav.Value)
