@@ -13,5 +13,6 @@ public class UpdateGameScene : FsmStateAction {
 		} catch (System.Exception) {
 			Debug.Log("UpdateTaget Error Not Find Player");
 		}
+		Finish();
 	}
 }
