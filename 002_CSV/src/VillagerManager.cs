@@ -67,10 +67,8 @@ public class Villager : Npc
                 itemClick.m_Type = (NpcItemClickType)type[1];
                 itemClick.Content = param;
                 npcItemClick.Add(itemClick);
-                // Stores the CSV row index rather than the list index; SetBtnTitle uses this value
-                // to index npcItemClick, which only lines up while no row has been skipped before
-                // it.
-                npcItemClickId.Add(itemClick.id, i);
+                // Stores the list index; SetBtnTitle uses this value to index npcItemClick.
+                npcItemClickId.Add(itemClick.id, npcItemClick.Count - 1);
             }
         }
     }
