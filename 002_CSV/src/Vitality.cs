@@ -105,6 +105,7 @@ public class Vitality : Singleton<Vitality>
         // Fails without deducting when the balance would go below zero. It then offers the shop.
         if (data.vitality - consume >= 0)
         {
+            if (data.vitality >= maxVitality) { data.uptime = TimeTool.GetNow(); }
             data.vitality -= consume;
             data.Save();
             r = true;
