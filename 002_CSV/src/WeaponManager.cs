@@ -399,10 +399,6 @@ public class WeaponManager : IGameModule
             }
         }
 
-        // With no attribute entries, the cooldown refresh below is skipped as well.
-        if (m_eternalAttDic.Count <= 0)
-            return;
-
         var et2 = m_eternalAttDic.GetEnumerator();
         while (et2.MoveNext())
         {
@@ -522,10 +518,9 @@ public class WeaponManager : IGameModule
     /// </summary>
     private void AddEternalAttr()
     {
-        // With no entries the stored bag attributes are left as they were rather than cleared.
-        if (m_eternalAttrs.Count <= 0)
-            return;
-        playerMag.m_Strategy.SetBagAttr(m_eternalAttrs);
+        // The talent bag is rebuilt from the current eternal attributes, so bonuses of removed
+        // talents are dropped.
+        playerMag.m_Strategy.WeaponResetTalent();
     }
 
     #endregion
