@@ -72,8 +72,8 @@ public class ActDropSvae : SaveManager.SaveDate
     /// </summary>
     public void ClearDays()
     {
-        // The day is compared with the activity manager's clock, but the reset stamp uses
-        // TimeTool.GetNow, so the two clocks should agree.
+        // The day is compared with the activity manager's clock, and the reset stamp is taken
+        // from the same clock.
         var date = GameUtils.GetModule<ActivityManager>().m_CurTime;
         var keyDate = TimeTool.GetDate(DropSky);
         bool v = TimeTool.isNewDay(date, keyDate);
@@ -84,7 +84,7 @@ public class ActDropSvae : SaveManager.SaveDate
             {
                 n.Current.Value.DailyCurNum = 0;
             }
-            DropSky = TimeTool.GetNow();
+            DropSky = TimeTool.GetNow(date);
         }
         // Saves even when no new day has started.
         Save();

@@ -154,7 +154,7 @@ public class SignInUI : UIBase
                         // A claim sets monthOverBag to 1. Init and UpSignInList only react to the
                         // value 2.
                         m_Save.monthOverBag = 1;
-                        m_Save.NightTime = TimeTool.GetNow();
+                        m_Save.NightTime = TimeTool.GetNow(obj._dateTime);
                         m_Save.Save();
                     }
                     else
@@ -176,7 +176,7 @@ public class SignInUI : UIBase
                     {
                         GameUtils.ShowRewardPanel(m_CommData);
                         m_Save.monthOverBag = 1;
-                        m_Save.LunchTime = TimeTool.GetNow();
+                        m_Save.LunchTime = TimeTool.GetNow(obj._dateTime);
                         m_Save.Save();
                     }
                     else

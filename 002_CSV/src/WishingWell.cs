@@ -172,7 +172,7 @@ public class WishingWell : MonoBehaviour
         {
             System.DateTime time = obj._dateTime;
             var oldTime = Singleton<SaveManager>.Instance.GetData<System.DateTime>(SaveManager.GenericSave.WishTime);
-            // The new day is judged by network time, but the time saved below is local time.
+            // The new day is judged by network time, and the time saved below is network time too.
             if (TimeTool.isNewDay(time, oldTime))
             {
                 Reset();
@@ -181,7 +181,7 @@ public class WishingWell : MonoBehaviour
                 GameUtils.ItemMgr.AddItemCount(10004, 1);
                 debug.log("新的一天，增加1个许愿币，清空许愿池");
                 //更新时间
-                Singleton<SaveManager>.Instance.SaveData(SaveManager.GenericSave.WishTime, System.DateTime.Now);
+                Singleton<SaveManager>.Instance.SaveData(SaveManager.GenericSave.WishTime, time);
             }
         }
         else
