@@ -603,11 +603,12 @@ public class WpnTriggerMgr : Singleton<WpnTriggerMgr>
             case WpnTrigEff.FsmNotify:
                 {
                     string[] eff = StringTool.toSplit(_eff.Effect.EffectArg, '|');
-                    // EffectArg is "event|flag". A flag of "1" first copies the position of the
-                    // role at Agrs[1] into MonsterPos.
+                    // EffectArg is "event|flag". A flag of "1" first copies the monster's position
+                    // into MonsterPos: Agrs[0] for most triggers, Agrs[1] for Kill and SkillKill,
+                    // whose killer comes first.
                     if (StringTool.StringSame(eff[1] , "1"))
                     {
-                        var role = _eff.Agrs[1] as AttrStrategy;
+                        var role = (_eff.Agrs[0] as MonsterAttrStrategy) ?? (_eff.Agrs[1] as AttrStrategy);
                         //暂时是全部传怪的信息
                         var dada = role.role.gameObject.transform.position;
                         GameUtils.SetObjFsmVariable<Vector3>(Player.gameObject , "MonsterPos", dada, "actions");
