@@ -50,6 +50,7 @@ public class skill_Trace : TriggerRelease {
         }
         curTrace = this.gameObject;
         isInCreate = true;
+        curNum = 0;
         transform.position = initPos;
 
         EnemyList = GameUtils.EnemyList(battleObj.role, Scope, Num);
@@ -83,6 +84,7 @@ public class skill_Trace : TriggerRelease {
         Monster m= EnemyList[No % EnemyList.Count];
         if (m.m_AttrStrategy.IsDie())
         {
+            No++;
             return null;
         }
         if(m)
@@ -94,6 +96,10 @@ public class skill_Trace : TriggerRelease {
             {
                 No++;
                 m = EnemyList[No % EnemyList.Count];
+                if (m)
+                {
+                    break;
+                }
             }
             if (m)
             {
