@@ -1,6 +1,7 @@
 // Monsters (J44-J50, J32): their AI (template MonsterAI^main) runs up to the hero and hurts him; at 0 HP DeadUI opens
 // with its revives and the way back to the camp; killed monsters drop items that the hero picks up by walking over
-// them; the camp's dummy counts the dragon-boat drops.
+// them, and an activity drop stops at its level cap; a monster's high defence never makes the hero's damage negative;
+// the camp's dummy counts the dragon-boat drops.
 using System.Linq;
 using FairyGUI;
 using Servers;
@@ -80,19 +81,56 @@ public class MonstersTests : GameTest
         Assert.DoesNotContain("ItemEff", UITree.Dump()); // the flights to the bag button ended
     }
 
-    /// <summary>Two coin heaps picked up within the name plate's show transition both pay (the second play completes the
-    /// first with its callback, which pays the amount last shown).</summary>
+    /// <summary>Two coin heaps picked up one after the other within the name plate's show transition each pay the amount
+    /// shown for them (the second play completes the first with its callback, which pays the first heap's amount).</summary>
     [Fact]
     public void TwoCoinHeapsPickedUpAtOnceBothPay()
     {
         Camp();
+        UnityEngine.Random.InitState(2); // the heaps roll different amounts (13, then 9)
         int coins = GameUtils.GetCurrency(AssetType.COIN);
         Vector3 at = GameUtils.Hero.transform.position + Vector3.right * 3f;
         for (int i = 0; i < 2; i++)
-            ItemCollect.DoDrop(new ItemInfo(40001, 1), at, at, false);
-        HeroFightTests.WalkTo(at);
+            ItemCollect.DoDrop(new ItemInfo(40001, 1), at + Vector3.right * i, at + Vector3.right * i, false);
+        int[] shown = new int[2];
+        for (int i = 0; i < 2; i++)
+        {
+            // the hero walks on over the next heap; the second lies 1 unit (about 0.2 s) on, within the first's transition
+            Assert.True(UITree.Drag("BattleUI/joyStick", new Vector2(100f, 0f), (i == 0 ? 3f : 1f) / GameUtils.Hero.CurAttr(AttrType.MoSpd)));
+            shown[i] = int.Parse(UITree.Find("PlayerTagUi").text);
+            Assert.Equal(coins + (i == 0 ? 0 : shown[0]), GameUtils.GetCurrency(AssetType.COIN));
+        }
         EngineLoop.RunFor(1f);
-        Assert.Equal(coins + 2 * int.Parse(UITree.Find("PlayerTagUi").text), GameUtils.GetCurrency(AssetType.COIN));
+        Assert.NotEqual(shown[0], shown[1]);
+        Assert.Equal(coins + shown[0] + shown[1], GameUtils.GetCurrency(AssetType.COIN));
+    }
+
+    /// <summary>A monster in a chapter room with its Def raised far above the hero's Atk takes no negative physical damage
+    /// from him (the weapon's extra-damage effect subtracts it from the monster's HP, so it would heal it).</summary>
+    [Fact]
+    public void HighDefenceMonsterTakesNoNegativePhysicalDamage()
+    {
+        BattleTests.EnterChapter();
+        Monster monster = Singleton<EnemyMgr>.Instance.CurMonstersInfo.First();
+        monster.GetCurAttr().Def = 100000f;
+        PlayerAttrStrategy hero = GameUtils.Hero.m_PlayeAttrStrategy;
+        Assert.InRange(hero.PhysicsAttack(monster.m_AttrStrategy, 1f), 0f, float.MaxValue);
+        Assert.InRange(hero.PhysicsCriticalStrikes(monster.m_AttrStrategy, 1f), 0f, float.MaxValue);
+    }
+
+    /// <summary>With the activity drop of DropActivity 1 (at most 5 a level) registered, 200 ordinary monster deaths'
+    /// activity rolls bring its level count up to the cap and no further.</summary>
+    [Fact]
+    public void ActivityDropStopsAtItsLevelCap()
+    {
+        BattleTests.EnterChapter();
+        LevelDrop drops = LevelDrop.Instance;
+        drops.AddActivityDropId(1);
+        drops.ActivityDropInit();
+        Vector3 at = GameUtils.Hero.transform.position;
+        for (int i = 0; i < 200; i++)
+            drops.m_ActivityDrop.ActDrop((int)MonsterType.Ordinary_1, ActivityDrop.ActDropType.EnemyDrop, at, at);
+        Assert.Equal(5, drops.m_ActivityDrop.m_ActDropSvae.m_ActDropAstrictDic[1].LevelCurNum);
     }
 
     /// <summary>
