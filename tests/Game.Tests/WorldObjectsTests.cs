@@ -155,6 +155,22 @@ public class WorldObjectsTests : GameTest
         Assert.Equal(wishedAfter, Save.GetData<int>(SaveManager.GenericSave.WishNum));
     }
 
+    // With the time server's clock a day ahead of the device's, the first launch gives the day's wish coin and a
+    // second launch the same server day gives none
+    [Fact]
+    public void ServerDayAheadOfTheDeviceGivesOneCoin()
+    {
+        using var servers = Servers.GameServers.Start();
+        servers.Time.Clock = () => DateTimeOffset.UtcNow.AddDays(1);
+        Camp();
+        Assert.Equal(1, Items.GetItemCount(10004));
+        Relaunch();
+        UITree.Click("InitialScreen/EnterBtn");
+        EngineLoop.RunFor(5f);
+        Pump(3, () => Items.GetItemCount(10004) > 1);
+        Assert.Equal(1, Items.GetItemCount(10004));
+    }
+
     // J38: the camp merchant's button opens MerchantUI; a slot's info button shows ItemInfoPanel, its buy button pays its
     // price and gives its goods (through RewardPanel) once; a refresh rolls new goods for RefreshCost diamonds
     [Fact]
@@ -264,6 +280,27 @@ public class WorldObjectsTests : GameTest
         Assert.False(UITree.Click("ui/maxBtn"));
         EngineLoop.RunFor(1f);
         Assert.Equal(coins + 2000, GameUtils.GetCurrency(AssetType.COIN));
+    }
+
+    // Watered again while the first water's effect still plays (walked away and back to the buttons), the tree
+    // takes both waters' growth and diamonds
+    [Fact]
+    public void MoneyTreeCountsAWaterGivenDuringTheEffect()
+    {
+        using var servers = Servers.GameServers.Start();
+        Camp();
+        int diamonds = GameUtils.GetCurrency(AssetType.DIAMOND);
+        Vector3 tree = GameObject.Find("NewYearTree").transform.position;
+        HeroFightTests.WalkTo(tree);
+        Assert.True(UITree.Click("Chat_NewYearTree/1"));
+        HeroFightTests.WalkTo(tree + Vector3.down * 2f);
+        HeroFightTests.WalkTo(tree);
+        Assert.Equal(0, Save.GetData<int>(SaveManager.GenericSave.TreeGrowth));     // the first effect still plays
+        Assert.True(UITree.Click("Chat_NewYearTree/1"));
+        EngineLoop.RunFor(3.5f);
+        Assert.Equal(1, Save.GetData<int>(SaveManager.GenericSave.TreeWater));
+        Assert.Equal(20, Save.GetData<int>(SaveManager.GenericSave.TreeGrowth));
+        Assert.Equal(diamonds + 10, GameUtils.GetCurrency(AssetType.DIAMOND));
     }
 
     // J38: without the price a field goods slot is not sold: coin goods show a tip, diamond goods a ConfirmBox that
