@@ -84,6 +84,20 @@ public class TrapsBonusTests : GameTest
         Assert.Equal(BonusStatus.Success, Status);
     }
 
+    // Once one statue's blessing is chosen, choosing another statue before the screen closes blesses no more
+    [Fact]
+    public void StatueBlessesOnlyOnceWhenASecondStatueIsChosen()
+    {
+        WorldObjectsTests.WalkTo(NodeEnum.Amuse, "1301");
+        WorldObjectsTests.ClickNpc("Statue(Clone)");
+        Assert.True(UITree.Click("StatueUI/bp1"));
+        Assert.True(UITree.Click("StatueUI/bp1/btn"));
+        Assert.True(UITree.Click("StatueUI/bp2"));
+        Assert.True(UITree.Click("StatueUI/bp2/btn"));
+        EngineLoop.RunFor(1f);
+        Assert.Equal(new[] { "1001", "1003" }, GameUtils.HeroObj.GetComponent<BattleBuff>().buffs.Select(b => b.data.id));
+    }
+
     // J52: the slime starts the collect room's waves (DefendUI counts them down); killing them all ends it with a chest
     [Fact]
     public void SlimeRoomEndsWithAChestOnceItsWavesAreKilled()
