@@ -154,10 +154,14 @@ public class CampScreens3Tests : GameTest
         Click("TaskUI/closeBtn");
 
         EnterChapter();
-        foreach (Monster m in Singleton<EnemyMgr>.Instance.CurMonstersInfo.ToList())
+        // the room's monsters die in one frame (as to area damage): each one of the task's spawn group counts
+        Monster[] killed = Singleton<EnemyMgr>.Instance.CurMonstersInfo.ToArray();
+        foreach (Monster m in killed)
             Kill(m);
         EngineLoop.RunFor(4f);
-        Assert.True(task.Count > 0);
+        int counted = killed.Count(m => (int)m.monsterData.SpawnGroup == task.CsvData.ConArg[2]);
+        Assert.True(counted > 1);
+        Assert.Equal(Math.Min(counted, task.MaxCount), task.Count);
         Assert.Equal($"{task.CsvData.Desc} {task.Count}/{task.MaxCount}", UITree.Find("BattleUI/task").text);
     }
 
@@ -308,6 +312,7 @@ public class CampScreens3Tests : GameTest
     [Theory]
     [InlineData("Brave", "Brave")]
     [InlineData("superadmin", null)]
+    [InlineData("ggm", null)] // "gm" right after a partial match on its first letter
     public void TowerClearAndRenameUploadTheRank(string typed, string saved)
     {
         using (GameServers servers = GameServers.Start())
@@ -526,6 +531,19 @@ public class CampScreens3Tests : GameTest
             Assert.Equal(over, MorrowAwardSave.Loads().IsOver);
             Assert.True(Shown("SpriteUI"));
         }
+    }
+
+    // the hero's experience reaching level 9's threshold gives level 9; reaching the cap gives the last level (10)
+    [Fact]
+    public void ExperienceCapReachesTheLastLevel()
+    {
+        Camp();
+        var attr = (PlayerAttr)GameUtils.Hero.m_AttrStrategy.m_AttrBuilder.m_RoleAttr;
+        GameUtils.Hero.AddExp(CSV.RoleAttrs.getline(9).Exp - attr.m_Exp);
+        Assert.Equal(9, attr.m_Level);
+        GameUtils.Hero.AddExp(CSV.RoleAttrs.getline(10).Exp - attr.m_Exp);
+        Assert.Equal(10, attr.m_Level);
+        Assert.Equal(attr.m_MaxLv, attr.m_Level);
     }
 
     // J34: a grade pack is claimed once the hero reaches its level; below it there is no button
