@@ -82,6 +82,24 @@ public class CampScreens2Tests : GameTest
         Assert.False(Singleton<Vitality>.Instance.InLevelConsume(1));
     }
 
+    // J42: stamina held at the cap for a day, then spent, is not refilled on the next launch (recovery counts from
+    // the spending, not from the old save time).
+    [Fact]
+    public void StaminaSpentAfterIdlingAtTheCapIsNotRefilledOnRelaunch()
+    {
+        SaveGame.Save("17", true); // VitalitySave from an earlier session: full (100 points), a day ago
+        SaveGame.Save("170", 100);
+        SaveGame.Save("171", TimeTool.GetNow() - 86400);
+        Camp();
+        Assert.Equal("100", Shown("BattleUI/Vitality"));
+        Assert.True(Singleton<Vitality>.Instance.InLevelConsume(30));
+        Relaunch();
+        Click("InitialScreen/EnterBtn");
+        EngineLoop.RunFor(5f);
+        Assert.Equal("70", Shown("BattleUI/Vitality"));
+        Assert.Equal(70, VitalityData.Loads().vitality);
+    }
+
     // J17: feeding the shown sprite spends one food (item 70001) and adds 30 exp to its save.
     [Fact]
     public void FeedingSpriteSpendsFoodAndAddsExp()

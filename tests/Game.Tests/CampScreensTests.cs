@@ -142,6 +142,23 @@ public class CampScreensTests : GameTest
         Assert.Contains("LV.2", Text("WeaponUI/smithyPanel/desc"));
     }
 
+    // J12: short of the level-2 materials, the smithy's diamond upgrade forges the sword for the level-2 price
+    // (50 diamonds) and leaves the materials owned.
+    [Fact]
+    public void SmithyDiamondUpgradeSpendsOnlyDiamonds()
+    {
+        Camp();
+        GameUtils.ItemMgr.AddItem(10006, 3);
+        int diamond = GameUtils.GetCurrency(AssetType.DIAMOND);
+        GameUtils.UiMgr.LoadSubPanel(UiType.WeaponUI, 0);
+        EngineLoop.RunFor(0.5f);
+        Click("WeaponUI/smithyPanel/upLevel");
+        Click("ConfirmBox/yesBtn");
+        Assert.Equal(2, Singleton<PlayerEquipMgr>.Instance.CurWpn.Level);
+        Assert.Equal(3, GameUtils.ItemMgr.GetItemCount(10006));
+        Assert.Equal(diamond - 50, GameUtils.GetCurrency(AssetType.DIAMOND));
+    }
+
     // J13: the smithy's compound tab; compound with diamonds always succeeds: 3 of 10006 become one 10007.
     [Fact]
     public void CompoundWithDiamondsCrafts()

@@ -25,6 +25,16 @@ public class RoomsTests : GameTest
         EngineLoop.RunFor(5f);
     }
 
+    /// <summary>With the tower open (the unlock its guide step or purchase sets), TowerUI's challenge button leads to floor 1.</summary>
+    static void ToTowerFloor1()
+    {
+        TowerGuideTests.ToCamp();
+        GuideSave.Loads().SetUnlock(GuideSave.Unlock.Tower_1_1);
+        TowerGuideTests.TouchTowerDoor();
+        Assert.True(UITree.Click("NormalLayer/TowerUI/challengeBtn"));
+        EngineLoop.RunUntil(() => UITree.Find("NormalLayer/TowerPanel") != null, 600);
+    }
+
     /// <summary>The hero walks up to the object and swings at it.</summary>
     static void Strike(Component target)
     {
@@ -153,11 +163,7 @@ public class RoomsTests : GameTest
     public void TowerFloorClearedShowsItsAward()
     {
         using var servers = Servers.GameServers.Start();
-        TowerGuideTests.ToCamp();
-        GuideSave.Loads().SetUnlock(GuideSave.Unlock.Tower_1_1);
-        TowerGuideTests.TouchTowerDoor();
-        Assert.True(UITree.Click("NormalLayer/TowerUI/challengeBtn"));
-        EngineLoop.RunUntil(() => UITree.Find("NormalLayer/TowerPanel") != null, 600);
+        ToTowerFloor1();
         Assert.NotEmpty(Active());
         foreach (Monster m in Active())
             HeroFightTests.Kill(m);
@@ -166,5 +172,20 @@ public class RoomsTests : GameTest
         Assert.True(UITree.Click("NormalLayer/TowerLayerAward/nexBtn"));
         EngineLoop.RunFor(5f);
         Assert.Equal("目前层数:2层", UITree.Find("NormalLayer/TowerPanel/layer").text);
+    }
+
+    // J41: floor 2's cleared record from an earlier climb (its time 30 s) stays saved when floor 1 is cleared
+    [Fact]
+    public void TowerFloorClearKeepsTheNextFloorsClearedRecord()
+    {
+        using var servers = Servers.GameServers.Start();
+        ToTowerFloor1();
+        TowerSave.Loads().SetAllRoom(2, new NodeData(CSV.TowerInfo.getline(2).Name, NodeEnum.Battle, 2) { IsSuccess = true, Time = 30 });
+        foreach (Monster m in Active())
+            HeroFightTests.Kill(m);
+        Assert.True(TowerSave.Loads().GetAllRoom(1).IsSuccess);
+        NodeData floor2 = TowerSave.Loads().GetAllRoom(2);
+        Assert.True(floor2.IsSuccess);
+        Assert.Equal(30, floor2.Time);
     }
 }
