@@ -409,15 +409,15 @@ public static class StringTool
                 }
                 else
                 {
-                    // On a mismatch the state falls back one step only; the current character is
-                    // not compared again against the fallback position, so some overlapping
-                    // matches can be missed.
+                    // On a mismatch the state falls back until the current character matches at
+                    // the fallback position or no prefix is left.
                     path[j] = keyNexts[j][path[j]];
-
-                    if (path[j] == -1)
+                    while (path[j] != -1 && source[k] != keywords[j][path[j]])
                     {
-                        path[j] += 1;
+                        path[j] = keyNexts[j][path[j]];
                     }
+
+                    path[j] += 1;
                 }
 				
 				if(path[j]>=keywords[j].Length)
@@ -649,15 +649,15 @@ public static class StringTool
         return string.Empty+s.x+ StringTool.Split1 + s.y + StringTool.Split1+ s.z;
     }
     /// <summary>
-    /// Returns -1 on any parse failure; parsing uses the current culture, so a decimal comma
-    /// culture can misread "2.5".
+    /// Returns -1 on any parse failure; parsing uses the invariant culture, so "2.5" reads the
+    /// same in every locale.
     /// </summary>
     public static float toFloat(this string s)
     {
         float r = -1f;
         try
         {
-            r = float.Parse(s);
+            r = float.Parse(s, CultureInfo.InvariantCulture);
         }
         catch (Exception)
         {
