@@ -1,4 +1,4 @@
-// Battle (J43-J51): the plain C# the map scenes, prefabs and FSMs call, with the objects built as the prefabs hold them.
+// Battle: the plain C# the map scenes, prefabs and FSMs call, with the objects built as the prefabs hold them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,7 +100,6 @@ public class BattleTests : GameTest
         EngineLoop.RunFor(3f);
     }
 
-    // J43
     [Fact]
     public void ChapterMapHasEntryMainRoadAndBossRoom()
     {
@@ -143,7 +142,7 @@ public class BattleTests : GameTest
         }
     }
 
-    // J43 saved grid + J44 spawning, from the chapter's enter button on
+    // saved grid + spawning, from the chapter's enter button on
     [Fact]
     public void EnteringAChapterSavesTheGridAndSpawnsTheEntryRoomsMonsters()
     {
@@ -164,7 +163,7 @@ public class BattleTests : GameTest
         Assert.All(monsters, m => Assert.NotNull(m.Nameplate));
     }
 
-    // J46: the hero's sword strike (skill 10001) as the attack FSM actions deal it: damage from the attributes
+    // the hero's sword strike (skill 10001) as the attack FSM actions deal it: damage from the attributes
     [Fact]
     public void HeroStrikeDamagesAMonsterFromTheAttributes()
     {
@@ -185,7 +184,7 @@ public class BattleTests : GameTest
         Assert.Equal(Math.Max(0f, hp - total), target.GetCurAttr().Hp, 0.5f);
     }
 
-    // J44 elite room: the map's weighted types (1001: groups 1|2 at 0.6|0.4) fill the slots, plus one elite of Chapter.eliteMonType
+    // elite room: the map's weighted types (1001: groups 1|2 at 0.6|0.4) fill the slots, plus one elite of Chapter.eliteMonType
     [Fact]
     public void EliteRoomSpawnsOneEliteBesideTheWeightedMonsters()
     {
@@ -198,7 +197,7 @@ public class BattleTests : GameTest
         Assert.All(monsters.Where(m => m.ID != 2001), m => Assert.Contains(m.ID, new[] { 1001, 1002, 1003 }));
     }
 
-    // J51 (with J46 preset damage and J50 monster death)
+    // killing the last monster (preset damage, then its death) clears the room
     [Fact]
     public void KillingTheLastMonsterClearsTheRoom()
     {
@@ -212,7 +211,7 @@ public class BattleTests : GameTest
         Assert.True(Singleton<SaveManager>.Instance.GetRoomData<NodeData>(SaveManager.MapSaveKey.RoomData, room.X, room.Y).IsSuccess);
     }
 
-    // J48: the boss's first-clear drops (bossDrop groups, with the armor chest 600001) fall and the hero picks them up
+    // the boss's first-clear drops (bossDrop groups, with the armor chest 600001) fall and the hero picks them up
     // by walking over them
     [Fact]
     public void BossDropsArePickedUpIntoTheBag()
@@ -231,7 +230,7 @@ public class BattleTests : GameTest
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<ItemBase>()); // picked: taken off the floor
     }
 
-    // J48 + J47: a magic item (Items 80001, buff 1001: Str +10 for 30 s) dropped in the room is taken with the
+    // a magic item (Items 80001, buff 1001: Str +10 for 30 s) dropped in the room is taken with the
     // BattleUI "small" button when the hero stands at it; its buff raises Atk until it ends
     [Fact]
     public void MagicItemTakenByButtonBuffsTheHeroUntilItEnds()

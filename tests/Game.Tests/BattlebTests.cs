@@ -1,4 +1,4 @@
-// Battle, the rest of J43-J45, J50: jump and facing, tower rooms, tutorial death. The hero's templates hold no jump:
+// Battle, the rest: jump and facing, tower rooms, tutorial death. The hero's templates hold no jump:
 // the jump and facing tests run those actions in an FSM of their own beside his template FSMs.
 using System.Linq;
 using HutongGames.PlayMaker;
@@ -39,7 +39,7 @@ public class BattlebTests : GameTest
         return fsm.Fsm;
     }
 
-    // J50 in the tutorial: no chapter is chosen yet (no map key Diff), the hero dies to a wave enemy; DeadUI shows and
+    // in the tutorial: no chapter is chosen yet (no map key Diff), the hero dies to a wave enemy; DeadUI shows and
     // its revive button brings the hero back, free and outside any run: each time, and the first chapter run's free
     // revive is left for that run
     [Fact]
@@ -62,7 +62,7 @@ public class BattlebTests : GameTest
         Assert.Equal(0, Singleton<SaveManager>.Instance.GetMapData<int>(SaveManager.MapSaveKey.ReviveNum));
     }
 
-    // J45: the hero's jump: PlayerJump lifts the model, PlayerJumpEnd waits for the landing
+    // the hero's jump: PlayerJump lifts the model, PlayerJumpEnd waits for the landing
     [Fact]
     public void JumpLiftsTheHeroAndLandsIt()
     {
@@ -85,7 +85,7 @@ public class BattlebTests : GameTest
         Assert.True(hero.JumpAttr.nextJump);
     }
 
-    // J45 RoleJump (a role's scripted hop): the "Up" state moves the owner by exactly jumpHigh, the "Down" state back
+    // RoleJump (a role's scripted hop): the "Up" state moves the owner by exactly jumpHigh, the "Down" state back
     [Fact]
     public void RoleJumpMovesByItsHeightAndBack()
     {
@@ -102,7 +102,7 @@ public class BattlebTests : GameTest
         Assert.Equal(y, hero.localPosition.y, 3);
     }
 
-    // J45 facing: SetAvatarDirection turns the hero's model; "reverse" turns away only when facing that way; a role
+    // facing: SetAvatarDirection turns the hero's model; "reverse" turns away only when facing that way; a role
     // that may not turn (IsTurn false) keeps its facing
     [Theory]
     [InlineData(FaceDirection.RIGHT, FaceDirection.LEFT, false, true, FaceDirection.LEFT)]
@@ -119,7 +119,7 @@ public class BattlebTests : GameTest
         Assert.Equal(expected, hero.avatar.faceDirection);
     }
 
-    // J43 tower: TowerSys builds a floor's room with TowerMapGenerator: last digit BossLevel (0): boss; from EliteBegin
+    // tower: TowerSys builds a floor's room with TowerMapGenerator: last digit BossLevel (0): boss; from EliteBegin
     // (3) a last digit in EliteLevel (5): elite; else battle; the map from the row's library (11: tower maps)
     [Theory]
     [InlineData(1, NodeEnum.Battle)]

@@ -7,7 +7,6 @@ using Xunit;
 
 public class BootTests : GameTest
 {
-    // J01
     [Fact]
     public void LaunchSetsFrameRateAndLoadsCustomVars()
     {
@@ -16,7 +15,6 @@ public class BootTests : GameTest
         Assert.NotNull(CustomVars.Instance);
     }
 
-    // J02
     [Fact]
     public void GameManagerSavesTheDeviceAndStartsTheModulesInOrder()
     {
@@ -28,7 +26,7 @@ public class BootTests : GameTest
         Assert.IsType<AndroidPlatformGateway>(gm.platformGateway);
     }
 
-    // J02: saves made under another device id stop start-up in Awake
+    // saves made under another device id stop start-up in Awake
     [Fact]
     public void SavesOfAnotherDeviceStopStartUp()
     {
@@ -38,7 +36,7 @@ public class BootTests : GameTest
         Assert.DoesNotContain("InitialScreen", UITree.Dump());
     }
 
-    // J02: Escape quits through the platform's quit dialog at the camp, not in a run
+    // Escape quits through the platform's quit dialog at the camp, not in a run
     [Fact]
     public void EscapeQuitsAtTheCampButNotInARun()
     {
@@ -54,7 +52,6 @@ public class BootTests : GameTest
         Assert.True(Application.QuitRequested);
     }
 
-    // J03
     [Fact]
     public void FirstLaunchGivesDefaultAssetsAndPlaysTheIntroWithSkip()
     {
@@ -69,7 +66,7 @@ public class BootTests : GameTest
         Assert.DoesNotContain("FullScreenSkip", UITree.Dump());
     }
 
-    // J03: a later launch goes straight to the title and gives nothing again
+    // a later launch goes straight to the title and gives nothing again
     [Fact]
     public void LaterLaunchGoesStraightToTheTitle()
     {
@@ -82,7 +79,7 @@ public class BootTests : GameTest
         Assert.Equal(7, GameUtils.ItemMgr.GetItemCount(1));
     }
 
-    // J04: the title's enter button -> loading -> pools -> player, HUD, name, the tutorial level
+    // the title's enter button -> loading -> pools -> player, HUD, name, the tutorial level
     [Fact]
     public void EnterBuildsThePlayerAndTakesANewPlayerToTheTutorial()
     {
@@ -100,7 +97,7 @@ public class BootTests : GameTest
         Assert.DoesNotContain("LoadingScreen", UITree.Dump());
     }
 
-    // J04: once the tutorial is done, a later launch enters the camp; a run left unfinished is resumed in its room
+    // once the tutorial is done, a later launch enters the camp; a run left unfinished is resumed in its room
     [Fact]
     public void LaterLaunchEntersTheCampOrResumesTheRun()
     {

@@ -11,7 +11,7 @@ public class CampScreens2Tests : GameTest
 
     static SaveManager Saves => Singleton<SaveManager>.Instance;
 
-    // J19: the guide offers SelectSprite on the camp's first entry; the starter sprite picked is owned, fights in slot 0
+    // the guide offers SelectSprite on the camp's first entry; the starter sprite picked is owned, fights in slot 0
     // and the pet follows the hero.
     [Fact]
     public void SelectStarterSpriteGrantsItAndSetsItFighting()
@@ -25,7 +25,7 @@ public class CampScreens2Tests : GameTest
         Assert.NotNull(GameUtils.Hero.SpriteTrans);
     }
 
-    // J21: owning a sprite completes "own 1 sprite"; on the strengthen screen's achievement tab its prize button
+    // owning a sprite completes "own 1 sprite"; on the strengthen screen's achievement tab its prize button
     // grants the reward once, and an achievement not reached shows none.
     [Fact]
     public void AchievementFromSpriteIsClaimedFromItsRow()
@@ -43,7 +43,7 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(3, AchievementSave.Loads().GetState(1));
     }
 
-    // J35: clearing chapter 1 (easy) unlocks its award on the strengthen screen's award tab; claimed once, it shows as
+    // clearing chapter 1 (easy) unlocks its award on the strengthen screen's award tab; claimed once, it shows as
     // claimed, with no button, when the tab opens again.
     [Fact]
     public void ChapterClearAwardIsClaimedOnce()
@@ -66,7 +66,7 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(coins + 500, GameUtils.GetCurrency(AssetType.COIN));
     }
 
-    // J42: stamina recovers offline and online (1 per 300 s) on the camp's label, and entering a chapter spends it.
+    // stamina recovers offline and online (1 per 300 s) on the camp's label, and entering a chapter spends it.
     [Fact]
     public void StaminaRecoversOverTimeAndIsSpent()
     {
@@ -82,7 +82,7 @@ public class CampScreens2Tests : GameTest
         Assert.False(Singleton<Vitality>.Instance.InLevelConsume(1));
     }
 
-    // J42: stamina held at the cap for a day, then spent, is not refilled on the next launch (recovery counts from
+    // stamina held at the cap for a day, then spent, is not refilled on the next launch (recovery counts from
     // the spending, not from the old save time).
     [Fact]
     public void StaminaSpentAfterIdlingAtTheCapIsNotRefilledOnRelaunch()
@@ -100,7 +100,7 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(70, VitalityData.Loads().vitality);
     }
 
-    // J17: feeding the shown sprite spends one food (item 70001) and adds 30 exp to its save.
+    // feeding the shown sprite spends one food (item 70001) and adds 30 exp to its save.
     [Fact]
     public void FeedingSpriteSpendsFoodAndAddsExp()
     {
@@ -116,7 +116,7 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(30, new SpriteData { SpriteNum = 1 }.Exp);
     }
 
-    // J18: on the sprite screen's adventure tab, a mission started with a sprite saves the time server's start time and
+    // on the sprite screen's adventure tab, a mission started with a sprite saves the time server's start time and
     // marks the sprite as away; speeding it up costs energy; once done on the time server its award is claimed, once;
     // with a second one claimed too, the missions left to start are each listed once.
     [Fact]
@@ -171,7 +171,7 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(listed.Length, listed.Distinct().Count());
     }
 
-    // J20: the talent button; a talent (坚韧, unlocked by 旋风斩 Lv1) upgraded with the last point; reset returns all points.
+    // the talent button; a talent (坚韧, unlocked by 旋风斩 Lv1) upgraded with the last point; reset returns all points.
     [Fact]
     public void TalentUpgradeSpendsPointAndResetReturnsAll()
     {
@@ -196,7 +196,7 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(0, Saves.GetTalentLevel("103"));
     }
 
-    // J20: the genre tab's "map" sets the genre's talents (map 1: 101 and 102 at level 1) from the total points.
+    // the genre tab's "map" sets the genre's talents (map 1: 101 and 102 at level 1) from the total points.
     [Fact]
     public void GenreMapSetsItsTalents()
     {
@@ -212,7 +212,7 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(Saves.GetTalentTotalPoint(1) - 2, Saves.GetTalentPoint(1));
     }
 
-    // J20: 旋风斩 (skill 10011, in slot 1 since its level 1) dragged from its talent onto skill slot 2 moves there.
+    // 旋风斩 (skill 10011, in slot 1 since its level 1) dragged from its talent onto skill slot 2 moves there.
     [Fact]
     public void ActiveSkillDroppedOnSlotIsInstalled()
     {
@@ -234,7 +234,7 @@ public class CampScreens2Tests : GameTest
         Click("PlayerUI/skinBtn");
     }
 
-    // J16: 烈焰之剑 (20101) bought for 300 diamonds, worn (+10 attack from SkinInfo level 1), then levelled up for 5.
+    // 烈焰之剑 (20101) bought for 300 diamonds, worn (+10 attack from SkinInfo level 1), then levelled up for 5.
     [Fact]
     public void SkinBoughtIsWornAndLevelledUp()
     {
@@ -263,7 +263,7 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(atk + 20, Atk);
     }
 
-    // J16: a skin of another weapon type (the dagger's 20301) is refused while the sword is held.
+    // a skin of another weapon type (the dagger's 20301) is refused while the sword is held.
     [Fact]
     public void SkinNeedsItsWeaponType()
     {
@@ -275,7 +275,7 @@ public class CampScreens2Tests : GameTest
         Assert.False(SkinSave.Loads().GetSkinHave(20301));
     }
 
-    // J16: a skin card (item 201011: skin 20101, 1 day) adds days to the rental; once its end date has passed the skin
+    // a skin card (item 201011: skin 20101, 1 day) adds days to the rental; once its end date has passed the skin
     // is no longer owned and the weapon's worn skin falls back to its default on the next launch.
     [Fact]
     public void RentalSkinExpiresAtItsEndDate()
@@ -292,7 +292,7 @@ public class CampScreens2Tests : GameTest
         Assert.False(SaveGame.Exists("Key_WpnSkin_1"));
     }
 
-    // J17: with 10 pieces (item 70706202) the unowned 火精灵 (2) is composed: its compose button twice, then confirm.
+    // with 10 pieces (item 70706202) the unowned 火精灵 (2) is composed: its compose button twice, then confirm.
     [Fact]
     public void SpriteComposedFromPieces()
     {
@@ -306,7 +306,7 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(0, GameUtils.ItemMgr.GetItemCount(70706202));
     }
 
-    // J17: an owned sprite with 10 pieces opens selected with its star-up ready; a tap on it goes up a stage for 10 pieces.
+    // an owned sprite with 10 pieces opens selected with its star-up ready; a tap on it goes up a stage for 10 pieces.
     [Fact]
     public void SpriteStageUpSpendsPieces()
     {
@@ -320,7 +320,7 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(2, GameUtils.ItemMgr.GetItemCount(70706201));
     }
 
-    // J17: the fight tab puts an owned sprite in the main slot; a second waits for the chapter that opens slot 2;
+    // the fight tab puts an owned sprite in the main slot; a second waits for the chapter that opens slot 2;
     // the main slot's click takes the sprite out again.
     [Fact]
     public void FightSlotsTakeSpritesAsUnlocked()
@@ -339,7 +339,7 @@ public class CampScreens2Tests : GameTest
         Assert.Equal(0, Saves.GetFightSpriteNum(0));
     }
 
-    // J42: the stamina "+" opens the shop's stamina tab (label 7); a potion (20001) bought with 10 diamonds adds 1.
+    // the stamina "+" opens the shop's stamina tab (label 7); a potion (20001) bought with 10 diamonds adds 1.
     [Fact]
     public void StaminaPotionBoughtInShop()
     {

@@ -1,4 +1,4 @@
-// Camp screens III (jobs J22-J34): sign-in, tasks, mail, ranking, settings and the activity screens.
+// Camp screens III: sign-in, tasks, mail, ranking, settings and the activity screens.
 using System;
 using System.Linq;
 using ActivitySpace;
@@ -47,7 +47,7 @@ public class CampScreens3Tests : GameTest
         BattleAttack.GetDamages(ref damage, ref crit, m.battleObj, null, skill, args, ref block, 0f);
     }
 
-    // J22: the day's cell of the sign-in grid is claimed by the time server's answer
+    // the day's cell of the sign-in grid is claimed by the time server's answer
     [Fact]
     public void SignInClaimsTodaysCell()
     {
@@ -64,7 +64,7 @@ public class CampScreens3Tests : GameTest
         }
     }
 
-    // J22: day 1 was claimed yesterday (device clock); the next cell pays only when the server's day is a new one
+    // day 1 was claimed yesterday (device clock); the next cell pays only when the server's day is a new one
     [Theory]
     [InlineData(0, true)]
     [InlineData(-1, false)]
@@ -84,7 +84,7 @@ public class CampScreens3Tests : GameTest
         }
     }
 
-    // J22: with no network time nothing is claimed and the failure is told
+    // with no network time nothing is claimed and the failure is told
     [Fact]
     public void SignInWithoutNetworkTimeClaimsNothing()
     {
@@ -96,7 +96,7 @@ public class CampScreens3Tests : GameTest
         Assert.StartsWith("网络连接失败!", Tip());
     }
 
-    // J22: the stamina bag pays at lunch (12:00-13:00) or in the evening (18:00-20:00) by the device clock, once a day
+    // the stamina bag pays at lunch (12:00-13:00) or in the evening (18:00-20:00) by the device clock, once a day
     [Fact]
     public void SignInStaminaBagOnlyInsideItsTimeWindow()
     {
@@ -132,7 +132,7 @@ public class CampScreens3Tests : GameTest
         return GameUtils.GetModule<TaskManager>();
     }
 
-    // J23: a kill task acquired and tracked on the board counts the kills of a chapter run
+    // a kill task acquired and tracked on the board counts the kills of a chapter run
     [Fact]
     public void TaskAcquiredAndTrackedCountsKillsInALevel()
     {
@@ -165,7 +165,7 @@ public class CampScreens3Tests : GameTest
         Assert.Equal($"{task.CsvData.Desc} {task.Count}/{task.MaxCount}", UITree.Find("BattleUI/task").text);
     }
 
-    // J23: a finished task's reward empties the slot into a countdown; the speed-up halves the interval; refresh draws anew
+    // a finished task's reward empties the slot into a countdown; the speed-up halves the interval; refresh draws anew
     [Fact]
     public void TaskRewardCountdownAccelerateAndRefresh()
     {
@@ -204,7 +204,7 @@ public class CampScreens3Tests : GameTest
         Assert.Equal(0, pool.AcceCount);
     }
 
-    // J24: the mail gift is rolled and saved; claiming grants it, saves the time and leaves a countdown
+    // the mail gift is rolled and saved; claiming grants it, saves the time and leaves a countdown
     [Fact]
     public void MailGiftClaimedThenCountdown()
     {
@@ -222,7 +222,7 @@ public class CampScreens3Tests : GameTest
         Assert.Equal(1, UITree.Find("MailUI").asCom.GetController("showCtrl").selectedIndex);
     }
 
-    // J24: doubling costs Mailconst (20) diamonds, short of them the shop opens (the rewarded ad: PlatformTests)
+    // doubling costs Mailconst (20) diamonds, short of them the shop opens (the rewarded ad: PlatformTests)
     [Theory]
     [InlineData(100, false, true)]
     [InlineData(5, false, false)]
@@ -252,7 +252,7 @@ public class CampScreens3Tests : GameTest
         EngineLoop.RunFor(2f);
     }
 
-    // J25: TowerUI fetches the rank server's top list on the day's first visit; its rank button shows it
+    // TowerUI fetches the rank server's top list on the day's first visit; its rank button shows it
     [Fact]
     public void RankingShowsTheRankServersTopList()
     {
@@ -271,7 +271,7 @@ public class CampScreens3Tests : GameTest
         }
     }
 
-    // J25: the floors of a tower run cleared one day upload their total time (the sum of the saved floors' times) to
+    // the floors of a tower run cleared one day upload their total time (the sum of the saved floors' times) to
     // the rank server, which keeps it: the next day's launch shows it on the ranking
     [Fact]
     public void TowerRunShowsOnTheNextDaysRankingWithItsTotalTime()
@@ -308,7 +308,7 @@ public class CampScreens3Tests : GameTest
         }
     }
 
-    // J25 and J26: a tower floor clear uploads the rank; a rename uploads the new name, a banned word is refused
+    // a tower floor clear uploads the rank; a rename uploads the new name, a banned word is refused
     [Theory]
     [InlineData("Brave", "Brave")]
     [InlineData("superadmin", null)]
@@ -340,7 +340,7 @@ public class CampScreens3Tests : GameTest
         }
     }
 
-    // J26: the music toggle (a check button) mutes and is saved, so the next launch plays no music; the joystick mode
+    // the music toggle (a check button) mutes and is saved, so the next launch plays no music; the joystick mode
     // follows the panel's page
     [Fact]
     public void SettingMusicAndJoystick()
@@ -357,7 +357,7 @@ public class CampScreens3Tests : GameTest
         Assert.False(GameManager.Instance.audioInstance.isPlaying);
     }
 
-    // J26: a redeem code is refused by the native side; the feedback box shows the device id
+    // a redeem code is refused by the native side; the feedback box shows the device id
     [Fact]
     public void SettingRedeemCodeRefusedAndFeedbackBox()
     {
@@ -372,7 +372,7 @@ public class CampScreens3Tests : GameTest
         Assert.False(Shown("SettingUI"));
     }
 
-    // J26: in a chapter, back-to-camp (confirmed) leaves the run for the camp; continue closes and resumes
+    // in a chapter, back-to-camp (confirmed) leaves the run for the camp; continue closes and resumes
     [Theory]
     [InlineData("returnBtn")]
     [InlineData("continueBtn")]
@@ -399,7 +399,7 @@ public class CampScreens3Tests : GameTest
         Assert.False(Shown("SettingUI"));
     }
 
-    // J27 (J33): permanent activities at once; the timed one and the login count only after network time
+    // permanent activities at once; the timed one and the login count only after network time
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -424,7 +424,7 @@ public class CampScreens3Tests : GameTest
         finally { servers?.Dispose(); }
     }
 
-    // J28: the first-charge button pays through the native side: paid gives the pack, the pig sprite and the charge count
+    // the first-charge button pays through the native side: paid gives the pack, the pig sprite and the charge count
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -442,7 +442,7 @@ public class CampScreens3Tests : GameTest
         Assert.Equal(paid ? "首冲完成" : "支付失败！！！", Tip());
     }
 
-    // J29: a growth-fund tier counts and pays only when paid
+    // a growth-fund tier counts and pays only when paid
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
@@ -459,7 +459,7 @@ public class CampScreens3Tests : GameTest
         Assert.Equal(paid ? diamonds + 60 : diamonds, Diamonds());
     }
 
-    // J30: a lucky bag costs its diamonds and pays its goods; short of diamonds it offers the shop
+    // a lucky bag costs its diamonds and pays its goods; short of diamonds it offers the shop
     [Theory]
     [InlineData(100)]
     [InlineData(10)]
@@ -478,7 +478,7 @@ public class CampScreens3Tests : GameTest
         if (!bought) Assert.True(Shown("ConfirmBox"));
     }
 
-    // J31: a reached total-charge tier is claimed once; a tier not reached tells so
+    // a reached total-charge tier is claimed once; a tier not reached tells so
     [Fact]
     public void TotalChargeTierClaimedOnce()
     {
@@ -495,7 +495,7 @@ public class CampScreens3Tests : GameTest
         Assert.Equal("累冲尚未达标，少侠还需努力哦", Tip());
     }
 
-    // J32: the event pop-up's go button points the hero's path at the boat (the dummy's drops: MonstersTests)
+    // the event pop-up's go button points the hero's path at the boat (the dummy's drops: MonstersTests)
     [Fact]
     public void DragonBoatGoPointsAtTheBoat()
     {
@@ -511,7 +511,7 @@ public class CampScreens3Tests : GameTest
         }
     }
 
-    // J33: a login on a new server day counts; day 2 and day 7 pay their packs, day 7 ends the activity
+    // a login on a new server day counts; day 2 and day 7 pay their packs, day 7 ends the activity
     [Theory]
     [InlineData(1, 50, false)]
     [InlineData(6, 100, true)]
@@ -546,7 +546,7 @@ public class CampScreens3Tests : GameTest
         Assert.Equal(attr.m_MaxLv, attr.m_Level);
     }
 
-    // J34: a grade pack is claimed once the hero reaches its level; below it there is no button
+    // a grade pack is claimed once the hero reaches its level; below it there is no button
     [Theory]
     [InlineData(1)]
     [InlineData(5)]

@@ -1,4 +1,4 @@
-// Camp screens (J08-J15): the HUD, the shop, character and bag, the strengthen hub, smithy, compound, wash, gamble.
+// Camp screens: the HUD, the shop, character and bag, the strengthen hub, smithy, compound, wash, gamble.
 using BayatGames.SaveGamePro;
 using FairyGUI;
 using UnityEngine;
@@ -14,7 +14,6 @@ public class CampScreensTests : GameTest
 
     static string Text(string path) { return UITree.Find(path).text; }
 
-    // J08
     [Fact]
     public void HudCoinPlusTradesEnergyForCoinAndTopMenuOpensShop()
     {
@@ -31,7 +30,7 @@ public class CampScreensTests : GameTest
         Assert.True(Shown("ShopUI"));
     }
 
-    // J08: with under 20 energy the coin "+" opens the energy tab and changes nothing.
+    // with under 20 energy the coin "+" opens the energy tab and changes nothing.
     [Fact]
     public void HudCoinPlusWithoutEnergyOpensEnergyShop()
     {
@@ -46,7 +45,7 @@ public class CampScreensTests : GameTest
         Assert.Contains("ui://ShopUI/5_", UITree.Find("ShopUI/labelList").asList.GetChildAt(UITree.Find("ShopUI/labelList").asList.selectedIndex).asCom.GetChild("NoSelect").icon);
     }
 
-    // J09: shop tab "items" (label 4), first item bought with diamonds through the buy panel.
+    // shop tab "items" (label 4), first item bought with diamonds through the buy panel.
     [Fact]
     public void ShopBuysItemWithDiamond()
     {
@@ -63,7 +62,7 @@ public class CampScreensTests : GameTest
         Assert.Equal((diamond - 100).ToString(), Text("ShopUI/diamond"));
     }
 
-    // J09: a skin box grants every skin it holds (tab "boxes", label 8; 80102 holds 20102 and 20301).
+    // a skin box grants every skin it holds (tab "boxes", label 8; 80102 holds 20102 and 20301).
     [Fact]
     public void ShopSkinBoxGrantsAllItsSkins()
     {
@@ -79,7 +78,7 @@ public class CampScreensTests : GameTest
         Assert.Equal(diamond - 500, GameUtils.GetCurrency(AssetType.DIAMOND));
     }
 
-    // J09: short of diamonds: a confirm, then the diamond tab; nothing is spent.
+    // short of diamonds: a confirm, then the diamond tab; nothing is spent.
     [Fact]
     public void ShopShortOfDiamondsOffersDiamondTab()
     {
@@ -96,7 +95,7 @@ public class CampScreensTests : GameTest
         Assert.Equal("ui://ShopUI/6_d", labels.GetChildAt(labels.selectedIndex).asCom.GetChild("NoSelect").icon);
     }
 
-    // J09: a unique bundle is sold once, then leaves the list.
+    // a unique bundle is sold once, then leaves the list.
     [Fact]
     public void ShopUniqueBundleSellsOnce()
     {
@@ -112,7 +111,7 @@ public class CampScreensTests : GameTest
         Assert.Equal(0, UITree.Find("ShopUI/itemList").asList.numItems);
     }
 
-    // J11: the bottom menu's strengthen button opens the hub; each target row shows the player against the stage's goal.
+    // the bottom menu's strengthen button opens the hub; each target row shows the player against the stage's goal.
     [Fact]
     public void StrengthenHubRatesThePlayer()
     {
@@ -125,7 +124,7 @@ public class CampScreensTests : GameTest
         Assert.True(Shown("SpriteUI"));
     }
 
-    // J12: the smithy (blacksmith NPC: "WeaponUI/0") forges the sword to level 2 with its materials.
+    // the smithy (blacksmith NPC: "WeaponUI/0") forges the sword to level 2 with its materials.
     [Fact]
     public void SmithyForgesWeapon()
     {
@@ -142,7 +141,7 @@ public class CampScreensTests : GameTest
         Assert.Contains("LV.2", Text("WeaponUI/smithyPanel/desc"));
     }
 
-    // J12: short of the level-2 materials, the smithy's diamond upgrade forges the sword for the level-2 price
+    // short of the level-2 materials, the smithy's diamond upgrade forges the sword for the level-2 price
     // (50 diamonds) and leaves the materials owned.
     [Fact]
     public void SmithyDiamondUpgradeSpendsOnlyDiamonds()
@@ -159,7 +158,7 @@ public class CampScreensTests : GameTest
         Assert.Equal(diamond - 50, GameUtils.GetCurrency(AssetType.DIAMOND));
     }
 
-    // J13: the smithy's compound tab; compound with diamonds always succeeds: 3 of 10006 become one 10007.
+    // the smithy's compound tab; compound with diamonds always succeeds: 3 of 10006 become one 10007.
     [Fact]
     public void CompoundWithDiamondsCrafts()
     {
@@ -177,7 +176,7 @@ public class CampScreensTests : GameTest
         Assert.Equal(made + 1, GameUtils.ItemMgr.GetItemCount(10007));
     }
 
-    // J15: the first gamble slot's roll (blacksmith NPC: "EquipGambleUI/0") puts an armor in the bag.
+    // the first gamble slot's roll (blacksmith NPC: "EquipGambleUI/0") puts an armor in the bag.
     [Fact]
     public void GambleRollObtainsArmor()
     {
@@ -191,7 +190,7 @@ public class CampScreensTests : GameTest
         Assert.Equal(armors + 1, Singleton<BagMgr>.Instance.GetBagArmorCount());
     }
 
-    // J08: the settings button and the name open the settings; the first-charge button its activity; the head the character.
+    // the settings button and the name open the settings; the first-charge button its activity; the head the character.
     [Fact]
     public void HudOpensSettingsFirstChargeAndCharacter()
     {
@@ -220,7 +219,7 @@ public class CampScreensTests : GameTest
         return armor;
     }
 
-    // J10: the bag button, an armor's slot, "equip": it leaves the bag for body slot 1 (saved) and adds its HP;
+    // the bag button, an armor's slot, "equip": it leaves the bag for body slot 1 (saved) and adds its HP;
     // the body slot's "unequip" puts it back.
     [Fact]
     public void BagEquipsArmorAndBodySlotUnequipsIt()
@@ -244,7 +243,7 @@ public class CampScreensTests : GameTest
         Assert.Equal(1, Singleton<BagMgr>.Instance.GetBagArmorCount());
     }
 
-    // J10: with a full bag the body slot's "unequip" is refused.
+    // with a full bag the body slot's "unequip" is refused.
     [Fact]
     public void UnequipWithFullBagIsRefused()
     {
@@ -258,7 +257,7 @@ public class CampScreensTests : GameTest
         Assert.Contains("背包已满", UITree.Dump());
     }
 
-    // J10: batch resolve: a locked armor cannot be picked; the picked one is resolved into its dust (item 10005).
+    // batch resolve: a locked armor cannot be picked; the picked one is resolved into its dust (item 10005).
     [Fact]
     public void BatchResolveSkipsLockedArmorAndPaysDust()
     {
@@ -277,7 +276,7 @@ public class CampScreensTests : GameTest
         Assert.Equal("1/30", Text("PlayerUI/bagPanel/slotNum"));
     }
 
-    // J10: a locked bag slot is bought with diamonds (slot 31: 10); the materials tab shows an item's info.
+    // a locked bag slot is bought with diamonds (slot 31: 10); the materials tab shows an item's info.
     [Fact]
     public void BagSlotUnlockCostsDiamondsAndMaterialShowsInfo()
     {
@@ -296,7 +295,7 @@ public class CampScreensTests : GameTest
         Assert.Contains(CSV.Items.getline(10006).name, UITree.Dump());
     }
 
-    // J14: the smithy's rebuild tab: an armor, its second attribute, "rebuild" (dust spent), "keep": the new value is saved.
+    // the smithy's rebuild tab: an armor, its second attribute, "rebuild" (dust spent), "keep": the new value is saved.
     [Fact]
     public void WashRerollsAttributeAndKeepSavesIt()
     {
@@ -317,7 +316,7 @@ public class CampScreensTests : GameTest
         Assert.Equal(armor.Attrs[1].value, saved.Attrs[1].value);
     }
 
-    // J14: short of dust nothing is spent and the confirm leads to the gamble screen.
+    // short of dust nothing is spent and the confirm leads to the gamble screen.
     [Fact]
     public void WashShortOfDustOffersGamble()
     {

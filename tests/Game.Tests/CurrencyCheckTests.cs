@@ -1,4 +1,4 @@
-// J58: the currency ledger (CurrencyVerify), started by ItemManager and fed by every bag change of diamonds and
+// The currency ledger (CurrencyVerify), started by ItemManager and fed by every bag change of diamonds and
 // energy; 600 s into a launch, a balance above the logged income - spending + 2000 stops the game.
 using System.Collections.Generic;
 using BayatGames.SaveGamePro;

@@ -1,4 +1,4 @@
-// The hero fights (J45, J46, J51): his FSMs from the templates, driven by the joystick and the attack and skill buttons.
+// The hero fights: his FSMs from the templates, driven by the joystick and the attack and skill buttons.
 using System.Linq;
 using FairyGUI;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Monsters (J44-J50, J32): their AI (template MonsterAI^main) runs up to the hero and hurts him; at 0 HP DeadUI opens
+// Monsters: their AI (template MonsterAI^main) runs up to the hero and hurts him; at 0 HP DeadUI opens
 // with its revives and the way back to the camp; killed monsters drop items that the hero picks up by walking over
 // them, and an activity drop stops at its level cap; a monster's high defence never makes the hero's damage negative;
 // the camp's dummy counts the dragon-boat drops.

@@ -1,4 +1,4 @@
-// J53-J61: saves across a restart, the Android native side (pay, ads, quit, redeem, repair), network time and
+// Saves across a restart, the Android native side (pay, ads, quit, redeem, repair), network time and
 // rank server, the device binding, log collection.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Rooms (J44, J39, J41, J51): the rooms' FSMs from their templates (tutorial waves, the boss intro), a cleared room's
+// Rooms: the rooms' FSMs from their templates (tutorial waves, the boss intro), a cleared room's
 // doors and chest, the boss room's way back to the camp, a tower floor's clear, the tutorial's locked chest; all played
 // with the joystick and the attack button.
 using System.Collections.Generic;
@@ -43,7 +43,7 @@ public class RoomsTests : GameTest
         EngineLoop.RunFor(1f);
     }
 
-    // J44: each tutorial room's FSM shuts its doors and spawns its MapConfig waves, the next on "WaveClear"; the last
+    // each tutorial room's FSM shuts its doors and spawns its MapConfig waves, the next on "WaveClear"; the last
     // wave killed, the right door opens and leads on (Guide1, Guide2, the camp)
     [Fact]
     public void TutorialRoomsRunTheirWavesAndThenOpenTheirExit()
@@ -68,7 +68,7 @@ public class RoomsTests : GameTest
         Assert.Equal("Camp", GameUtils.Scene.MapName);
     }
 
-    // J39: the tutorial's locked chest (a MapConfig scene item) opens to the hero's attack through LockUI: a press over
+    // the tutorial's locked chest (a MapConfig scene item) opens to the hero's attack through LockUI: a press over
     // each closed slot opens it and its FSM marks the item used; a press beside them leaves it locked
     [Theory]
     [InlineData(0f, true)]
@@ -90,7 +90,7 @@ public class RoomsTests : GameTest
         Assert.DoesNotContain("LockUI", UITree.Dump());
     }
 
-    // J51 + J39: the last monster killed, the room's doors open and its chest shows (its quality rolled: here the small
+    // the last monster killed, the room's doors open and its chest shows (its quality rolled: here the small
     // one); the hero's attack opens it (exp, saved looted); back in the room it stands open
     [Fact]
     public void ClearedRoomOpensItsDoorsAndItsChestOpensToAnAttack()
@@ -119,7 +119,7 @@ public class RoomsTests : GameTest
         Assert.True(GameObject.Find("mapbaoxiangxiao(Clone)").GetComponent<MapChest>().isOpen);
     }
 
-    // J51: room by room to the boss (its intro shows its name); the boss killed, the chapter's clear is saved (the next
+    // room by room to the boss (its intro shows its name); the boss killed, the chapter's clear is saved (the next
     // difficulty and the level unlock), its chest opened shows the end door, which asks "是否返回彩虹村？" and leads to the camp
     [Fact]
     public void BossClearLeadsThroughTheEndDoorBackToTheCamp()
@@ -157,7 +157,7 @@ public class RoomsTests : GameTest
         Assert.False(GameUtils.InBattle);
     }
 
-    // J41: with the tower open (the unlock its guide step or purchase sets), its first floor's monsters killed show
+    // with the tower open (the unlock its guide step or purchase sets), its first floor's monsters killed show
     // TowerLayerAward with the floor, the floor is saved cleared, and its next button goes up a floor
     [Fact]
     public void TowerFloorClearedShowsItsAward()
@@ -174,7 +174,7 @@ public class RoomsTests : GameTest
         Assert.Equal("目前层数:2层", UITree.Find("NormalLayer/TowerPanel/layer").text);
     }
 
-    // J41: floor 2's cleared record from an earlier climb (its time 30 s) stays saved when floor 1 is cleared
+    // floor 2's cleared record from an earlier climb (its time 30 s) stays saved when floor 1 is cleared
     [Fact]
     public void TowerFloorClearKeepsTheNextFloorsClearedRecord()
     {

@@ -1,4 +1,4 @@
-// Scene switching (J05, J06): from the camp through the chapter door into a chapter, room to room through the map doors.
+// Scene switching: from the camp through the chapter door into a chapter, room to room through the map doors.
 using System.Linq;
 using BayatGames.SaveGamePro;
 using FairyGUI;
@@ -21,7 +21,6 @@ public class SceneSwitchTests : GameTest
         EngineLoop.RunFor(5f);
     }
 
-    // J05
     [Fact]
     public void ChapterDoorEntersTheChapterAtItsEntryRoom()
     {
@@ -37,7 +36,7 @@ public class SceneSwitchTests : GameTest
         Assert.DoesNotContain("LoadingScreen", UITree.Dump());
     }
 
-    // J05: too little stamina keeps the player in the camp and offers the shop
+    // too little stamina keeps the player in the camp and offers the shop
     [Fact]
     public void TooLittleStaminaStaysInTheCamp()
     {
@@ -54,7 +53,6 @@ public class SceneSwitchTests : GameTest
         Assert.Contains("精力不足，是否前往商城购买", UITree.Dump());
     }
 
-    // J06
     [Fact]
     public void ClearedRoomsDoorLeadsToTheNeighbourRoom()
     {
@@ -79,7 +77,7 @@ public class SceneSwitchTests : GameTest
         Assert.Equal(CSV.Maps.getline(next.MapId).prefab, SceneManager.LoadHistory.Last());
     }
 
-    // J06: the end door of a cleared chapter shows when its chest opens and leads back to the camp
+    // the end door of a cleared chapter shows when its chest opens and leads back to the camp
     [Fact]
     public void EndDoorLeadsBackToTheCampAndEndsTheRun()
     {

@@ -7,7 +7,7 @@ public class ScreenBindingTests : GameTest
 {
     static string Text(string path) { return UITree.Find(path).text; }
 
-    // J35: a difficulty not yet unlocked hides ChapterUI's enter button: nothing is spent, no chapter is entered.
+    // a difficulty not yet unlocked hides ChapterUI's enter button: nothing is spent, no chapter is entered.
     [Fact]
     public void LockedDifficultyCannotBeEntered()
     {
@@ -21,7 +21,7 @@ public class ScreenBindingTests : GameTest
         Assert.False(GameUtils.InBattle);
     }
 
-    // J13: the smithy's compound tab; with energy the craft succeeds at the material's rate (60%), spending the
+    // the smithy's compound tab; with energy the craft succeeds at the material's rate (60%), spending the
     // energy and three of the materials either way.
     [Fact]
     public void CompoundWithEnergyRollsItsRate()
@@ -42,7 +42,7 @@ public class ScreenBindingTests : GameTest
         Assert.Equal(made + (failed ? 0 : 1), GameUtils.ItemMgr.GetItemCount(10007));
     }
 
-    // J09: once a unique bundle is sold from the "all" list, an item of the shorter list opens its buy panel.
+    // once a unique bundle is sold from the "all" list, an item of the shorter list opens its buy panel.
     [Fact]
     public void ShopItemAfterUniqueSaleOpensBuyPanel()
     {
@@ -58,7 +58,7 @@ public class ScreenBindingTests : GameTest
         Assert.Equal("100", Text("ShopUI/itemList/0/price"));
     }
 
-    // J40: in the camp the minimap is hidden (the map-switch hides it), so it opens no map.
+    // in the camp the minimap is hidden (the map-switch hides it), so it opens no map.
     [Fact]
     public void MinimapIsHiddenInTheCamp()
     {

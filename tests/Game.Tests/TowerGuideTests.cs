@@ -1,4 +1,4 @@
-// J41 the tower (door, TowerUI, floors, results, daily reset) and J07 the guide (steps from GuideInfo, GuideUI, unlocks).
+// The tower (door, TowerUI, floors, results, daily reset) and the guide (steps from GuideInfo, GuideUI, unlocks).
 using System;
 using System.Linq;
 using FairyGUI;
@@ -104,7 +104,7 @@ public class TowerGuideTests : GameTest
         Assert.Equal(attemptsAfter, save.buynum);
     }
 
-    // J07: a guide FSM's MonitorUIUpAction hears UIBase's "UiUp" and sends its entry's event when the smithy opens
+    // a guide FSM's MonitorUIUpAction hears UIBase's "UiUp" and sends its entry's event when the smithy opens
     [Fact]
     public void GuideFsmHearsTheSmithyOpening()
     {

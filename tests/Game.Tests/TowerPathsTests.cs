@@ -1,4 +1,4 @@
-// J41 the tower's other paths (the pass offers, buying attempts, Repeat, Return, defeat) and J07 weak guide 101,
+// The tower's other paths (the pass offers, buying attempts, Repeat, Return, defeat) and weak guide 101,
 // from the camp the start program reaches.
 using System.Diagnostics;
 using System.Linq;
@@ -156,7 +156,7 @@ public class TowerPathsTests : GameTest
         Assert.True(GameUtils.Hero.gameObject.activeSelf);
     }
 
-    // J40: floor 100 (a saved progress of 100 floors; TowerUI selects the top one) spawns two bosses: BossUI shows one,
+    // floor 100 (a saved progress of 100 floors; TowerUI selects the top one) spawns two bosses: BossUI shows one,
     // BossTwo the other; a boss's death closes only the panel that shows it (each listens for "EnemKilled" by id)
     [Fact]
     public void TopFloorShowsTwoBossesInBossUIAndBossTwo()
@@ -184,7 +184,7 @@ public class TowerPathsTests : GameTest
         Assert.False(Singleton<TowerSys>.Instance.m_curRoom.IsSuccess);
     }
 
-    // J07: weak guide 101 ends when the player opens the shop, and is not started again on later launches
+    // weak guide 101 ends when the player opens the shop, and is not started again on later launches
     [Fact]
     public void OpeningTheShopEndsWeakGuide101()
     {

@@ -1,4 +1,4 @@
-// Traps and bonus rooms (J37, J49, J52): the scene items that MapConfig places in the chapter rooms and the bonus rooms'
+// Traps and bonus rooms: the scene items that MapConfig places in the chapter rooms and the bonus rooms'
 // FSMs (templates map_bonus_<n>^main), reached as play reaches them: the chapter's rooms door by door, the hero walked
 // with the joystick, his attack button, the NPCs' buttons and the rooms' screens.
 using System.Linq;
@@ -33,7 +33,7 @@ public class TrapsBonusTests : GameTest
         EngineLoop.RunFor(2f);
     }
 
-    // J49: the stab trap of map_1001 warns when the hero steps on it and hurts him (AttackTrap -> his "beaten" FSM)
+    // the stab trap of map_1001 warns when the hero steps on it and hurts him (AttackTrap -> his "beaten" FSM)
     [Fact]
     public void StabTrapHurtsTheHeroOnIt()
     {
@@ -49,7 +49,7 @@ public class TrapsBonusTests : GameTest
         Assert.Equal(trap.transform.position, hit.attackerPoint);
     }
 
-    // J49: the barrel of map_1002 breaks to the hero's attack, and stays broken (the room's saved scene items)
+    // the barrel of map_1002 breaks to the hero's attack, and stays broken (the room's saved scene items)
     [Fact]
     public void AttackBreaksTheBarrelForGood()
     {
@@ -66,7 +66,7 @@ public class TrapsBonusTests : GameTest
         Assert.Null(GameObject.Find("BarrelBreakable(Clone)"));
     }
 
-    // J37, J52: the statue room's statue blesses the hero with its buffs; the room saves its success
+    // the statue room's statue blesses the hero with its buffs; the room saves its success
     [Fact]
     public void StatueBlessingGivesItsBuffsAndEndsTheRoom()
     {
@@ -98,7 +98,7 @@ public class TrapsBonusTests : GameTest
         Assert.Equal(new[] { "1001", "1003" }, GameUtils.HeroObj.GetComponent<BattleBuff>().buffs.Select(b => b.data.id));
     }
 
-    // J52: the slime starts the collect room's waves (DefendUI counts them down); killing them all ends it with a chest
+    // the slime starts the collect room's waves (DefendUI counts them down); killing them all ends it with a chest
     [Fact]
     public void SlimeRoomEndsWithAChestOnceItsWavesAreKilled()
     {
@@ -116,7 +116,7 @@ public class TrapsBonusTests : GameTest
         Assert.NotNull(GameObject.Find("wishchest1(Clone)"));
     }
 
-    // J52: the crossbow cart carries the hero; its bolts kill the wave, the room ends with a chest, and leaving the cart
+    // the crossbow cart carries the hero; its bolts kill the wave, the room ends with a chest, and leaving the cart
     // frees the hero
     [Fact]
     public void CrossbowShootsTheWaveDown()
@@ -137,7 +137,7 @@ public class TrapsBonusTests : GameTest
         Assert.True(GameUtils.Hero.transform.position.x > at.x + 2f);
     }
 
-    // J52: the defend room sends its waves one after the other on entry and ends with a chest once they are killed; the
+    // the defend room sends its waves one after the other on entry and ends with a chest once they are killed; the
     // chest is saved, and so is its looting: the next visit rebuilds it open
     [Fact]
     public void BonusRoomRebuildsItsLootedChest()

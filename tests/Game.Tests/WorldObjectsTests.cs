@@ -1,4 +1,4 @@
-// World objects and small screens (J36-J40, J52): the scene objects as the camp and the chapter rooms hold them,
+// World objects and small screens: the scene objects as the camp and the chapter rooms hold them,
 // reached by walking into them (GameHost.Touch), their NPC buttons and their screens' clicks.
 using System;
 using System.Collections.Generic;
@@ -107,7 +107,7 @@ public class WorldObjectsTests : GameTest
         chest.gameObject.SendMessage("OnTriggerEnter2D", go.AddComponent<BoxCollider2D>());
     }
 
-    // J36: at the well the wish button spends a wish coin; the well counts it and drops the WishingWellAward chest
+    // at the well the wish button spends a wish coin; the well counts it and drops the WishingWellAward chest
     [Fact]
     public void WishSpendsACoinAndDropsTheAwardChest()
     {
@@ -136,7 +136,7 @@ public class WorldObjectsTests : GameTest
         Assert.Empty(exceptions);                                   // the flying coin is art, not a drop without data
     }
 
-    // J36: a new server day gives a wish coin and empties the well only when it was full; the same day gives nothing
+    // a new server day gives a wish coin and empties the well only when it was full; the same day gives nothing
     [Theory]
     [InlineData(-1, 5, 0, 2)]
     [InlineData(-1, 3, 3, 2)]
@@ -171,7 +171,7 @@ public class WorldObjectsTests : GameTest
         Assert.Equal(1, Items.GetItemCount(10004));
     }
 
-    // J38: the camp merchant's button opens MerchantUI; a slot's info button shows ItemInfoPanel, its buy button pays its
+    // the camp merchant's button opens MerchantUI; a slot's info button shows ItemInfoPanel, its buy button pays its
     // price and gives its goods (through RewardPanel) once; a refresh rolls new goods for RefreshCost diamonds
     [Fact]
     public void CampMerchantSellsItsGoodsAndRefreshes()
@@ -206,7 +206,7 @@ public class WorldObjectsTests : GameTest
         Assert.DoesNotContain("{stockOut=1}", UITree.Dump());
     }
 
-    // J38: a bargain lowers one slot's discount and price for BargainCost diamonds; without the diamonds a ConfirmBox
+    // a bargain lowers one slot's discount and price for BargainCost diamonds; without the diamonds a ConfirmBox
     // offers the shop and nothing is spent
     [Theory]
     [InlineData(150, true)]
@@ -231,7 +231,7 @@ public class WorldObjectsTests : GameTest
         }
     }
 
-    // J38: in the merchant room a goods slot, walked up to, is bought with the battle screen's buy button
+    // in the merchant room a goods slot, walked up to, is bought with the battle screen's buy button
     [Fact]
     public void FieldMerchantSellsAGoodsSlot()
     {
@@ -250,7 +250,7 @@ public class WorldObjectsTests : GameTest
         Assert.True(saved.items[0].isBuyWin);
     }
 
-    // J40: while its activity runs, the camp's money tree takes a daily water (growth and diamonds back after the
+    // while its activity runs, the camp's money tree takes a daily water (growth and diamonds back after the
     // effect) and, after a ConfirmBox, fertilizer bought with diamonds; grown (a later launch), it is picked once
     [Fact]
     public void MoneyTreeGrowsFromWaterAndFertilizer()
@@ -303,7 +303,7 @@ public class WorldObjectsTests : GameTest
         Assert.Equal(diamonds + 10, GameUtils.GetCurrency(AssetType.DIAMOND));
     }
 
-    // J38: without the price a field goods slot is not sold: coin goods show a tip, diamond goods a ConfirmBox that
+    // without the price a field goods slot is not sold: coin goods show a tip, diamond goods a ConfirmBox that
     // leads to the shop
     [Theory]
     [InlineData("1|1", AssetType.COIN, "没有足够的小钱钱")]
@@ -326,7 +326,7 @@ public class WorldObjectsTests : GameTest
         }
     }
 
-    // J40: the minimap, shown once the room is cleared, opens MapUI, the run's map with the current room marked
+    // the minimap, shown once the room is cleared, opens MapUI, the run's map with the current room marked
     [Fact]
     public void MinimapOpensTheRunsMap()
     {
@@ -338,7 +338,7 @@ public class WorldObjectsTests : GameTest
         Assert.Contains("icon=ui://MapUI/Cur", UITree.Dump());
     }
 
-    // J40: the boss's tag opens BossUI with its name and health bar; the boss's death closes it
+    // the boss's tag opens BossUI with its name and health bar; the boss's death closes it
     [Fact]
     public void BossRoomShowsBossUIUntilTheBossDies()
     {
