@@ -84,7 +84,7 @@ public class MonstersTests : GameTest
     /// <summary>Two coin heaps picked up one after the other within the name plate's show transition each pay the amount
     /// shown for them (the second play completes the first with its callback, which pays the first heap's amount).</summary>
     [Fact]
-    public void TwoCoinHeapsPickedUpAtOnceBothPay()
+    public void TwoCoinHeapsPickedUpTogetherEachPayTheirOwn()
     {
         Camp();
         UnityEngine.Random.InitState(2); // the heaps roll different amounts (13, then 9)
