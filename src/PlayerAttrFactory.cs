@@ -246,7 +246,7 @@ public class PlayerAttrFactory : AttrFactory
     }
 
     //获得影射
-    private Attr GetTypeAttr(int type, int id)
+    private Attr GetTypeAttr(int type, ref int id)
     {
         switch (type)
         {
@@ -254,7 +254,8 @@ public class PlayerAttrFactory : AttrFactory
                 return m_Attr.m_BaseAttr;
             case (char)BagCode.WpnBase:
                 return m_WpnAttr.m_BaseAttr;
-            // Ids up to 30 address the talent table; larger ids address the weapon's extra table.
+            // Ids up to 30 address the talent table; larger ids address the weapon's extra table,
+            // and the caller's id is reduced to its index there.
             case (char)BagCode.WpnAdd:
                 if (id <= 30)
                 {
@@ -299,8 +300,7 @@ public class PlayerAttrFactory : AttrFactory
     {
         int type, id;
         AnalysisBag(key, out type, out id);
-        Attr attr = GetTypeAttr(type, id);
-        if (type == (char)BagCode.WpnAdd && id > 30) id %= 30;
+        Attr attr = GetTypeAttr(type, ref id);
         debug.log(isdebug, "添加AddAttr", attr.GetName(MathTool.toEnum<AttrType>(id)), key, v, isRatio);
 
         // A ratio bonus multiplies the target by (1 + v), so v = 0.2 turns 50 into 60.
@@ -313,7 +313,7 @@ public class PlayerAttrFactory : AttrFactory
             {
                 // A tower ratio is converted to a flat amount using the player's base value. For
                 // example, v = 0.1 on a base of 200 adds 20.
-                float T = GetTypeAttr((int)BagCode.PlayerBase, id)[id];
+                float T = GetTypeAttr((int)BagCode.PlayerBase, ref id)[id];
                 m_Attr.m_TowerAddAttr[id] += v * T;
             }
             else
@@ -323,7 +323,7 @@ public class PlayerAttrFactory : AttrFactory
         }
         else if (GameUtils.InTower && Singleton<TowerSys>.Instance.m_bufID != 0)
         {
-            float T = GetTypeAttr((int)BagCode.PlayerBase, id)[id];
+            float T = GetTypeAttr((int)BagCode.PlayerBase, ref id)[id];
             m_Attr.m_TowerAddAttr[id] += v;
         }
         else
@@ -340,8 +340,7 @@ public class PlayerAttrFactory : AttrFactory
         debug.log(isdebug, "设置天赋 SetAttr", key, v);
         int type, id;
         AnalysisBag(key, out type, out id);
-        Attr attr = GetTypeAttr(type, id);
-        if (type == (char)BagCode.WpnAdd && id > 30) id %= 30;
+        Attr attr = GetTypeAttr(type, ref id);
         attr[id] = v;
         LevelCount(type, id);
     }
@@ -678,8 +677,7 @@ public class PlayerAttrFactory : AttrFactory
     {
         int type1, id;
         AnalysisBag(type, out type1, out id);
-        Attr attr = GetTypeAttr(type1, id);
-        if (type1 == (char)BagCode.WpnAdd && id > 30) id %= 30;
+        Attr attr = GetTypeAttr(type1, ref id);
         return attr[id];
     }
 
