@@ -94,18 +94,13 @@ namespace Perk {
         public void LoseSkill(int skillId) {
             AcquireSkillId.Remove(skillId);
             var lie = InstallSkillAll.GetEnumerator();
-            bool ishave = false;
             while (lie.MoveNext()) {
                 int[] skillids = lie.Current.Value;
                 for (int j = 0; j < skillids.Length; j++) {
                     if (skillids[j] == skillId) {
                         skillids[j] = 0;
-                        ishave = true;
                         break;
                     }
-                }
-                if (ishave) {
-                    ishave = false;
                 }
             }
             PerkManager.isSave = true;
