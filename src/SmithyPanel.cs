@@ -75,7 +75,7 @@ public class SmithyPanel : UISubPanel
     void OnUplevel()
     {
         GameUtils.ShowConfirmBox(
-            $"是否消耗{GenericDataHolder.WpnDic[m_curWpn.Type][m_curWpn.Level].Diamond}{IconManager.GetCurrencyRichTextUrl(AssetType.DIAMOND)}将{m_curWpn.CsvData.Name}强化为更高级别", Uplevel, "强化", "再想想");
+            $"是否消耗{NextLevelRow.Diamond}{IconManager.GetCurrencyRichTextUrl(AssetType.DIAMOND)}将{m_curWpn.CsvData.Name}强化为更高级别", Uplevel, "强化", "再想想");
     }
     private void Uplevel(bool IsUp)
     {
@@ -83,10 +83,10 @@ public class SmithyPanel : UISubPanel
         {
             // Item id 2 is the currency spent here, priced by the next level's row as the
             // materials are; the check comes first so a failed upgrade spends nothing.
-            if (GameUtils.ItemMgr.IsCostItem(2, (int) GenericDataHolder.WpnDic[m_curWpn.Type][m_curWpn.Level].Diamond))
+            if (GameUtils.ItemMgr.IsCostItem(2, (int) NextLevelRow.Diamond))
             {
-                GameUtils.ItemMgr.CostItem(2, (int) GenericDataHolder.WpnDic[m_curWpn.Type][m_curWpn.Level].Diamond);
-                AndroidPlatformGateway.OnPurchase("WeaponUp" + m_curWpn.CsvData.ID, 1, (int) GenericDataHolder.WpnDic[m_curWpn.Type][m_curWpn.Level].Diamond);
+                GameUtils.ItemMgr.CostItem(2, (int) NextLevelRow.Diamond);
+                AndroidPlatformGateway.OnPurchase("WeaponUp" + m_curWpn.CsvData.ID, 1, (int) NextLevelRow.Diamond);
                 // The material list is emptied first, so OnForge spends no materials and the
                 // diamond upgrade costs diamonds only.
                 m_mats.Clear();
@@ -159,7 +159,7 @@ public class SmithyPanel : UISubPanel
                 m_uplevelBtn.visible = true;
                 // The table is indexed by the current level, so it gives the cost of reaching the
                 // next level.
-                var temp = GenericDataHolder.WpnDic[m_curWpn.Type][m_curWpn.Level].material.toList();
+                var temp = NextLevelRow.material.toList();
                 for (int i = 0; i < temp.Count; i++)
                 {
                     m_mats.Add(new ItemInfo(temp[i][0], temp[i][1]));
@@ -173,7 +173,7 @@ public class SmithyPanel : UISubPanel
 
                 m_btnCtrl.SetSelectedIndex(m_matEnough ? (int) BtnType.Forge : (int) BtnType.LackMat);
                 m_forgePoint.text = string.Format("强化后获得{0}点天赋点, 当前拥有天赋点{1}",
-                    GameUtils.uiToColor(GenericDataHolder.WpnDic[m_curWpn.Type][m_curWpn.Level].TalentPoint.ToString(),
+                    GameUtils.uiToColor(NextLevelRow.TalentPoint.ToString(),
                         "#df280a"),
                     GameUtils.uiToColor(Singleton<SaveManager>.Instance.GetTalentPoint(m_curWpn.Type).ToString(),
                         "#df280a"));
@@ -599,6 +599,15 @@ public class SmithyPanel : UISubPanel
     Transition m_tween;
 
     WeaponData m_curWpn;
+
+    /// <summary>
+    /// The table row of the level after m_curWpn's: what reaching it costs and gives. Rows are
+    /// listed from level 1, so the current level is the next row's index.
+    /// </summary>
+    CSV.Weapon.line NextLevelRow
+    {
+        get { return GenericDataHolder.WpnDic[m_curWpn.Type][m_curWpn.Level]; }
+    }
     WeaponUI m_parent;
     List<ItemInfo> m_mats;
     List<AttrType> m_curProp = new List<AttrType>();
