@@ -50,12 +50,13 @@ public class BattleBuff : MonoBehaviour
         var dad = transform;
         debug.log(isdebug, "添加Buff", dad.name);
 
-        if (!CheckAndProcessBuffSign(BaseBuffData.GetBuffData(StringTool.toString(id), role)))
+        var data = BaseBuffData.GetBuffData(StringTool.toString(id), role);
+        if (!CheckAndProcessBuffSign(data))
         {
             return;
         }
 
-        BaseBuffLogic bf = CreateBuff(id);
+        BaseBuffLogic bf = CreateBuff(data);
         buffs.Add(bf);
 
     }
@@ -104,12 +105,11 @@ public class BattleBuff : MonoBehaviour
         return null;
     }
 
-    public BaseBuffLogic CreateBuff(int id)
+    public BaseBuffLogic CreateBuff(BaseBuffData data)
     {
         // The default is the plain logic object, which is used when the table type matches no case
         // below.
         BaseBuffLogic buff = new BaseBuffLogic();
-        var data = BaseBuffData.GetBuffData(StringTool.toString(id), role);
 
         switch ((BuffType)ObscuredTool.toEnum<BuffType>(data.Data.type))
         {
