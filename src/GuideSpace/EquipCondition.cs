@@ -10,7 +10,6 @@ namespace GuideSpace
         int WeaponType;
         int wpnLevel;
         int LevelQv;
-        bool registered;
         /// <summary>
         /// Parameter "type|weaponType[|level|cmp]": 1 waits until that weapon type is equipped, 2
         /// until it is shown, 3 compares the owned weapon's level.
@@ -30,13 +29,11 @@ namespace GuideSpace
                 else
                 {
                     vp_GlobalEvent<int>.Register("ResetWpnEquip", Equip);
-                    registered = true;
                 }
             }
             else if(type==2)
             {
                 vp_GlobalEvent<int>.Register("ResetWpnShow", AddItem);
-                registered = true;
             }
             else if(type==3)
             {
@@ -54,7 +51,6 @@ namespace GuideSpace
                     else
                     {
                         vp_GlobalEvent.Register("RefreshWpnForge", Uplevel);
-                        registered = true;
                     }
                 }
                 else if(LevelQv==2)
@@ -66,7 +62,6 @@ namespace GuideSpace
                     else
                     {
                         vp_GlobalEvent.Register("RefreshWpnForge", Uplevel);
-                        registered = true;
                     }
                 }
                 
@@ -74,11 +69,11 @@ namespace GuideSpace
             
         }
         /// <summary>
-        /// Listeners are removed when their own check passes; this also unregisters them.
+        /// Listeners are removed when their own check passes; Dispose removes any still registered
+        /// (removing one that is not there does nothing).
         /// </summary>
         public override void Dispose()
         {
-            if (!registered) return;
             if (type == 1) vp_GlobalEvent<int>.Unregister("ResetWpnEquip", Equip);
             else if (type == 2) vp_GlobalEvent<int>.Unregister("ResetWpnShow", AddItem);
             else if (type == 3) vp_GlobalEvent.Unregister("RefreshWpnForge", Uplevel);

@@ -14,7 +14,6 @@ namespace GuideSpace
 
         GuideSave.Unlock unlock;
         bool expected;
-        bool listening;
         /// <summary>
         /// Parameter "kind|unlock|expected": kind 1 waits until the unlock flag equals expected (1
         /// true, else false).
@@ -36,7 +35,6 @@ namespace GuideSpace
                     else
                     {
                         vp_GlobalEvent<GuideSave.Unlock>.Register("GuidUnlock", OnUnUnlock);
-                        listening = true;
                     }
                     break;
                 default:
@@ -53,7 +51,6 @@ namespace GuideSpace
             if (GuideSave.Loads().GetUnlock(unlock)== expected)
             {
                 vp_GlobalEvent<GuideSave.Unlock>.Unregister("GuidUnlock", OnUnUnlock);
-                listening = false;
                 Over();
             }
                 
@@ -61,11 +58,7 @@ namespace GuideSpace
 
         public override void Dispose()
         {
-            if (listening)
-            {
-                vp_GlobalEvent<GuideSave.Unlock>.Unregister("GuidUnlock", OnUnUnlock);
-                listening = false;
-            }
+            vp_GlobalEvent<GuideSave.Unlock>.Unregister("GuidUnlock", OnUnUnlock);
         }
     }
 }
