@@ -596,8 +596,6 @@ public class WeaponManager : IGameModule
         if (_type == CurWpnType)
         {
             ResetTrigger();
-
-            playerMag.m_Strategy.WeaponResetTalent();
         }
     }
 
@@ -655,8 +653,6 @@ public class WeaponManager : IGameModule
             ResetTrigger();
 
             vp_GlobalEvent.Send("ResetTalent");
-
-            playerMag.m_Strategy.WeaponResetTalent();
         }
     }
 
