@@ -64,12 +64,16 @@ public static class AssetBundleMgr
             if (_ASSET_MAP.TryGetValue(assetBundleName, out gameAssetBundle))
             {
                 _ASSET_MAP.Remove(assetBundleName);
-                // An async load still in flight has a null AssetBundle; its entry is removed
-                // anyway, and the request that later completes will look the name up in the map
-                // again.
+                // An async load still in flight has a null AssetBundle; its entry is removed and
+                // its waiters get it without a bundle now. The request that later completes finds
+                // the name gone from the map and unloads what it loaded.
                 if (gameAssetBundle.AssetBundle)
                 {
                     gameAssetBundle.AssetBundle.Unload(unloadAllLoadedObjects);
+                }
+                else if (!gameAssetBundle.loadEnd)
+                {
+                    gameAssetBundle.SetAssetBundle(null);
                 }
             }
         }
@@ -400,10 +404,15 @@ public static class AssetBundleMgr
         {
             // Requests are matched to map entries by AssetBundle.name, so a bundle's name must
             // equal the key it was registered under, suffix included. A failed load gives a null
-            // assetBundle here.
-            _ASSET_MAP[requests[i].assetBundle.name].SetAssetBundle(requests[i].assetBundle);
+            // assetBundle here. A name that Unload removed while loading has no entry left.
+            GameAssetBundle entry;
+            if (_ASSET_MAP.TryGetValue(requests[i].assetBundle.name, out entry))
+                entry.SetAssetBundle(requests[i].assetBundle);
+            else
+                requests[i].assetBundle.Unload(true);
         }
-        return _ASSET_MAP[assetBundleName];
+        GameAssetBundle result;
+        return _ASSET_MAP.TryGetValue(assetBundleName, out result) ? result : new GameAssetBundle(assetBundleName);
     }
 
 

@@ -100,8 +100,7 @@ public class AvatarAttacher : MonoBehaviour
 
     void CreateAttachment(AttachInfo attachInfo)
     {
-        // _evtIndex grows by one per attachment, not per event, so an event with two attachments
-        // skips the next entry.
+        // _evtIndex moves on by one event entry, however many attachments the entry holds.
         var curEvt = attachInfo.events[_evtIndex];
         for (int j = 0; j < curEvt.attachments.Length; j++)
         {
@@ -145,8 +144,8 @@ public class AvatarAttacher : MonoBehaviour
                 go.transform.setRotateY(180);
             else
                 go.transform.setRotateY(0);
-            _evtIndex++;
         }
+        _evtIndex++;
     }
 
     /// <summary>

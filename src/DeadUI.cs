@@ -79,15 +79,14 @@ public class DeadUI : UIBase
 			}
 		}
 		this.m_diReviveBtn.enabled = (this.m_revivedNum != 4);
-		CompositeDisposable d = new CompositeDisposable();
+		this.m_dispose = new CompositeDisposable();
 		// The death pose gets one second of normal time before the game is paused through
-		// GameUtils.Times(0f).
+		// GameUtils.Times(0f), unless the screen has closed by then.
 		Observable.Timer(TimeSpan.FromSeconds(1.0)).Subscribe(delegate(long _)
 		{
 			GameUtils.Times(0f);
-		}).AddTo(d);
+		}).AddTo(this.m_dispose);
 		float countDown = CustomVars.Instance.REVIVE_CONFIG.CountDown;
-		this.m_dispose = new CompositeDisposable();
 		Observable.EveryLateUpdate().Subscribe(delegate(long _)
 		{
 			if (DeadUI.stop)

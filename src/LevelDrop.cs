@@ -96,16 +96,16 @@ public class LevelDrop : Singleton<LevelDrop>
     /// <summary> 结束&死亡 </summary>
     public void Uinit()
     {
-        dropSvae.Init();
-        dropSvae.Save();
         expect.Clear();
         obtain.Clear();
         expectNum.Clear();
-        // This clears the dictionary on dropSvae just after Init refilled it, so until the next
-        // InLevel reloads, every capped material or rare drop hits the "itemId 错误" branch.
         obtainNum.Clear();
         prExpectMaxNum.Clear();
         prObtainNum.Clear();
+        // Init refills the counts that the two Clear calls above emptied on dropSvae, so the
+        // seeded counts are what is saved, now and at the next room entry.
+        dropSvae.Init();
+        dropSvae.Save();
         GameUtils.BattleUi.m_activityflag.visible = GradeFlag();
     }
 

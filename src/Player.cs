@@ -72,8 +72,8 @@ public class Player : Role
         pm = MonoSingleton<GameManager>.Instance.GetModule<PlayerManager>();
         weaponManager = GameUtils.GetModule<WeaponManager>();
         m_AttrBuilder = pm.PlayerAttr;
-        // The attribute builder is set before base.Init so the base can create the strategy cast
-        // here.
+        // m_AttrStrategy reads PlayerManager's builder, whose constructor made the
+        // PlayerAttrStrategy, so the cast works before base.Init.
         m_PlayeAttrStrategy = m_AttrStrategy as PlayerAttrStrategy;
         m_PlayeAttrStrategy.role = this;
         base.Init();

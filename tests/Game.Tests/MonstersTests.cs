@@ -2,7 +2,9 @@
 // with its revives and the way back to the camp; killed monsters drop items that the hero picks up by walking over
 // them, and an activity drop stops at its level cap; a monster's high defence never makes the hero's damage negative;
 // the camp's dummy counts the dragon-boat drops.
+using System.Collections.Generic;
 using System.Linq;
+using BayatGames.SaveGamePro;
 using FairyGUI;
 using Servers;
 using UnityEngine;
@@ -58,11 +60,19 @@ public class MonstersTests : GameTest
         Assert.False(hero.isDeads);
         Assert.Equal(diamonds - CustomVars.Instance.REVIVE_CONFIG.DiamondInitNum, GameUtils.GetCurrency(AssetType.DIAMOND));
         Assert.Equal(2, Singleton<SaveManager>.Instance.GetMapData<int>(SaveManager.MapSaveKey.ReviveNum));
-        DieToMonsters(hero);
+        // the return pressed as soon as the screen shows, within the second before it pauses the game
+        hero.m_PlayeAttrStrategy.HpChange(1 - hero.GetCurAttr().Hp);
+        Assert.True(EngineLoop.RunUntil(() => hero.isDeads, 1200));
+        Assert.True(EngineLoop.RunUntil(() => UITree.Dump().Contains("DeadUI")));
         Click("DeadUI/returnBtn");
+        EngineLoop.RunFor(0.2f);
+        Assert.Equal(1f, Time.timeScale); // the screen's pause (due a second after it showed) did not follow the hero
         EngineLoop.RunFor(5f);
         Assert.False(GameUtils.InBattle);
         Assert.Equal("Camp", GameUtils.GetModule<RoomManager>().GameScene.name);
+        // the run's drop counts are saved seeded (chapters 1-4, chests 101-104) for the next run, also after the camp's entry
+        string counts = $"{(int)SaveManager.SaveKey.LevelDropSvae}{(int)LevelDropSvae.SaveKey.obtainNum}";
+        Assert.Equal(8, SaveGame.Load(counts, new Dictionary<int, List<int>>()).Count);
     }
 
     /// <summary>The hero kills the room's monsters; their drops (DropEnemy groups) land, and walking over them adds them to the coins and the bag.</summary>

@@ -100,6 +100,26 @@ public class SceneSwitchTests : GameTest
         Assert.Equal(1f, Time.timeScale);
     }
 
+    /// <summary>A bundle unloaded while its load is pending (as removing a package unloads it): the load and the request
+    /// that waited on it both end with the bundle gone, and the next load opens it again.</summary>
+    [Fact]
+    public void BundleUnloadedWhileLoadingAnswersItsRequests()
+    {
+        Boot();
+        AssetBundleMgr.Unload("bgm");
+        var load = AssetBundleMgr.LoadAssetBundleAsync("bgm");
+        GameAssetBundle waited = null, loaded = null, again = null;
+        AssetBundleMgr.LoadAssetBundleAsync("bgm").Subscribe(b => waited = b);
+        AssetBundleMgr.Unload("bgm");
+        load.Subscribe(b => loaded = b);
+        EngineLoop.Step(1);
+        Assert.Null(waited.AssetBundle);
+        Assert.Null(loaded.AssetBundle);
+        AssetBundleMgr.LoadAssetBundleAsync("bgm").Subscribe(b => again = b);
+        EngineLoop.Step(1);
+        Assert.True(again.AssetBundle.Contains("bgm_camp"));
+    }
+
     /// <summary>A hit that takes all the monster's health, as a player's attack deals it.</summary>
     static void Kill(Monster m)
     {
