@@ -60,11 +60,8 @@ public class MonstersTests : GameTest
         Assert.False(hero.isDeads);
         Assert.Equal(diamonds - CustomVars.Instance.REVIVE_CONFIG.DiamondInitNum, GameUtils.GetCurrency(AssetType.DIAMOND));
         Assert.Equal(2, Singleton<SaveManager>.Instance.GetMapData<int>(SaveManager.MapSaveKey.ReviveNum));
-        // the return pressed as soon as the screen shows, within the second before it pauses the game
-        hero.m_PlayeAttrStrategy.HpChange(1 - hero.GetCurAttr().Hp);
-        Assert.True(EngineLoop.RunUntil(() => hero.isDeads, 1200));
-        Assert.True(EngineLoop.RunUntil(() => UITree.Dump().Contains("DeadUI")));
-        Click("DeadUI/returnBtn");
+        DieToMonsters(hero);
+        Click("DeadUI/returnBtn"); // within the second before the screen pauses the game
         EngineLoop.RunFor(0.2f);
         Assert.Equal(1f, Time.timeScale); // the screen's pause (due a second after it showed) did not follow the hero
         EngineLoop.RunFor(5f);
